@@ -1,0 +1,30 @@
+namespace Protect.Architecture.Models.Reports;
+/// <summary>
+/// All fields are strings, so values must be formatted before assignment. Nulls pass through
+/// unchanged.
+/// </summary>
+public class DipModeInstallationReport
+{
+    public string MachineType { get; set; }
+    public string PcbSn { get; set; }
+    public string PcbVersion { get; set; }
+    public string FirmwareVersion { get; set; }
+    public string MachineId1 { get; set; }
+    public string MachineId2 { get; set; }
+    public string MachineId3 { get; set; }
+    public string MachineId4 { get; set; }
+    public string FogConfigAmount { get; set; }
+    public string FogConfigVisibility { get; set; }
+    public string PrimaryTriggerLevel { get; set; }
+    public string SecondaryTriggerLevel { get; set; }
+    public string AuxTriggerLevel { get; set; }
+    public string HeatDisable { get; set; }
+    public string Buzzer { get; set; }
+    public string FireDelay { get; set; }
+    public string ServiceDate { get; set; }
+    public string ServiceTime { get; set; }
+    public string InstallerCompany { get; set; }
+    public string AlarmTechnician { get; set; }
+    public string VisibilityTestPerformed { get; set; }
+    public string VisibilityTestComments { get; set; }
+}

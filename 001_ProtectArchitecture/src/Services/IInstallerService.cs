@@ -1,0 +1,6 @@
+namespace Protect.Architecture.Services;
+
+public interface IInstallerService
+{
+    bool GetInstallerVersion();
+}

@@ -1,0 +1,157 @@
+using System.IO;
+using System.Text.Json;
+using System.Threading.Tasks;
+using Avalonia.Controls;
+using Avalonia.Controls.ApplicationLifetimes;
+using Avalonia.Interactivity;
+using Protect.Architecture.Models;
+
+
+namespace Protect.DesktopUI.ViewModels;
+
+public partial class ConfigProfilesDialog : Window
+{
+    private readonly IDeviceViewModel deviceViewModel;
+    private readonly string configProfileFolder;
+    private string? configSaveName { get; set; }
+
+    /// <summary>
+    /// If no device is connected, a message is shown and the dialog stays open. The same guard
+    /// applies to both save handlers.
+    /// </summary>
+    private async void LoadButton_Click(object? sender, RoutedEventArgs e)
+    {
+        if (!IsFogCannonConnected())
+        {
+            await ShowConnectionRequiredMessage();
+            return;
+        }
+
+        var loadProfileDialog = new OpenFileDialog
+        {
+            Title = "Load Configuration",
+            Filters =
+            {
+                new FileDialogFilter
+                {
+                    Name = "JSON files",
+                    Extensions = { "json" }
+                }
+            },
+            AllowMultiple = false
+        };
+
+        var result = await loadProfileDialog.ShowAsync(this);
+
+        // Cancelling gives null or an empty array. The window closes either way.
+        if (result is { Length: > 0 })
+        {
+            var deviceConfigLoadFromFile = await File.ReadAllTextAsync(result[0]);
+            // A file holding the JSON literal null deserializes to null, and nothing is applied.
+            var loadedDeviceConfigGeneric = JsonSerializer.Deserialize<DeviceConfiguration>(deviceConfigLoadFromFile);
+            if (loadedDeviceConfigGeneric != null)
+            {
+                // The local model is set before the configuration is sent to the device.
+                deviceViewModel.SelectedDevice!.DeviceConfiguration = loadedDeviceConfigGeneric;
+                deviceViewModel.UpdateDeviceConfiguration(loadedDeviceConfigGeneric, true);
+            }
+        }
+
+        this.Close();
+    }
+
+    private async void SaveNewConfigButton_Click(object? sender, RoutedEventArgs e)
+    {
+        if (!IsFogCannonConnected())
+        {
+            await ShowConnectionRequiredMessage();
+            return;
+        }
+
+        // The file name comes from configSaveName. An existing file with that name is overwritten.
+        var path = Path.Combine(configProfileFolder, $"{configSaveName}.json");
+
+        if (path != null)
+        {
+            // SelectedDevice is non-null here because the connection check above returned true.
+            var deviceConfigSaveToFile = JsonSerializer.Serialize(deviceViewModel.SelectedDevice!.DeviceConfiguration);
+            await File.WriteAllTextAsync(path, deviceConfigSaveToFile);
+        }
+
+        this.Close();
+    }
+
+    private async void SaveExistingConfigButton_Click(object? sender, RoutedEventArgs e)
+    {
+        if (!IsFogCannonConnected())
+        {
+            await ShowConnectionRequiredMessage();
+            return;
+        }
+
+        var saveProfileDialog = new SaveFileDialog
+        {
+            Title = "Save Configuration",
+            Filters =
+            {
+                new FileDialogFilter
+                {
+                    Name = "JSON files",
+                    Extensions = { "json" }
+                }
+            }
+        };
+
+        var result = await saveProfileDialog.ShowAsync(this);
+
+        // Null when the user cancels the save dialog.
+        if (result != null)
+        {
+            var deviceConfigSaveToFile = JsonSerializer.Serialize(deviceViewModel.SelectedDevice!.DeviceConfiguration);
+            await File.WriteAllTextAsync(result, deviceConfigSaveToFile);
+        }
+
+        this.Close();
+    }
+
+    private void CancelButton_Click(object? sender, RoutedEventArgs e)
+    {
+        this.Close();
+    }
+
+    /// <summary>
+    /// False at the first missing link: view model, device or serial number.
+    /// </summary>
+    private bool IsFogCannonConnected()
+    {
+        if (deviceViewModel == null) return false;
+        if (deviceViewModel.SelectedDevice == null) return false;
+        if (deviceViewModel.SelectedDevice.SerialNumber == null) return false;
+        return deviceViewModel.IsConnected(deviceViewModel.SelectedDevice.SerialNumber);
+    }
+
+    private async Task ShowConnectionRequiredMessage()
+    {
+        // The message box is owned by the main window, not by this dialog. It is shown only under
+        // a classic desktop lifetime.
+        switch (Avalonia.Application.Current.ApplicationLifetime)
+        {
+            case IClassicDesktopStyleApplicationLifetime desktop:
+                var main = desktop.MainWindow;
+                if (main != null)
+                {
+                    SimpleMessageBox messageBox = new SimpleMessageBox("Connection Required", "Please connect fog cannon.");
+                    await messageBox.ShowDialog(main);
+                }
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Modal. The task completes when the dialog closes.
+    /// </summary>
+    public async Task Show(Window owner)
+    {
+        await ShowDialog(owner);
+    }
+}

@@ -1,0 +1,37 @@
+using Avalonia.Controls;
+using Avalonia.Input;
+using Avalonia.Interactivity;
+using Protect.DesktopUI.ViewModels;
+
+namespace Protect.DesktopUI.Views.Components;
+
+public partial class SideMenuView : UserControl
+{
+    public SideMenuView()
+    {
+        InitializeComponent();
+        // Pointer handling is hooked up only once the control joins the visual tree.
+        AttachedToVisualTree += SettingsComponent_AttachedToVisualTree;
+    }
+
+    private void SettingsComponent_AttachedToVisualTree(object sender, VisualTreeAttachmentEventArgs e)
+    {
+        this.PointerPressed += PointerPressedHandler;
+    }
+
+    public void Init(ISideMenuViewModel viewModel)
+    {
+        DataContext = viewModel;
+    }
+
+    /// <summary>
+    /// Every press inside the menu reruns Initialize; presses before Init are ignored.
+    /// </summary>
+    private void PointerPressedHandler(object sender, PointerPressedEventArgs e)
+    {
+        if (DataContext is not ISideMenuViewModel viewModel)
+            return;
+        
+        viewModel.Initialize();
+    }
+}

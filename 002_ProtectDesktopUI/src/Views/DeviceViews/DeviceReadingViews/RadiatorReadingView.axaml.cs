@@ -1,0 +1,28 @@
+using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
+using Material.Styles;
+
+namespace Protect.DesktopUI.Views.DeviceViews.DeviceReadingViews;
+
+public class RadiatorReadingView : UserControl
+{
+    internal Card BatteryCard;
+
+    public RadiatorReadingView()
+    {
+        InitializeComponent();
+    }
+
+    /// <summary>
+    /// The lookup follows Load because named controls are registered while XAML loads.
+    /// </summary>
+    public void InitializeComponent(bool loadXaml = true)
+    {
+        if (loadXaml is true)
+        {
+            AvaloniaXamlLoader.Load(this);
+        }
+
+        BatteryCard = this.FindControl<Card>("BatteryCard")!;
+    }
+}

@@ -1,0 +1,39 @@
+using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
+
+namespace Protect.DesktopUI.Views.DeviceViews
+{
+    /// <summary>
+    /// Interaction logic for MandatoryShotConfigView.axaml
+    /// </summary>
+    public class MandatoryShotConfigView : UserControl
+    {
+        public MandatoryShotConfigView()
+        {
+            InitializeComponent();
+        }
+        #pragma warning disable IDE1006, CS0108, CS0114 // IDE1006 suppressed to allow hiding.
+        /// <summary>
+        /// The constructor's parameterless call binds to this overload rather than the
+        /// optional-parameter one, so only the XAML is loaded there.
+        /// </summary>
+        void InitializeComponent()
+        {
+            AvaloniaXamlLoader.Load(this);
+        }
+
+        public void InitializeComponent(bool loadXaml = true)
+        {
+            if (loadXaml)
+            {
+                AvaloniaXamlLoader.Load(this);
+            }
+            TriggerInputItemsRepeater = this.FindControl<ItemsRepeater>("TriggerInputItemsRepeater");
+        }
+
+        #nullable disable
+        internal ItemsRepeater TriggerInputItemsRepeater;
+
+        #pragma warning restore IDE1006, CS0108, CS0114
+    }
+}

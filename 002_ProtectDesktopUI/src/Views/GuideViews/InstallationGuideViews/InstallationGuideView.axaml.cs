@@ -1,0 +1,26 @@
+using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
+
+namespace Protect.DesktopUI.Views.GuideViews.InstallationGuideViews;
+
+public class InstallationGuideView : UserControl
+{
+	public InstallationGuideView()
+	{
+		// With no argument this binds to the parameterless overload, which always loads the XAML.
+		InitializeComponent();
+	}
+
+	private void InitializeComponent()
+	{
+		AvaloniaXamlLoader.Load(this);
+	}
+
+	public void InitializeComponent(bool loadXaml = true)
+	{
+		if (loadXaml)
+		{
+			AvaloniaXamlLoader.Load(this);
+		}
+	}
+}

@@ -1,0 +1,13 @@
+using Avalonia.Controls;
+using Protect.DesktopUI.ViewModels;
+
+namespace Protect.DesktopUI.Views.Pages;
+
+public partial class ConfigurationView : UserControl
+{
+    public ConfigurationView()
+    {
+        // The constructor only loads the markup and sets no DataContext.
+        InitializeComponent();
+    }
+}

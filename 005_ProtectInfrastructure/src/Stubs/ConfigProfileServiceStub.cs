@@ -1,0 +1,13 @@
+using Protect.Architecture.Services;
+using Protect.Architecture.ViewModels;
+
+namespace Protect.Infrastructure.Stubs;
+
+/// <summary>
+/// Has no members of its own, so it satisfies the interface only as far as it declares nothing to
+/// implement.
+/// </summary>
+public class ConfigProfileServiceStub: IConfigProfileService
+{
+    
+}
