@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using Microsoft.Extensions.Logging;
 using Protect.DeviceCommunication.Architecture.Models;
 using Protect.DeviceCommunication.Architecture.Models.Enums;
+using Protect.Architecture.Models.Enums;
 
 namespace Protect.DeviceCommunication
 {
@@ -3537,28 +3538,28 @@ namespace Protect.DeviceCommunication
       string TriggerFunctionality = "";
       switch (iInputFunctionality)
       {
-        case (int)InputFunctionality.FF_In:
+        case (int)InputFunctionality.NotUsed:
           TriggerFunctionality = "Not used";
           break;
-        case (int)InputFunctionality.FF_Disable:
+        case (int)InputFunctionality.Disable:
           TriggerFunctionality = "Disable";
           break;
-        case (int)InputFunctionality.FF_Primary:
+        case (int)InputFunctionality.MandatoryShot:
           TriggerFunctionality = "Mandatory shot";
           break;
-        case (int)InputFunctionality.FF_Secondary:
+        case (int)InputFunctionality.OptionalShot1:
           TriggerFunctionality = "Optional shot 1";
           break;
-        case (int)InputFunctionality.FF_Secondary_2:
+        case (int)InputFunctionality.OptionalShot2:
           TriggerFunctionality = "Optional shot 2";
           break;
-        case (int)InputFunctionality.FF_Secondary_3:
+        case (int)InputFunctionality.OptionalShot3:
           TriggerFunctionality = "Optional shot 3";
           break;
-        case (int)InputFunctionality.FF_Fire:
+        case (int)InputFunctionality.Fire:
           TriggerFunctionality = "Fire";
           break;
-        case (int)InputFunctionality.FF_Tamper_Switch:
+        case (int)InputFunctionality.Tamper:
           TriggerFunctionality = "Tamper";
           break;
         default:

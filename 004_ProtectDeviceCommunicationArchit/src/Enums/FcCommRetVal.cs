@@ -5,9 +5,10 @@ namespace Protect.DeviceCommunication.Architecture.Models.Enums
     /// </summary>
     public enum FcCommRetVal : byte
     {
-        FCCOMM_OK = 1,
-        FCCOMM_INVALID_DATA = 2,
-        FCCOMM_NOT_CONNECTED = 3,
-        FCCOMM_NETWORK_ID_UNKNOWN = 4,
+        OK = 1,
+        RESULT_OK = OK,
+        VALIDATE_ERROR = 2,
+        DISCONNECTED = 3,
+        WRONG_ID = 4,
     }
 }

@@ -5,12 +5,12 @@ namespace Protect.DeviceCommunication.Architecture.Models.Enums
     /// </summary>
     public enum HeatDisableLevels : int
     {
-        HEATDISABLE_NONE = 0,
-        HEATDISABLE_LOW_STANDBY = 1,
-        HEATDISABLE_LOWEST_STANDBY = 2,
+        Disable = 0,
+        AutodisableOffFrost = 1,
+        AutodisableOffFrostWarm = 2,
         /// <summary>
         /// Count of levels, not a level itself. Valid levels are 0 to 2.
         /// </summary>
-        HEATDISABLE_LEVEL_NUM = 3,
+        MAX = 3,
     }
 }

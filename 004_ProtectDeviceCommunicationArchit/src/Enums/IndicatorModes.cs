@@ -5,8 +5,9 @@ namespace Protect.DeviceCommunication.Architecture.Models.Enums
     /// </summary>
     public enum IndicatorModes : byte
     {
-        INDICATOR_MODE_ON = 0,
+        ON = 0,
         INDICATOR_MODE_OFF_WHEN_ARMED = 1,
-        INDICATOR_MODE_OFF = 2
+        IND_MODE_OFF = 2,
+        OFF = IND_MODE_OFF
     }
 }
