@@ -37,10 +37,10 @@ namespace Protect.Infrastructure.Factories
                 LastService = nextService ?? DateTimeNow.AddYears(-1).AddDays(15),
                 LastBatteryChange = DateTimeNow.AddYears(-2).AddDays(15),
                 LastFluidChange = DateTimeNow.AddYears(-2).AddDays(15),
-                Status = deviceStatus ?? DeviceStatus.BatteryLow,
+                Status = deviceStatus ?? DeviceStatus.BatteryLowNoFog,
                 DeviceBattery = battery ?? new DeviceBattery
                 {
-                    BatteryStatus = BatteryStatus.Initializing,
+                    BatteryStatus = BatteryStatus.Unknown,
                     BatteryDetected = true,
                 },
                 MachineName = "NGFC0",
@@ -67,17 +67,17 @@ namespace Protect.Infrastructure.Factories
                             // Optional shots 1 to 3 are bound to trigger inputs 2 to 4 in order,
                             // leaving input 1 to the mandatory shot alone, though that shot also
                             // listens on input 2.
-                            ShotType = ShotType.Random,
+                            ShotType = ShotType.Standard,
                             TriggerInput = 2,
                         },
                         new OptionalShotConfiguration(2)
                         {
-                            ShotType = ShotType.Random,
+                            ShotType = ShotType.Standard,
                             TriggerInput = 3,
                         },
                         new OptionalShotConfiguration(3)
                         {
-                            ShotType = ShotType.Random,
+                            ShotType = ShotType.Standard,
                             TriggerInput = 4,
                         },
                     },
@@ -94,15 +94,15 @@ namespace Protect.Infrastructure.Factories
                     DipSwitch9 = true,
                     DipSwitch10 = false,
                     ShotDelay = 6,
-                    TriggerInputPolarityPrimary = Polarity.NormalOpen,
-                    TriggerInputPolaritySecondary = Polarity.NormalClose,
-                    TriggerInputPolarityFire = Polarity.NormalOpen,
-                    TriggerInputPolarityTamper = Polarity.NormalClose,
-                    TriggerInputPolarityAux = Polarity.NormalOpen,
+                    TriggerInputPolarityPrimary = Polarity.Low,
+                    TriggerInputPolaritySecondary = Polarity.High,
+                    TriggerInputPolarityFire = Polarity.Low,
+                    TriggerInputPolarityTamper = Polarity.High,
+                    TriggerInputPolarityAux = Polarity.Low,
                     BlockShotOnFireAlarm = true,
                     MandatoryShotConfiguration = new MandatoryShotConfiguration(0)
                     {
-                        ShotType = ShotType.Always,
+                        ShotType = ShotType.Standard,
                         PulseDuration = 5,
                         Visibility = 3000,
                         VolumeToCover = 3,
@@ -131,8 +131,8 @@ namespace Protect.Infrastructure.Factories
                 ServiceMode = serviceMode ?? true,
                 Errors = new List<ErrorCode>
                 {
-                    ErrorCode.TimeSyncFailed,
-                    ErrorCode.FanLowVoltage,
+                    ErrorCode.E11,
+                    ErrorCode.E9,
                 }
             };
 

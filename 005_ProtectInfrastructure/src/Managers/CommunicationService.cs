@@ -51,16 +51,16 @@ public class CommunicationService : ICommunicationService
         result &= SetIRTamper(config.InternalTamperConfig ?? false);
         result &= SetFireBlock(config.BlockShotOnFireAlarm ?? false);
         result &= SetPolarities(
-            config.TriggerInputPolarityPrimary ?? Polarity.Normal,
-            config.TriggerInputPolaritySecondary ?? Polarity.Normal,
-            config.TriggerInputPolarityFire ?? Polarity.Normal,
-            config.TriggerInputPolarityTamper ?? Polarity.Normal,
-            config.TriggerInputPolarityAux ?? Polarity.Normal);
+            config.TriggerInputPolarityPrimary ?? Polarity.Low,
+            config.TriggerInputPolaritySecondary ?? Polarity.Low,
+            config.TriggerInputPolarityFire ?? Polarity.Low,
+            config.TriggerInputPolarityTamper ?? Polarity.Low,
+            config.TriggerInputPolarityAux ?? Polarity.Low);
 
-        // Energy level is set to Ecco before the shot settings, then set again afterwards only
+        // Energy level is set to Lowest before the shot settings, then set again afterwards only
         // when the configuration carries its own mode; this first call's result is not folded into
         // the returned result.
-        SetEnergyLevel(EnergySavingMode.Ecco);
+        SetEnergyLevel(EnergySavingMode.Lowest);
 
         if (config.MandatoryShotConfiguration != null)
         {
@@ -176,17 +176,17 @@ public class CommunicationService : ICommunicationService
     public bool SetPolarities(Polarity primary, Polarity secondary, Polarity fire, Polarity tamper, Polarity aux)
     {
         // Bit order is primary, secondary, fire, tamper, aux from the least significant bit;
-        // Reverse sets the bit. Example: only fire and aux reversed gives 0b0001_0100, which is
+        // High sets the bit. Example: only fire and aux High gives 0b0001_0100, which is
         // 20.
         var bits = new BitArray(8);
         bits.SetAll(false);
 
         var index = 0;
-        bits.Set(index++, primary == Polarity.Reverse);
-        bits.Set(index++, secondary == Polarity.Reverse);
-        bits.Set(index++, fire == Polarity.Reverse);
-        bits.Set(index++, tamper == Polarity.Reverse);
-        bits.Set(index, aux == Polarity.Reverse);
+        bits.Set(index++, primary == Polarity.High);
+        bits.Set(index++, secondary == Polarity.High);
+        bits.Set(index++, fire == Polarity.High);
+        bits.Set(index++, tamper == Polarity.High);
+        bits.Set(index, aux == Polarity.High);
 
         var bytes = new byte[1];
         bits.CopyTo(bytes, 0);
@@ -201,9 +201,9 @@ public class CommunicationService : ICommunicationService
         // SwitchExpressionException.
         var heatDisableLevel = energySavingMode switch
         {
-            EnergySavingMode.Off => HeatDisableLevels.Disable,
-            EnergySavingMode.OffAtFrost => HeatDisableLevels.AutodisableOffFrost,
-            EnergySavingMode.Ecco => HeatDisableLevels.AutodisableOffFrostWarm
+            EnergySavingMode.None => HeatDisableLevels.Disable,
+            EnergySavingMode.Low => HeatDisableLevels.AutodisableOffFrost,
+            EnergySavingMode.Lowest => HeatDisableLevels.AutodisableOffFrostWarm
         };
 
         var result = fccComm.SetHeatDisable(NetworkId, heatDisableLevel);
@@ -265,11 +265,11 @@ public class CommunicationService : ICommunicationService
         // Convert IHM "ShotType" to Library "ShotTypes"
         var shotTypes = shotType switch
         {
-            ShotType.Propellant => ShotTypes.Propellant,
-            ShotType.Wet => ShotTypes.Wet,
-            ShotType.Dry => ShotTypes.Dry,
-            ShotType.N2O => ShotTypes.N2O,
-            ShotType.Monitor => ShotTypes.Monitor,
+            ShotType.Inactive => ShotTypes.SHOTTYPE_NOT_USED,
+            ShotType.Standard => ShotTypes.SHOTTYPE_STANDARD,
+            ShotType.Turbo => ShotTypes.SHOTTYPE_TURBO,
+            ShotType.Panic => ShotTypes.SHOTTYPE_PANIC,
+            ShotType.Warning => ShotTypes.SHOTTYPE_WARNING,
             _ => throw new ArgumentOutOfRangeException(nameof(shotType), shotType, null)
         };
 

@@ -525,7 +525,7 @@ namespace Protect.Infrastructure.Mappers
             if (!shotType.HasValue)
             {
                 logger.LogWarning($"Failed to convert shot type integer {shotConfig.ShotType} to enum. Setting shot type to inactive.");
-                shotType = ShotType.SHOTTYPE_INACTIVE;
+                shotType = ShotType.Inactive;
             }
 
             int? volumeToCoverMax = ResolveVolumeToCoverMax(shotType.Value, shotConfig, machineData);
@@ -567,7 +567,7 @@ namespace Protect.Infrastructure.Mappers
             if (!shotType.HasValue)
             {
                 logger.LogWarning($"Failed to convert shot type integer {shotConfig.ShotType} to enum. Setting shot type to inactive.");
-                shotType = ShotType.SHOTTYPE_INACTIVE;
+                shotType = ShotType.Inactive;
             }
             
             int? triggerInput = null;
@@ -611,10 +611,10 @@ namespace Protect.Infrastructure.Mappers
         {
             int resolvedShotTypeMax = shotType switch
             {
-                ShotType.SHOTTYPE_STANDARD => machineData.MaxVolumeShotType_Standard,
-                ShotType.SHOTTYPE_TURBO => machineData.MaxVolumeShotType_Turbo,
-                ShotType.SHOTTYPE_PANIC => machineData.MaxVolumeShotType_Panic,
-                ShotType.SHOTTYPE_WARNING => machineData.MaxVolumeShotType_Warning,
+                ShotType.Standard => machineData.MaxVolumeShotType_Standard,
+                ShotType.Turbo => machineData.MaxVolumeShotType_Turbo,
+                ShotType.Panic => machineData.MaxVolumeShotType_Panic,
+                ShotType.Warning => machineData.MaxVolumeShotType_Warning,
                 _ => 0
             };
 
@@ -671,11 +671,11 @@ namespace Protect.Infrastructure.Mappers
 
             if (bitArrayPolarities.Length >= 5)
             {
-                deviceConfiguration.TriggerInputPolarityPrimary = bitArrayPolarities[i++] ? Polarity.ACTIVE_AS_HIGH : Polarity.ACTIVE_AS_LOW;
-                deviceConfiguration.TriggerInputPolaritySecondary = bitArrayPolarities[i++] ? Polarity.ACTIVE_AS_HIGH : Polarity.ACTIVE_AS_LOW;
-                deviceConfiguration.TriggerInputPolarityFire = bitArrayPolarities[i++] ? Polarity.ACTIVE_AS_HIGH : Polarity.ACTIVE_AS_LOW;
-                deviceConfiguration.TriggerInputPolarityTamper = bitArrayPolarities[i++] ? Polarity.ACTIVE_AS_HIGH : Polarity.ACTIVE_AS_LOW;
-                deviceConfiguration.TriggerInputPolarityAux = bitArrayPolarities[i] ? Polarity.ACTIVE_AS_HIGH : Polarity.ACTIVE_AS_LOW;
+                deviceConfiguration.TriggerInputPolarityPrimary = bitArrayPolarities[i++] ? Polarity.High : Polarity.Low;
+                deviceConfiguration.TriggerInputPolaritySecondary = bitArrayPolarities[i++] ? Polarity.High : Polarity.Low;
+                deviceConfiguration.TriggerInputPolarityFire = bitArrayPolarities[i++] ? Polarity.High : Polarity.Low;
+                deviceConfiguration.TriggerInputPolarityTamper = bitArrayPolarities[i++] ? Polarity.High : Polarity.Low;
+                deviceConfiguration.TriggerInputPolarityAux = bitArrayPolarities[i] ? Polarity.High : Polarity.Low;
             }
         }
 

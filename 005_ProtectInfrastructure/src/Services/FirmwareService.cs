@@ -14,7 +14,7 @@ public class FirmwareService : IFirmwareService
 {
     private readonly ILogger<FirmwareService> logger;
 
-    private const string RelativeFirmwareDirPath = @"Resources\Firmwares";
+    private static readonly string RelativeFirmwareDirPath = Path.Combine("Resources", "Firmwares");
     /// <summary>
     /// Unanchored, so the first run of three underscore-separated numbers anywhere in the name is
     /// used; "fw_2_10_3" gives 2.10.3.

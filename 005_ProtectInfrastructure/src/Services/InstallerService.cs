@@ -29,8 +29,8 @@ public class InstallerService : IInstallerService
     {
         bool bInstallerUpdated = false;
 
-        // The subfolder name is fixed and joined with a backslash.
-        string strInstallerDirPath = instructionsService.InstallerDirPath + "\\IntelliSuite 2 Installer";
+        // The subfolder name is fixed.
+        string strInstallerDirPath = Path.Combine(instructionsService.InstallerDirPath, "IntelliSuite 2 Installer");
         if (Directory.Exists(strInstallerDirPath))
         {
             var allFilesInDir = Directory.GetFiles(strInstallerDirPath).Select(x => new FileInfo(x));

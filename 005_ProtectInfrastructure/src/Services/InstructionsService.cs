@@ -15,8 +15,8 @@ public class InstructionsService : IInstructionsService
 {
     private readonly ILogger<InstructionsService> logger;
     
-    private const string RelativeInstructionsDirPath = "Resources\\Instructions";
-    private const string RelativeFirmwareDirPath =     "Resources\\Firmwares";
+    private static readonly string RelativeInstructionsDirPath = Path.Combine("Resources", "Instructions");
+    private static readonly string RelativeFirmwareDirPath =     Path.Combine("Resources", "Firmwares");
     /// <summary>
     /// Kept as a field but not read; the installer path comes from the desktop folder instead.
     /// </summary>

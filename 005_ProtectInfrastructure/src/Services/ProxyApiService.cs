@@ -99,7 +99,7 @@ namespace Protect.Infrastructure.Services
                         manualCleanup = false;
                     }
 
-                    using var fileStream = File.Create(instructionsService.InstructionsDirPath + "\\" + result.Name);
+                    using var fileStream = File.Create(Path.Combine(instructionsService.InstructionsDirPath, result.Name));
 
                     result.Data.CopyTo(fileStream);
 
@@ -118,17 +118,17 @@ namespace Protect.Infrastructure.Services
                         firmwareCleanup = false;
                     }
 
-                    using var fileStream = File.Create(instructionsService.FirmwareDirPath + "\\" + result.Name);
+                    using var fileStream = File.Create(Path.Combine(instructionsService.FirmwareDirPath, result.Name));
 
                     result.Data.CopyTo(fileStream);
                 }
                 else if (extracted.Item2 == "Installer")
                 {
-                    _ = Directory.CreateDirectory(instructionsService.InstallerDirPath + "\\IntelliSuite 2 Installer");
+                    _ = Directory.CreateDirectory(Path.Combine(instructionsService.InstallerDirPath, "IntelliSuite 2 Installer"));
 
                     if (installerCleanup)
                     {
-                        foreach (var file in Directory.GetFiles(instructionsService.InstallerDirPath + "\\IntelliSuite 2 Installer").Select(x => new FileInfo(x)))
+                        foreach (var file in Directory.GetFiles(Path.Combine(instructionsService.InstallerDirPath, "IntelliSuite 2 Installer")).Select(x => new FileInfo(x)))
                         {
                             file.Delete();
                         }
@@ -136,7 +136,7 @@ namespace Protect.Infrastructure.Services
                         installerCleanup = false;
                     }
 
-                    using var fileStream = File.Create(instructionsService.InstallerDirPath + "\\IntelliSuite 2 Installer" + "\\" + result.Name);
+                    using var fileStream = File.Create(Path.Combine(instructionsService.InstallerDirPath, "IntelliSuite 2 Installer", result.Name));
 
                     result.Data.CopyTo(fileStream);
                 }

@@ -1,5 +1,4 @@
 using Protect.Architecture.Services;
-using Protect.Architecture.ViewModels;
 
 namespace Protect.Infrastructure.Stubs;
 

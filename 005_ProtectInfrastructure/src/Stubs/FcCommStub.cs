@@ -217,4 +217,10 @@ public class FcCommStub : IClass_FCComm
         // Zero logs, matching the empty event log array above.
         return 0;
     }
+
+    /// <inheritdoc/>
+    public FcCommRetVal WriteServiceDate(ushort u16FCNetworkID, byte u8ServiceDateType, ushort u16Year, byte u8Month, byte u8Day)
+    {
+        return FcCommRetVal.OK;
+    }
 }

@@ -19,7 +19,7 @@ namespace Protect.Infrastructure.Commands.Handlers
 
         /// <summary>
         /// All five polarities must be set, or nothing is sent. Each input becomes one bit of a
-        /// single byte, set when the polarity is Invert.
+        /// single byte, set when the polarity is High.
         /// </summary>
         public bool Handle(ICommand command)
         {
@@ -36,12 +36,12 @@ namespace Protect.Infrastructure.Commands.Handlers
 
                 var i = 0;
                 // Input 1 maps to bit 0, the least significant bit, up to input 5 at bit 4. For
-                // example inputs 1 and 3 inverted give 0b00101 = 5.
-                bitArray.Set(i++, polarityCommand.TriggerInput1Polarity == Polarity.Invert);
-                bitArray.Set(i++, polarityCommand.TriggerInput2Polarity == Polarity.Invert);
-                bitArray.Set(i++, polarityCommand.TriggerInput3Polarity == Polarity.Invert);
-                bitArray.Set(i++, polarityCommand.TriggerInput4Polarity == Polarity.Invert);
-                bitArray.Set(i, polarityCommand.TriggerInput5Polarity == Polarity.Invert); // last value doesn't have to increment
+                // example inputs 1 and 3 High give 0b00101 = 5.
+                bitArray.Set(i++, polarityCommand.TriggerInput1Polarity == Polarity.High);
+                bitArray.Set(i++, polarityCommand.TriggerInput2Polarity == Polarity.High);
+                bitArray.Set(i++, polarityCommand.TriggerInput3Polarity == Polarity.High);
+                bitArray.Set(i++, polarityCommand.TriggerInput4Polarity == Polarity.High);
+                bitArray.Set(i, polarityCommand.TriggerInput5Polarity == Polarity.High); // last value doesn't have to increment
 
                 var b = new byte[1];
                 // BitArray.CopyTo into a byte array puts index 0 in the lowest bit of the first

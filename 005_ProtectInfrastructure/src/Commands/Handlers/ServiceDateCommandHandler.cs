@@ -18,13 +18,13 @@ namespace Protect.Infrastructure.Commands.Handlers
         {
             if (command is ServiceDateCommand serviceDateCommand)
             {
-                // The device identifies the date kind by number: Service 0, Calibration 1,
-                // Firmware 2. Any other enum value throws instead of returning false.
+                // The device identifies the date kind by number: Service 0, Fluid 1,
+                // Battery 2. Any other enum value throws instead of returning false.
                 var setting = serviceDateCommand.ServiceDateType switch
                 {
                     ServiceDateType.Service => (byte)0,
-                    ServiceDateType.Calibration => (byte)1,
-                    ServiceDateType.Firmware => (byte)2,
+                    ServiceDateType.Fluid => (byte)1,
+                    ServiceDateType.Battery => (byte)2,
                     _ => throw new ArgumentOutOfRangeException()
                 };
 
