@@ -51,6 +51,7 @@ using Protect.Infrastructure.Managers;
 using Protect.Infrastructure.Mappers;
 using Protect.Infrastructure.Services;
 using ReactiveUI;
+using ReactiveUI.Primitives.Concurrency;
 using FileRepository = Protect.Infrastructure.DataAccess.Repositories.FileRepository;
 
 namespace Protect.DesktopUI
@@ -122,7 +123,7 @@ namespace Protect.DesktopUI
                 Task.Run(CheckForFileUpdates);
 
                 // Start of background processes that need to run after the application is initialized and visible
-                RxApp.MainThreadScheduler.Schedule(InitializeDevices);
+                RxSchedulers.MainThreadScheduler.Schedule(InitializeDevices);
             }
             catch (Exception e)
             {
@@ -214,13 +215,13 @@ namespace Protect.DesktopUI
             // gives 365 days, or 366 when the coming year crosses a leap day, and AddYears(2)
             // gives 730 or 731 days.
             var domainSettings = new DomainSettings(
-                aerosolExpirationTime: now.AddYears(1) - now,
-                batteryExpirationTime: TimeSpan.FromDays(30),
-                batteryWarningAt0Shots: now.AddYears(2) - now,
-                batteryAlertAt0Shots: now.AddYears(2) - now,
-                aerosolSprayWarningLimit: 5,
-                aerosolSprayEmergencyLimit: 5,
-                aerosolPercentRemainingWarnLimit: 50);
+                nextServiceSpan: now.AddYears(1) - now,
+                upcomingServiceSpan: TimeSpan.FromDays(30),
+                batteryLifeSpan: now.AddYears(2) - now,
+                fluidContainerLifeSpan: now.AddYears(2) - now,
+                defaultFireAlarmDelay: 5,
+                defaultMaintainFog: 5,
+                minimumVisibility: 50);
             services.AddTransient<IDomainSettings, DomainSettings>(_ => domainSettings);
 
             return domainSettings;
@@ -229,9 +230,9 @@ namespace Protect.DesktopUI
         // List all services used in the application
         private static void ConfigureServices(IServiceCollection services)
         {
-            // The asset loader comes from Avalonia's locator, so it is only available after the
-            // platform is set up. It is fetched once and exposed through the container.
-            Avalonia.Platform.IAssetLoader assetLoader = AvaloniaLocator.Current.GetService<Avalonia.Platform.IAssetLoader>();
+            // Avalonia 12 keeps its locator private, so the container gets its own standard asset
+            // loader. It is created once and exposed through the container.
+            Avalonia.Platform.IAssetLoader assetLoader = new Avalonia.Platform.StandardAssetLoader();
             services.AddSingleton<Avalonia.Platform.IAssetLoader>(_ => assetLoader);
 
             services.AddSingleton<IDeviceRepository, DeviceRepository>();
@@ -527,8 +528,7 @@ namespace Protect.DesktopUI
             IProxyApiService apiService = serviceProvider.GetService<IProxyApiService>();
             IInstructionsViewModel instructionsViewModel = serviceProvider.GetService<IInstructionsViewModel>();
 
-            // Built with a backslash separator rather than Path.Combine.
-            string folder = Environment.GetFolderPath( Environment.SpecialFolder.DesktopDirectory ) + @"\IntelliSuite 2 Installer";
+            string folder = Path.Combine( Environment.GetFolderPath( Environment.SpecialFolder.DesktopDirectory ), "IntelliSuite 2 Installer" );
             // With no installer folder on the desktop, the stored file metadata is cleared, which
             // forces the full download branch below.
             if ( !Directory.Exists( folder ) )

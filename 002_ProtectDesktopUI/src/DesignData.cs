@@ -19,7 +19,6 @@ using Protect.Infrastructure.Configuration;
 using Protect.Infrastructure.Factories;
 using Protect.Infrastructure.Stubs;
 using Microsoft.Extensions.Logging.Abstractions;
-using Avalonia.Shared.PlatformSupport;
 
 namespace Protect.DesktopUI;
 
@@ -114,7 +113,7 @@ internal static class DesignData
             ServiceModeGuideViewModel, ServiceGuideOuterInspectionViewModel, ServiceGuideInnerInspectionViewModel,
             ServiceGuideErrorsView, ServiceGuideTamperViewModel, ServiceGuideInputTestViewModel,
             ServiceGuideTestShotViewModel, ServiceGuideFluidViewModel, ServiceGuideBatteryViewModel, CompanyInfoGuideViewModel,
-            new ReportWriterServiceStub(), new DeviceManagerStub(), new ReportsSettings("", "", ""), new AssetLoader(), new NullLogger<ServiceGuideViewModel>());
+            new ReportWriterServiceStub(), new DeviceManagerStub(), new ReportsSettings("", "", ""), new Avalonia.Platform.StandardAssetLoader(), new NullLogger<ServiceGuideViewModel>());
 
     public static ServiceGuideOuterInspectionViewModel ServiceGuideOuterInspectionViewModel => new();
     public static ServiceGuideInnerInspectionViewModel ServiceGuideInnerInspectionViewModel => new();
@@ -180,7 +179,7 @@ internal static class DesignData
         DipGuideBuzzerViewModel, DipGuideEnergySavingViewModel, DipGuideFireAlarmDelayViewModel,
         FluidContainerGuideViewModel, DipGuideFogAmountViewModel, DipGuideTriggerViewModel, InputTestGuideViewModel,
         RelayTestGuideViewModel, DipGuideVisibilityTestViewModel, CompanyInfoGuideViewModel,
-        new ReportWriterServiceStub(), new DeviceManagerStub(), new ReportsSettings("", "", ""), new AssetLoader(),
+        new ReportWriterServiceStub(), new DeviceManagerStub(), new ReportsSettings("", "", ""), new Avalonia.Platform.StandardAssetLoader(),
         new NullLogger<DipConfigurationGuideViewModel>());
 
     public static DipGuideBuzzerViewModel DipGuideBuzzerViewModel => new(DeviceViewModel);
@@ -203,7 +202,7 @@ internal static class DesignData
         RelayTestGuideViewModel, PcGuideVisibilityTestViewModel, PcGuideExternalTamperViewModel,
         PcGuideInternalTamperViewModel, PcGuideFireAlarmViewModel, PcGuideEnergySavingViewModel, PcGuideBuzzerViewModel,
         CompanyInfoGuideViewModel, new ReportWriterServiceStub(), new DeviceManagerStub(), new ReportsSettings("", "", ""),
-        new AssetLoader(), new NullLogger<PcConfigurationGuideViewModel>());
+        new Avalonia.Platform.StandardAssetLoader(), new NullLogger<PcConfigurationGuideViewModel>());
 
     public static FluidContainerGuideViewModel FluidContainerGuideViewModel => new(DeviceViewModel);
 

@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Avalonia;
 using Avalonia.Controls;
-using Avalonia.ReactiveUI;
+using ReactiveUI.Avalonia;
 using NLog;
 
 namespace Protect.DesktopUI
@@ -44,7 +44,7 @@ namespace Protect.DesktopUI
 			=> AppBuilder.Configure<App>()
 				.UsePlatformDetect()
 				.LogToTrace()
-				.UseReactiveUI();
+				.UseReactiveUI(_ => { });
 
 		private static void UnhandledException(object? sender, UnobservedTaskExceptionEventArgs e)
 		{

@@ -36,37 +36,37 @@ namespace Protect.DesktopUI.Extensions
         {
             DeviceStatus.Unknown => Localizer.Instance["Unknown"],
             DeviceStatus.Disabled => Localizer.Instance["Disabled"],
-            DeviceStatus.Warmup => Localizer.Instance["WarmUp"],
-            DeviceStatus.Ready => Localizer.Instance["ReadyToShoot"],
-            DeviceStatus.FogActive => Localizer.Instance["FogActive"],
-            DeviceStatus.FireActive => Localizer.Instance["FireActive"],
+            DeviceStatus.WarmingUp => Localizer.Instance["WarmUp"],
+            DeviceStatus.ReadyToShoot => Localizer.Instance["ReadyToShoot"],
+            DeviceStatus.Fog => Localizer.Instance["FogActive"],
+            DeviceStatus.Fire => Localizer.Instance["FireActive"],
             DeviceStatus.ServiceMode => Localizer.Instance["ServiceMode"],
             DeviceStatus.Error => Localizer.Instance["Error"],
-            DeviceStatus.BattLowNoFog => Localizer.Instance["BatteryLowNoFog"],
-            DeviceStatus.DeviceOff => Localizer.Instance["PowerDown"],
+            DeviceStatus.BatteryLowNoFog => Localizer.Instance["BatteryLowNoFog"],
+            DeviceStatus.PoweringDown => Localizer.Instance["PowerDown"],
             DeviceStatus.EOLWait => Localizer.Instance["EOLWait"],
             DeviceStatus.EOLSelftest => Localizer.Instance["EOLSelftest"],
-            DeviceStatus.EOLSelftestOK => Localizer.Instance["EOLSelftestOK"],
+            DeviceStatus.EOLSelftest_OK => Localizer.Instance["EOLSelftestOK"],
             DeviceStatus.EOLTest => Localizer.Instance["EOLTest"],
             _ => Localizer.Instance["Unknown"],
         };
 
         /// <summary>
-        /// Off and Warmup both map to "WarmUp", so the UI cannot tell them apart.
+        /// TempLow and PartlyReady both map to "WarmUp", so the UI cannot tell them apart.
         /// </summary>
         public static string Translate(this FogStatus fogStatus) => fogStatus switch
         {
-            FogStatus.Off => Localizer.Instance["WarmUp"],
-            FogStatus.Warmup => Localizer.Instance["WarmUp"],
+            FogStatus.TempLow => Localizer.Instance["WarmUp"],
+            FogStatus.PartlyReady => Localizer.Instance["WarmUp"],
             FogStatus.Ready => Localizer.Instance["ReadyToShoot"],
-            FogStatus.FogActive => Localizer.Instance["FogActive"],
-            FogStatus.MaintainingFog => Localizer.Instance["MaintainFog"],
+            FogStatus.Fog => Localizer.Instance["FogActive"],
+            FogStatus.MaintainFog => Localizer.Instance["MaintainFog"],
             FogStatus.Error => Localizer.Instance["Error"],
             _ => Localizer.Instance["Unknown"],
         };
 
         /// <summary>
-        /// Do_Not_Fire reuses the "Disable" key, the same text as InputFunctionality.Disable.
+        /// Disable reuses the "Disable" key, the same text as InputFunctionality.Disable.
         /// </summary>
         public static string Translate(this TriggerType triggerType) => triggerType switch
         {
@@ -74,18 +74,18 @@ namespace Protect.DesktopUI.Extensions
             TriggerType.Secondary => Localizer.Instance["Secondary"],
             TriggerType.Fire => Localizer.Instance["Fire"],
             TriggerType.Tamper => Localizer.Instance["Tamper"],
-            TriggerType.ExtraInput => Localizer.Instance["Aux"],
-            TriggerType.Do_Not_Fire => Localizer.Instance["Disable"],
+            TriggerType.Aux => Localizer.Instance["Aux"],
+            TriggerType.Disable => Localizer.Instance["Disable"],
             _ => Localizer.Instance["Unknown"],
         };
 
         public static string Translate(this ShotType shotType) => shotType switch
         {
-            ShotType.StandardShot => Localizer.Instance["Standard"],
-            ShotType.TurboMode => Localizer.Instance["Turbo"],
-            ShotType.PanicMode => Localizer.Instance["Panic"],
+            ShotType.Standard => Localizer.Instance["Standard"],
+            ShotType.Turbo => Localizer.Instance["Turbo"],
+            ShotType.Panic => Localizer.Instance["Panic"],
             ShotType.Warning => Localizer.Instance["Warning"],
-            ShotType.InactiveDevice => Localizer.Instance["Inactive"],
+            ShotType.Inactive => Localizer.Instance["Inactive"],
             _ => Localizer.Instance["Unknown"],
         };
 

@@ -1,6 +1,7 @@
 using System;
 using System.Timers;
-using DialogHost;
+using Timer = System.Timers.Timer;
+using DialogHost = DialogHostAvalonia;
 using Protect.DesktopUI.Localization;
 using Protect.DesktopUI.ViewModels.Components;
 using Protect.DesktopUI.ViewModels.Dialogs;

@@ -4,7 +4,10 @@ using System.Threading.Tasks;
 using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Interactivity;
+using Avalonia.Markup.Xaml;
+using Avalonia.Platform.Storage;
 using Protect.Architecture.Models;
+using Protect.DesktopUI.Utility.Helpers;
 
 
 namespace Protect.DesktopUI.ViewModels;
@@ -14,6 +17,13 @@ public partial class ConfigProfilesDialog : Window
     private readonly IDeviceViewModel deviceViewModel;
     private readonly string configProfileFolder;
     private string? configSaveName { get; set; }
+
+    public ConfigProfilesDialog(IDeviceViewModel deviceViewModel)
+    {
+        AvaloniaXamlLoader.Load(this);
+        this.deviceViewModel = deviceViewModel;
+        configProfileFolder = ApplicationFolderHelper.GetConfigProfileFolder();
+    }
 
     /// <summary>
     /// If no device is connected, a message is shown and the dialog stays open. The same guard
@@ -27,21 +37,20 @@ public partial class ConfigProfilesDialog : Window
             return;
         }
 
-        var loadProfileDialog = new OpenFileDialog
+        var loadProfileDialog = new FilePickerOpenOptions
         {
             Title = "Load Configuration",
-            Filters =
+            FileTypeFilter = new[]
             {
-                new FileDialogFilter
+                new FilePickerFileType("JSON files")
                 {
-                    Name = "JSON files",
-                    Extensions = { "json" }
+                    Patterns = new[] { "*.json" }
                 }
             },
             AllowMultiple = false
         };
 
-        var result = await loadProfileDialog.ShowAsync(this);
+        var result = (await StorageProvider.OpenFilePickerAsync(loadProfileDialog)).Select(file => file.TryGetLocalPath()).ToArray();
 
         // Cancelling gives null or an empty array. The window closes either way.
         if (result is { Length: > 0 })
@@ -89,20 +98,19 @@ public partial class ConfigProfilesDialog : Window
             return;
         }
 
-        var saveProfileDialog = new SaveFileDialog
+        var saveProfileDialog = new FilePickerSaveOptions
         {
             Title = "Save Configuration",
-            Filters =
+            FileTypeChoices = new[]
             {
-                new FileDialogFilter
+                new FilePickerFileType("JSON files")
                 {
-                    Name = "JSON files",
-                    Extensions = { "json" }
+                    Patterns = new[] { "*.json" }
                 }
             }
         };
 
-        var result = await saveProfileDialog.ShowAsync(this);
+        var result = (await StorageProvider.SaveFilePickerAsync(saveProfileDialog))?.TryGetLocalPath();
 
         // Null when the user cancels the save dialog.
         if (result != null)

@@ -1,5 +1,4 @@
 using Protect.DesktopUI.Localization;
-using Protect.DesktopUI.Services;
 using Protect.DesktopUI.ViewModels.DeviceViewModels;
 
 namespace Protect.DesktopUI.ViewModels;

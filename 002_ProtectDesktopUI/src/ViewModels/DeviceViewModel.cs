@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using Avalonia.Threading;
 using Protect.Architecture.EventArgs;
 using AutoMapper;
-using DialogHost;
+using DialogHost = DialogHostAvalonia;
 using Protect.Architecture.Commands;
 using Protect.Architecture.Managers;
 using Protect.Architecture.Models;

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using Avalonia.Media;
 using Protect.Architecture;
 using Protect.Architecture.EventArgs;

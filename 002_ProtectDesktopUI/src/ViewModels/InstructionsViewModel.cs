@@ -3,12 +3,9 @@ using Protect.Architecture.Services;
 using Protect.DesktopUI.ViewModels.Templates;
 using ReactiveUI;
 using System.Text;
-using Protect.Architecture.Contracts;
 using System.Collections.ObjectModel;
 using DynamicData;
 using System.Linq;
-using Protect.DeviceCommunication.Contracts;
-using Protect.DeviceCommunication.Services;
 
 namespace Protect.DesktopUI.ViewModels {
   public class InstructionsViewModel : DeviceEventsViewModelBase, IInstructionsViewModel {

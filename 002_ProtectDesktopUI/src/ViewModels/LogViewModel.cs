@@ -485,10 +485,10 @@ namespace Protect.DesktopUI.ViewModels
             //**************** Mandatory shot information ****************
             strWork = "";
 
-            // The volume and visibility suffix is added only for VolumeShot and Discharge. Other
+            // The volume and visibility suffix is added only for Standard and Turbo. Other
             // shot types show just the translated type.
-            if ((deviceViewModel.SelectedDevice?.DeviceConfiguration?.MandatoryShotConfiguration?.ShotType == ShotType.VolumeShot)
-                || (deviceViewModel.SelectedDevice?.DeviceConfiguration?.MandatoryShotConfiguration?.ShotType == ShotType.Discharge))
+            if ((deviceViewModel.SelectedDevice?.DeviceConfiguration?.MandatoryShotConfiguration?.ShotType == ShotType.Standard)
+                || (deviceViewModel.SelectedDevice?.DeviceConfiguration?.MandatoryShotConfiguration?.ShotType == ShotType.Turbo))
             {
                 strWork = " (" + deviceViewModel.SelectedDevice?.DeviceConfiguration?.MandatoryShotConfiguration?.VolumeToCover + "m3 / ";
 
@@ -500,8 +500,8 @@ namespace Protect.DesktopUI.ViewModels
             //**************** Optional 1 shot information ****************
             strWork = "";
 
-            if ((deviceViewModel.SelectedDevice?.DeviceConfiguration?.OptionalShotConfigurations[0]?.ShotType == ShotType.VolumeShot)
-                || (deviceViewModel.SelectedDevice?.DeviceConfiguration?.OptionalShotConfigurations[0]?.ShotType == ShotType.Discharge))
+            if ((deviceViewModel.SelectedDevice?.DeviceConfiguration?.OptionalShotConfigurations[0]?.ShotType == ShotType.Standard)
+                || (deviceViewModel.SelectedDevice?.DeviceConfiguration?.OptionalShotConfigurations[0]?.ShotType == ShotType.Turbo))
             {
                 strWork = " (" + deviceViewModel.SelectedDevice?.DeviceConfiguration?.OptionalShotConfigurations[0]?.VolumeToCover + "m3 / ";
 
@@ -513,8 +513,8 @@ namespace Protect.DesktopUI.ViewModels
             //**************** Optional 2 shot information ****************
             strWork = "";
 
-            if ((deviceViewModel.SelectedDevice?.DeviceConfiguration?.OptionalShotConfigurations[1]?.ShotType == ShotType.VolumeShot)
-                || (deviceViewModel.SelectedDevice?.DeviceConfiguration?.OptionalShotConfigurations[1]?.ShotType == ShotType.Discharge))
+            if ((deviceViewModel.SelectedDevice?.DeviceConfiguration?.OptionalShotConfigurations[1]?.ShotType == ShotType.Standard)
+                || (deviceViewModel.SelectedDevice?.DeviceConfiguration?.OptionalShotConfigurations[1]?.ShotType == ShotType.Turbo))
             {
                 strWork = " (" + deviceViewModel.SelectedDevice?.DeviceConfiguration?.OptionalShotConfigurations[1]?.VolumeToCover + "m3 / ";
 
@@ -535,31 +535,31 @@ namespace Protect.DesktopUI.ViewModels
             strText += Localizer.Instance["Input_polarities"].ToUpperInvariant() + ":\r\n";
 
             strText += "Primary:                           ";
-            if (deviceViewModel.SelectedDevice?.DeviceConfiguration?.TriggerInputPolarityPrimary == Polarity.ClosedCircuit)
+            if (deviceViewModel.SelectedDevice?.DeviceConfiguration?.TriggerInputPolarityPrimary == Polarity.High)
                 strText += Localizer.Instance["NormallyOpen_12V"] + "\r\n";
             else
                 strText += Localizer.Instance["ClosedCircuit"] + "\r\n";
 
             strText += "Secondary:                         ";
-            if (deviceViewModel.SelectedDevice?.DeviceConfiguration?.TriggerInputPolaritySecondary == Polarity.ClosedCircuit)
+            if (deviceViewModel.SelectedDevice?.DeviceConfiguration?.TriggerInputPolaritySecondary == Polarity.High)
                 strText += Localizer.Instance["NormallyOpen_12V"] + "\r\n";
             else
                 strText += Localizer.Instance["ClosedCircuit"] + "\r\n";
 
             strText += "Fire:                              ";
-            if (deviceViewModel.SelectedDevice?.DeviceConfiguration?.TriggerInputPolarityFire == Polarity.ClosedCircuit)
+            if (deviceViewModel.SelectedDevice?.DeviceConfiguration?.TriggerInputPolarityFire == Polarity.High)
                 strText += Localizer.Instance["NormallyOpen_12V"] + "\r\n";
             else
                 strText += Localizer.Instance["ClosedCircuit"] + "\r\n";
 
             strText += "Tamper:                            ";
-            if (deviceViewModel.SelectedDevice?.DeviceConfiguration?.TriggerInputPolarityTamper == Polarity.ClosedCircuit)
+            if (deviceViewModel.SelectedDevice?.DeviceConfiguration?.TriggerInputPolarityTamper == Polarity.High)
                 strText += Localizer.Instance["NormallyOpen_12V"] + "\r\n";
             else
                 strText += Localizer.Instance["ClosedCircuit"] + "\r\n";
 
             strText += "AUX:                               ";
-            if (deviceViewModel.SelectedDevice?.DeviceConfiguration?.TriggerInputPolarityAux == Polarity.ClosedCircuit)
+            if (deviceViewModel.SelectedDevice?.DeviceConfiguration?.TriggerInputPolarityAux == Polarity.High)
                 strText += Localizer.Instance["NormallyOpen_12V"] + "\r\n";
             else
                 strText += Localizer.Instance["ClosedCircuit"] + "\r\n";
@@ -573,7 +573,7 @@ namespace Protect.DesktopUI.ViewModels
             // With no device or configuration, or an unlisted mode, this falls to "NA".
             switch (deviceViewModel.SelectedDevice?.DeviceConfiguration?.EnergySavingMode)
             {
-                case EnergySavingMode.NoEnergySaving:
+                case EnergySavingMode.None:
                     strText = "No";
                     break;
                 case EnergySavingMode.Low:

@@ -1,6 +1,5 @@
 using System;
 using Protect.Architecture.EventArgs;
-using Protect.Architecture.ViewModels;
 using Protect.DesktopUI.ViewModels.Dialogs;
 using Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewModels;
 using Protect.DesktopUI.ViewModels.GuideViewModels.ServiceGuideViewModels;

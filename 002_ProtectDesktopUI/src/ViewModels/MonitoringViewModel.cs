@@ -1,4 +1,3 @@
-using Protect.Architecture.ViewModels;
 using Protect.DesktopUI.ViewModels.DeviceViewModels;
 using ReactiveUI;
 

@@ -4,7 +4,6 @@ using System.Text;
 using DynamicData;
 using Protect.Architecture.EventArgs;
 using Protect.Architecture.Services;
-using Protect.Architecture.ViewModels;
 using Protect.DesktopUI.ViewModels.Templates;
 using Microsoft.Extensions.Logging;
 using ReactiveUI;

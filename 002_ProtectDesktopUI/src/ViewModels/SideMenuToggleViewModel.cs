@@ -1,4 +1,3 @@
-using Protect.Architecture.ViewModels;
 using ReactiveUI;
 
 namespace Protect.DesktopUI.ViewModels;

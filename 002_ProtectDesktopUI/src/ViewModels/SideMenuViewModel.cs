@@ -5,7 +5,6 @@ using Protect.Architecture.Configuration;
 using Protect.Architecture.EventArgs;
 using Protect.Architecture.Managers;
 using Protect.Architecture.Models;
-using Protect.Architecture.ViewModels;
 using Protect.DesktopUI.Extensions;
 using Protect.DesktopUI.ViewModels.Templates;
 using Protect.Infrastructure.Extensions;

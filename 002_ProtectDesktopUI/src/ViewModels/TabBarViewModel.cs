@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Protect.Architecture.EventArgs;
 using Protect.Architecture.Models.Enums;
-using Protect.Architecture.ViewModels;
 using Protect.DesktopUI.ViewModels.Enums;
 using ReactiveUI;
 

@@ -9,7 +9,7 @@ public static class TriggerInputHelper
 	/// Returns null both for a null input and for a number not defined in TriggerType, so a raw
 	/// number is never shown.
 	/// </summary>
-	public static string? ToReadableString(int? triggerInput)
+	public static string? ToReadableString(this int? triggerInput)
 	{
 		if (triggerInput == null)
 		{

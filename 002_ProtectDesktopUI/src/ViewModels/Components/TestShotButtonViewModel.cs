@@ -1,7 +1,6 @@
 using Avalonia.Input;
 using Microsoft.Extensions.Logging;
 using Protect.Architecture.EventArgs;
-using Protect.Architecture.Extensions;
 using Protect.Architecture.Managers;
 using Protect.Architecture.Models;
 using Protect.Architecture.Models.Enums;
@@ -12,6 +11,7 @@ using ReactiveUI;
 using System;
 using System.Reactive;
 using System.Timers;
+using Timer = System.Timers.Timer;
 
 namespace Protect.DesktopUI.ViewModels.Components
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using DynamicData.Binding;
 using Protect.Architecture.Configuration;
 using Protect.Architecture.Models;
-using Protect.Architecture.Models.Base;
 using Protect.Architecture.Models.Enums;
 using Protect.DesktopUI.Localization;
 using Protect.DesktopUI.ViewModels.DeviceViewModels.DeviceConfigurationTabsViewModels;
@@ -109,7 +108,7 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
             // stores nothing, so the picker changes once the device configuration updates.
             get => deviceViewModel.SelectedDevice?.DeviceConfiguration?.EnergySavingMode switch
             {
-                EnergySavingMode.Off => EnergySavingModes.FirstOrDefault(x => x.EnergySavingMode == EnergySavingMode.Off),
+                EnergySavingMode.None => EnergySavingModes.FirstOrDefault(x => x.EnergySavingMode == EnergySavingMode.None),
                 EnergySavingMode.Low => EnergySavingModes.FirstOrDefault(x => x.EnergySavingMode == EnergySavingMode.Low),
                 EnergySavingMode.Lowest => EnergySavingModes.FirstOrDefault(x => x.EnergySavingMode == EnergySavingMode.Lowest),
                 _ => null
@@ -121,7 +120,7 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
                     return;
                 // Only Off is accepted while an optional shot is fire-alarm triggered or external
                 // tamper; any other mode is dropped without sending anything.
-                if (value.EnergySavingMode != EnergySavingMode.Off && !CanActivateEnergySavingMode)
+                if (value.EnergySavingMode != EnergySavingMode.None && !CanActivateEnergySavingMode)
                     return;
                 deviceViewModel.UpdateDevice(new EnergyModeCommand(deviceViewModel.SelectedDevice.SerialNumber, value.EnergySavingMode));
             }
@@ -132,9 +131,9 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
             {
                 if (deviceViewModel.SelectedDevice?.DeviceConfiguration is null)
                     return false;
-                // Any optional shot that is fire-alarm triggered or external tamper forbids energy
+                // Any optional shot that is Panic or Warning forbids energy
                 // saving. No loaded configuration also gives false.
-                return !deviceViewModel.SelectedDevice.DeviceConfiguration.OptionalShotConfigurations.Any(x => x.ShotType == ShotType.FireAlarmTriggered || x.ShotType == ShotType.ExternalTamper);
+                return !deviceViewModel.SelectedDevice.DeviceConfiguration.OptionalShotConfigurations.Any(x => x.ShotType == ShotType.Panic || x.ShotType == ShotType.Warning);
             }
         }
 
@@ -144,17 +143,17 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
         /// </summary>
         public bool EnergySavingModeEnabled
         {
-            get => SelectedEnergySavingMode?.EnergySavingMode != EnergySavingMode.Off;
+            get => SelectedEnergySavingMode?.EnergySavingMode != EnergySavingMode.None;
             set
             {
-                if (value == true && SelectedEnergySavingMode?.EnergySavingMode == EnergySavingMode.Off || SelectedEnergySavingMode?.EnergySavingMode is null)
+                if (value == true && SelectedEnergySavingMode?.EnergySavingMode == EnergySavingMode.None || SelectedEnergySavingMode?.EnergySavingMode is null)
                 {
                     SelectedEnergySavingMode = EnergySavingModes.FirstOrDefault(x => x.EnergySavingMode == EnergySavingMode.Low);
                     return;
                 }
                 if (value == false)
                 {
-                    SelectedEnergySavingMode = EnergySavingModes.FirstOrDefault(x => x.EnergySavingMode == EnergySavingMode.Off);
+                    SelectedEnergySavingMode = EnergySavingModes.FirstOrDefault(x => x.EnergySavingMode == EnergySavingMode.None);
                 }
             }
         }
@@ -167,7 +166,7 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
         {
             get => SelectedEnergySavingMode?.EnergySavingMode switch
             {
-                EnergySavingMode.Off => " ",
+                EnergySavingMode.None => " ",
                 EnergySavingMode.Low => string.Format(Localizer.Instance["HeatupTime"], deviceViewModel.SelectedDevice?.LowEnergyModeHeatupTime),
                 EnergySavingMode.Lowest => string.Format(Localizer.Instance["HeatupTime"], deviceViewModel.SelectedDevice?.LowestEnergyModeHeatupTime),
                 null => " ",
@@ -176,10 +175,10 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
 
 
         /// <summary>
-        /// Any optional shot other than Manual bound to trigger input 2 counts as occupying it. The
+        /// Any optional shot other than Inactive bound to trigger input 2 counts as occupying it. The
         /// result is null when no configuration is loaded.
         /// </summary>
-        public bool? FireAlarmInputOccupied => deviceViewModel.SelectedDevice?.DeviceConfiguration?.OptionalShotConfigurations.Any(x => x.ShotType != ShotType.Manual && x.TriggerInput == 2);
+        public bool? FireAlarmInputOccupied => deviceViewModel.SelectedDevice?.DeviceConfiguration?.OptionalShotConfigurations.Any(x => x.ShotType != ShotType.Inactive && x.TriggerInput == 2);
 
         public bool ShotDelayEnabled
         {
@@ -257,11 +256,11 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
         /// </summary>
         public bool? PrimaryPolarityToggle
         {
-            get => PrimaryPolarity == Polarity.Rising;
+            get => PrimaryPolarity == Polarity.High;
             set
             {
                 if (value is not null)
-                    PrimaryPolarity = value.Value ? Polarity.Rising : Polarity.Falling;
+                    PrimaryPolarity = value.Value ? Polarity.High : Polarity.Low;
             }
         }
         /// <summary>
@@ -287,11 +286,11 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
 
         public bool? SecondaryPolarityToggle
         {
-            get => SecondaryPolarity == Polarity.Rising;
+            get => SecondaryPolarity == Polarity.High;
             set
             {
                 if (value is not null)
-                    SecondaryPolarity = value.Value ? Polarity.Rising : Polarity.Falling;
+                    SecondaryPolarity = value.Value ? Polarity.High : Polarity.Low;
             }
         }
         public Polarity? SecondaryPolarity
@@ -312,11 +311,11 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
 
         public bool? FirePolarityToggle
         {
-            get => FirePolarity == Polarity.Rising;
+            get => FirePolarity == Polarity.High;
             set
             {
                 if (value is not null)
-                    FirePolarity = value.Value ? Polarity.Rising : Polarity.Falling;
+                    FirePolarity = value.Value ? Polarity.High : Polarity.Low;
             }
         }
         public Polarity? FirePolarity
@@ -337,11 +336,11 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
 
         public bool? TamperPolarityToggle
         {
-            get => TamperPolarity == Polarity.Rising;
+            get => TamperPolarity == Polarity.High;
             set
             {
                 if (value is not null)
-                    TamperPolarity = value.Value ? Polarity.Rising : Polarity.Falling;
+                    TamperPolarity = value.Value ? Polarity.High : Polarity.Low;
             }
         }
         public Polarity? TamperPolarity
@@ -362,11 +361,11 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
 
         public bool? AuxPolarityToggle
         {
-            get => AuxPolarity == Polarity.Rising;
+            get => AuxPolarity == Polarity.High;
             set
             {
                 if (value is not null)
-                    AuxPolarity = value.Value ? Polarity.Rising : Polarity.Falling;
+                    AuxPolarity = value.Value ? Polarity.High : Polarity.Low;
             }
         }
         public Polarity? AuxPolarity
@@ -389,7 +388,7 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
         /// Same rule as the fire-alarm check, applied to trigger input 3.
         /// </summary>
         public bool? TamperInputOccupied =>
-            deviceViewModel.SelectedDevice?.DeviceConfiguration?.OptionalShotConfigurations.Any(x => x.ShotType != ShotType.Manual && x.TriggerInput == 3);
+            deviceViewModel.SelectedDevice?.DeviceConfiguration?.OptionalShotConfigurations.Any(x => x.ShotType != ShotType.Inactive && x.TriggerInput == 3);
 
         /// <summary>
         /// Sends the new state only; what is shown comes back from the device configuration, so the
@@ -438,8 +437,8 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
                 // A device in Dynamic mode discards any typed address on read unless Static is the
                 // pending mode choice, so the device-assigned value shows again. The same check
                 // runs in the other four address getters.
-                if (deviceViewModel.SelectedDevice?.DeviceConfiguration?.IPNetworkMode == IPNetworkMode.Dynamic &&
-                    !(bIP_NetworkMode_IsEdited && ipNetworkMode_Edit == IPNetworkMode.Static))
+                if (deviceViewModel.SelectedDevice?.DeviceConfiguration?.IPNetworkMode == IPNetworkMode.DHCP &&
+                    !(bIP_NetworkMode_IsEdited && ipNetworkMode_Edit == IPNetworkMode.Static_IP))
                     bIP_Address_IsEdited = false;
                 if (!bIP_Address_IsEdited)
                     return deviceViewModel.SelectedDevice?.DeviceConfiguration?.IP_Address;
@@ -458,8 +457,8 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
         {
             get
             {
-                if (deviceViewModel.SelectedDevice?.DeviceConfiguration?.IPNetworkMode == IPNetworkMode.Dynamic &&
-                    !(bIP_NetworkMode_IsEdited && ipNetworkMode_Edit == IPNetworkMode.Static))
+                if (deviceViewModel.SelectedDevice?.DeviceConfiguration?.IPNetworkMode == IPNetworkMode.DHCP &&
+                    !(bIP_NetworkMode_IsEdited && ipNetworkMode_Edit == IPNetworkMode.Static_IP))
                     bIP_SubnetMask_IsEdited = false;
                 if (!bIP_SubnetMask_IsEdited)
                     return deviceViewModel.SelectedDevice?.DeviceConfiguration?.IP_SubnetMask;
@@ -477,8 +476,8 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
         {
             get
             {
-                if (deviceViewModel.SelectedDevice?.DeviceConfiguration?.IPNetworkMode == IPNetworkMode.Dynamic &&
-                    !(bIP_NetworkMode_IsEdited && ipNetworkMode_Edit == IPNetworkMode.Static))
+                if (deviceViewModel.SelectedDevice?.DeviceConfiguration?.IPNetworkMode == IPNetworkMode.DHCP &&
+                    !(bIP_NetworkMode_IsEdited && ipNetworkMode_Edit == IPNetworkMode.Static_IP))
                     bIP_Gateway_IsEdited = false;
                 if (!bIP_Gateway_IsEdited)
                     return deviceViewModel.SelectedDevice?.DeviceConfiguration?.IP_Gateway;
@@ -496,8 +495,8 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
         {
             get
             {
-                if (deviceViewModel.SelectedDevice?.DeviceConfiguration?.IPNetworkMode == IPNetworkMode.Dynamic &&
-                    !(bIP_NetworkMode_IsEdited && ipNetworkMode_Edit == IPNetworkMode.Static))
+                if (deviceViewModel.SelectedDevice?.DeviceConfiguration?.IPNetworkMode == IPNetworkMode.DHCP &&
+                    !(bIP_NetworkMode_IsEdited && ipNetworkMode_Edit == IPNetworkMode.Static_IP))
                     bIP_DNS1_IsEdited = false;
                 if (!bIP_DNS1_IsEdited)
                     return deviceViewModel.SelectedDevice?.DeviceConfiguration?.IP_DNS1;
@@ -515,8 +514,8 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
         {
             get
             {
-                if (deviceViewModel.SelectedDevice?.DeviceConfiguration?.IPNetworkMode == IPNetworkMode.Dynamic &&
-                    !(bIP_NetworkMode_IsEdited && ipNetworkMode_Edit == IPNetworkMode.Static))
+                if (deviceViewModel.SelectedDevice?.DeviceConfiguration?.IPNetworkMode == IPNetworkMode.DHCP &&
+                    !(bIP_NetworkMode_IsEdited && ipNetworkMode_Edit == IPNetworkMode.Static_IP))
                     bIP_DNS2_IsEdited = false;
                 if (!bIP_DNS2_IsEdited)
                     return deviceViewModel.SelectedDevice?.DeviceConfiguration?.IP_DNS2;
@@ -559,20 +558,20 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
                 if (!bIP_NetworkMode_IsEdited)
                     switch (deviceViewModel.SelectedDevice?.DeviceConfiguration?.IPNetworkMode)
                     {
-                        case (IPNetworkMode.Dynamic):
-                            return IPNetworkModes.FirstOrDefault(x => x.IPNetworkMode == IPNetworkMode.Dynamic);
-                        case (IPNetworkMode.Static):
-                            return IPNetworkModes.FirstOrDefault(x => x.IPNetworkMode == IPNetworkMode.Static);
+                        case (IPNetworkMode.DHCP):
+                            return IPNetworkModes.FirstOrDefault(x => x.IPNetworkMode == IPNetworkMode.DHCP);
+                        case (IPNetworkMode.Static_IP):
+                            return IPNetworkModes.FirstOrDefault(x => x.IPNetworkMode == IPNetworkMode.Static_IP);
                         default:
                             return null;
                     }
                 else
                     switch (ipNetworkMode_Edit)
                     {
-                        case (IPNetworkMode.Dynamic):
-                            return IPNetworkModes.FirstOrDefault(x => x.IPNetworkMode == IPNetworkMode.Dynamic);
-                        case (IPNetworkMode.Static):
-                            return IPNetworkModes.FirstOrDefault(x => x.IPNetworkMode == IPNetworkMode.Static);
+                        case (IPNetworkMode.DHCP):
+                            return IPNetworkModes.FirstOrDefault(x => x.IPNetworkMode == IPNetworkMode.DHCP);
+                        case (IPNetworkMode.Static_IP):
+                            return IPNetworkModes.FirstOrDefault(x => x.IPNetworkMode == IPNetworkMode.Static_IP);
                         default:
                             return null;
                     }

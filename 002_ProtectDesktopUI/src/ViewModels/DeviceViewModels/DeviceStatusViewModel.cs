@@ -1,7 +1,6 @@
-using DialogHost;
+using DialogHost = DialogHostAvalonia;
 using Protect.Architecture.Models;
 using Protect.Architecture.Models.Enums;
-using Protect.DesktopUI.Commands;
 using Protect.DesktopUI.ViewModels.Dialogs;
 using Protect.DesktopUI.ViewModels.Templates;
 using Protect.Infrastructure.Commands;
@@ -119,7 +118,7 @@ public class DeviceStatusViewModel : DeviceEventsViewModelBase, IDeviceStatusVie
             // available, only the plain status is shown.
             string statusText = device.Status?.Translate();
 
-            if (device.Status == DeviceStatus.Service)
+            if (device.Status == DeviceStatus.ServiceMode)
             {
                 string operatingStatus = GetServiceModeOperatingStatus(device);
 
@@ -140,7 +139,7 @@ public class DeviceStatusViewModel : DeviceEventsViewModelBase, IDeviceStatusVie
     {
         if (device.DisarmTriggered)
         {
-            return DeviceStatus.Disarmed.Translate();
+            return DeviceStatus.Disabled.Translate();
         }
 
         return device.FogStatus?.Translate();

@@ -15,7 +15,6 @@ using Protect.DesktopUI.Localization;
 using ReactiveUI;
 using DynamicData;
 using DynamicData.Binding;
-using Protect.Architecture.Models.Mappings;
 using Avalonia.Metadata;
 
 namespace Protect.DesktopUI.ViewModels.DeviceViewModels;
@@ -37,7 +36,7 @@ public class MandatoryShotConfigViewModel: DeviceEventsViewModelBase, IMandatory
         
         // Only Blank and Liquid are offered, so the getter yields null for SoapyBar or Foam and
         // the combobox shows no selection.
-        foreach (var shotType in Enum.GetValues<ShotType>().Where(x => x == ShotType.Blank || x == ShotType.Liquid))
+        foreach (var shotType in Enum.GetValues<ShotType>().Where(x => x == ShotType.Standard || x == ShotType.Turbo))
         {
             ShotTypes.Add(new ShotTypeComboboxTemplate(shotType.Translate(), shotType));
         }
@@ -93,10 +92,10 @@ public class MandatoryShotConfigViewModel: DeviceEventsViewModelBase, IMandatory
     {
         get => Config?.ShotType switch
         {
-            ShotType.Blank => ShotTypes.FirstOrDefault(x => x.ShotType == ShotType.Blank),
-            ShotType.Liquid => ShotTypes.FirstOrDefault(x => x.ShotType == ShotType.Liquid),
-            ShotType.SoapyBar => ShotTypes.FirstOrDefault(x => x.ShotType == ShotType.SoapyBar),
-            ShotType.Foam => ShotTypes.FirstOrDefault(x => x.ShotType == ShotType.Foam),
+            ShotType.Standard => ShotTypes.FirstOrDefault(x => x.ShotType == ShotType.Standard),
+            ShotType.Turbo => ShotTypes.FirstOrDefault(x => x.ShotType == ShotType.Turbo),
+            ShotType.Panic => ShotTypes.FirstOrDefault(x => x.ShotType == ShotType.Panic),
+            ShotType.Warning => ShotTypes.FirstOrDefault(x => x.ShotType == ShotType.Warning),
             _ => null
         };
         set

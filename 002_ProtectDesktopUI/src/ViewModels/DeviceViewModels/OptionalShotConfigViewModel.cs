@@ -41,12 +41,12 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
         {
             this.deviceViewModel = deviceViewModel;
 
-            // Power, EEHeaterPower and Stop cannot be picked here. Stop is set only through
+            // Standard, Turbo and Inactive cannot be picked here. Inactive is set only through
             // ConfigEnabled.
             foreach (var shotType in Enum.GetValues<ShotType>().Where(x =>
-                         x != ShotType.Power &&
-                         x != ShotType.EEHeaterPower &&
-                         x != ShotType.Stop))
+                         x != ShotType.Standard &&
+                         x != ShotType.Turbo &&
+                         x != ShotType.Inactive))
                 ShotTypes.Add(new ShotTypeComboboxTemplate(shotType.Translate(), shotType));
 
             // Keeps the list in ascending input order, whatever order inputs are added or removed
@@ -78,17 +78,17 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
 
         public bool ConfigEnabled
         {
-            // A slot counts as enabled for any shot type except Stop. With no config it reads
+            // A slot counts as enabled for any shot type except Inactive. With no config it reads
             // false.
-            get => Config is { ShotType: not ShotType.Stop };
+            get => Config is { ShotType: not ShotType.Inactive };
             set
             {
                 var config = Config;
                 if (config == null || deviceViewModel.SelectedDevice == null)
                     return;
 
-                // Turning the slot on always starts it as Trigger.
-                var newShotType = value ? ShotType.Trigger : ShotType.Stop;
+                // Turning the slot on always starts it as Panic.
+                var newShotType = value ? ShotType.Panic : ShotType.Inactive;
                 config.ShotType = newShotType;
 
                 // Clears only the UI selection. A null value leaves config.TriggerInput unchanged.
@@ -112,7 +112,7 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
         public bool CanActivateOptionalShot =>
             deviceViewModel.SelectedDevice?.DeviceConfiguration != null &&
             (!deviceViewModel.SelectedDevice.DeviceConfiguration.EnergySavingMode.HasValue ||
-             deviceViewModel.SelectedDevice.DeviceConfiguration.EnergySavingMode.Value == EnergySavingMode.Off);
+             deviceViewModel.SelectedDevice.DeviceConfiguration.EnergySavingMode.Value == EnergySavingMode.None);
 
         public ShotTypeComboboxTemplate SelectedShotType
         {
@@ -120,14 +120,14 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
             {
                 switch (Config?.ShotType)
                 {
-                    case ShotType.Power:
-                        return ShotTypes.FirstOrDefault(x => x.ShotType == ShotType.Power);
-                    case ShotType.EEHeaterPower:
-                        return ShotTypes.FirstOrDefault(x => x.ShotType == ShotType.EEHeaterPower);
-                    case ShotType.Trigger:
-                        return ShotTypes.FirstOrDefault(x => x.ShotType == ShotType.Trigger);
-                    case ShotType.Sprinkler:
-                        return ShotTypes.FirstOrDefault(x => x.ShotType == ShotType.Sprinkler);
+                    case ShotType.Standard:
+                        return ShotTypes.FirstOrDefault(x => x.ShotType == ShotType.Standard);
+                    case ShotType.Turbo:
+                        return ShotTypes.FirstOrDefault(x => x.ShotType == ShotType.Turbo);
+                    case ShotType.Panic:
+                        return ShotTypes.FirstOrDefault(x => x.ShotType == ShotType.Panic);
+                    case ShotType.Warning:
+                        return ShotTypes.FirstOrDefault(x => x.ShotType == ShotType.Warning);
                     default:
                         return null;
                 }

@@ -35,9 +35,9 @@ public class ShotConfigSummaryViewModel : DeviceEventsViewModelBase, IShotConfig
 
     private void InitializeShotTriggerTemplates()
     {
-        // InputTrigger is moved to the front. The other trigger types keep their enum order.
+        // Primary is moved to the front. The other trigger types keep their enum order.
         var shotTriggerTemplateList = Enum.GetValues<TriggerType>().ToList();
-        var firstEntry = shotTriggerTemplateList.First(x => x == TriggerType.InputTrigger);
+        var firstEntry = shotTriggerTemplateList.First(x => x == TriggerType.Primary);
         shotTriggerTemplateList.Remove(firstEntry);
         shotTriggerTemplateList.Insert(0, firstEntry);
 

@@ -1,4 +1,4 @@
-using DialogHost;
+using DialogHost = DialogHostAvalonia;
 using ReactiveUI;
 
 namespace Protect.DesktopUI.ViewModels.Dialogs;

@@ -1,3 +1,5 @@
+using DialogHost = DialogHostAvalonia;
+
 namespace Protect.DesktopUI.ViewModels.Dialogs;
 
 public class EditDeviceIdsDialogViewModel : ViewModelBase

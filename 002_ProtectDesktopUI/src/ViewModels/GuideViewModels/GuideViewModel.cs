@@ -187,7 +187,7 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels
 
             switch (GuideType)
             {
-                case GuideType.InstallationPc:
+                case GuideType.InstallationPcMode:
                 {
                     // MapReport must return the type that matches GuideType. A mismatch throws
                     // InvalidCastException, which CompleteGuide catches and reports.
@@ -203,7 +203,7 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels
                     break;
                 }
 
-                case GuideType.InstallationDip:
+                case GuideType.InstallationDipSwitchMode:
                 {
                     DipModeInstallationReport report = (DipModeInstallationReport)MapReport(device, now);
 

@@ -1,5 +1,4 @@
 using Protect.Architecture.Models.Enums;
-using Protect.Architecture.ViewModels;
 using Protect.DesktopUI.Localization;
 
 namespace Protect.DesktopUI.ViewModels.Templates;
@@ -23,9 +22,9 @@ public class EnergySavingModeTemplate : ViewModelBase
         {
             return EnergySavingMode switch
             {
-                EnergySavingMode.Off => Localizer.Instance["None"],
-                EnergySavingMode.Standby => $"{deviceViewModel.SelectedDevice?.LowEnergyModePower}W",
-                EnergySavingMode.Deep => $"{deviceViewModel.SelectedDevice?.LowestEnergyModePower}W",
+                EnergySavingMode.None => Localizer.Instance["None"],
+                EnergySavingMode.Low => $"{deviceViewModel.SelectedDevice?.LowEnergyModePower}W",
+                EnergySavingMode.Lowest => $"{deviceViewModel.SelectedDevice?.LowestEnergyModePower}W",
                 _ => Localizer.Instance["Unknown"]
             };
         }

@@ -1,5 +1,4 @@
 using Protect.Architecture.Models.Enums;
-using Protect.Architecture.ViewModels;
 using Protect.DesktopUI.Localization;
 
 namespace Protect.DesktopUI.ViewModels.Templates;
@@ -25,7 +24,7 @@ public class IPNetworkModeTemplate : ViewModelBase
             return IPNetworkMode switch
             {
                 IPNetworkMode.DHCP => Localizer.Instance["DHCP"],
-                IPNetworkMode.StaticIP => Localizer.Instance["Static_IP"],
+                IPNetworkMode.Static_IP => Localizer.Instance["Static_IP"],
                 _ => Localizer.Instance["NA"]
             };
         }

@@ -1,4 +1,4 @@
-using DialogHost;
+using DialogHost = DialogHostAvalonia;
 using DynamicData;
 using DynamicData.Aggregation;
 using DynamicData.Binding;
@@ -7,6 +7,7 @@ using Protect.Architecture.Models.Enums;
 using Protect.DesktopUI.Localization;
 using Protect.DesktopUI.ViewModels.Dialogs;
 using Protect.Infrastructure.Commands;
+using ReactiveUI;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -29,7 +29,7 @@ namespace Protect.DesktopUI.ViewModels.Templates
                 // empty.
                 return input switch
                 {
-                    TriggerType.Disarm => deviceViewModel.SelectedDevice?.InputDisableFunctionality?.Translate(),
+                    TriggerType.Disable => deviceViewModel.SelectedDevice?.InputDisableFunctionality?.Translate(),
                     TriggerType.Primary => deviceViewModel.SelectedDevice?.InputPrimaryFunctionality?.Translate(),
                     TriggerType.Secondary => deviceViewModel.SelectedDevice?.InputSecondaryFunctionality?.Translate(),
                     TriggerType.Fire => deviceViewModel.SelectedDevice?.InputFireFunctionality?.Translate(),
@@ -47,7 +47,7 @@ namespace Protect.DesktopUI.ViewModels.Templates
                 // An unset state or no selected device counts as not triggered.
                 return (input switch
                 {
-                    TriggerType.Disarm => deviceViewModel.SelectedDevice?.DisarmTriggered,
+                    TriggerType.Disable => deviceViewModel.SelectedDevice?.DisarmTriggered,
                     TriggerType.Primary => deviceViewModel.SelectedDevice?.PrimaryTriggered,
                     TriggerType.Secondary => deviceViewModel.SelectedDevice?.SecondaryTriggered,
                     TriggerType.Fire => deviceViewModel.SelectedDevice?.FireTriggered,
@@ -72,7 +72,7 @@ namespace Protect.DesktopUI.ViewModels.Templates
                 // shown.
                 return input switch
                 {
-                    TriggerType.Disarm => deviceViewModel.SelectedDevice?.DisarmTriggeredTimeStamp?.ToString("T"),
+                    TriggerType.Disable => deviceViewModel.SelectedDevice?.DisarmTriggeredTimeStamp?.ToString("T"),
                     TriggerType.Primary => deviceViewModel.SelectedDevice?.PrimaryTriggeredTimeStamp?.ToString("T"),
                     TriggerType.Secondary => deviceViewModel.SelectedDevice?.SecondaryTriggeredTimeStamp?.ToString("T"),
                     TriggerType.Fire => deviceViewModel.SelectedDevice?.FireTriggeredTimeStamp?.ToString("T"),

@@ -1,4 +1,5 @@
 using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
 using Protect.DesktopUI.ViewModels;
 
 namespace Protect.DesktopUI.Views.Components;
@@ -7,7 +8,7 @@ public partial class BottomBarView : UserControl
 {
     public BottomBarView()
     {
-        InitializeComponent();
+        AvaloniaXamlLoader.Load(this);
     }
 
     /// <summary>

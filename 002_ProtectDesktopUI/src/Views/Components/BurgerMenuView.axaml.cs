@@ -1,4 +1,5 @@
 using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
 using Avalonia.Interactivity;
 using Protect.DesktopUI.ViewModels;
 
@@ -8,7 +9,7 @@ public partial class BurgerMenuView : UserControl
 {
     public BurgerMenuView()
     {
-        InitializeComponent();
+        AvaloniaXamlLoader.Load(this);
     }
 
     public void Init(IBurgerMenuViewModel viewModel)

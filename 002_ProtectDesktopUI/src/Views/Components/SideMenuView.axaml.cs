@@ -1,4 +1,6 @@
+using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
 using Avalonia.Input;
 using Avalonia.Interactivity;
 using Protect.DesktopUI.ViewModels;
@@ -9,7 +11,7 @@ public partial class SideMenuView : UserControl
 {
     public SideMenuView()
     {
-        InitializeComponent();
+        AvaloniaXamlLoader.Load(this);
         // Pointer handling is hooked up only once the control joins the visual tree.
         AttachedToVisualTree += SettingsComponent_AttachedToVisualTree;
     }

@@ -28,11 +28,11 @@ namespace Protect.DesktopUI.Views.DeviceViews
             {
                 AvaloniaXamlLoader.Load(this);
             }
-            TriggerInputItemsRepeater = this.FindControl<ItemsRepeater>("TriggerInputItemsRepeater");
+            TriggerInputItemsRepeater = this.FindControl<ItemsControl>("TriggerInputItemsRepeater");
         }
 
         #nullable disable
-        internal ItemsRepeater TriggerInputItemsRepeater;
+        internal ItemsControl TriggerInputItemsRepeater;
 
         #pragma warning restore IDE1006, CS0108, CS0114
     }

@@ -1,13 +1,22 @@
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
+using Protect.DesktopUI.ViewModels.Dialogs;
 
 namespace Protect.DesktopUI.Views.Dialogs;
 
-public class DefaultInformationDialogView : UserControl
+public partial class DefaultInformationDialogView : UserControl
 {
 	public DefaultInformationDialogView()
 	{
 		InitializeComponent(true);
+	}
+
+	/// <summary>
+	/// Init sets the view model as DataContext for the markup's bindings.
+	/// </summary>
+	public void Init(IDefaultInformationDialogViewModel viewModel)
+	{
+		DataContext = viewModel;
 	}
 
 	/// <summary>

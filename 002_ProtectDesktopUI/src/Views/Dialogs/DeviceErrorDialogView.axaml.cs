@@ -1,13 +1,22 @@
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
+using Protect.DesktopUI.ViewModels.Dialogs;
 
 namespace Protect.DesktopUI.Views.Dialogs;
 
-public class DeviceErrorDialogView : UserControl
+public partial class DeviceErrorDialogView : UserControl
 {
 	public DeviceErrorDialogView()
 	{
 		InitializeComponent(true);
+	}
+
+	/// <summary>
+	/// Init binds the error and warning lists through this view model.
+	/// </summary>
+	public void Init(IDeviceErrorDialogViewModel viewModel)
+	{
+		DataContext = viewModel;
 	}
 
 	/// <summary>

@@ -1,4 +1,5 @@
 using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
 using Protect.DesktopUI.ViewModels;
 
 namespace Protect.DesktopUI.Views.Pages;
@@ -8,6 +9,6 @@ public partial class ConfigurationView : UserControl
     public ConfigurationView()
     {
         // The constructor only loads the markup and sets no DataContext.
-        InitializeComponent();
+        AvaloniaXamlLoader.Load(this);
     }
 }

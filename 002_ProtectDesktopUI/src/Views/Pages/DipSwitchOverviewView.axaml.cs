@@ -1,4 +1,5 @@
 using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
 using Protect.DesktopUI.ViewModels.DeviceViewModels.DipSwitchViewModels;
 
 namespace Protect.DesktopUI.Views.Pages;
@@ -7,7 +8,7 @@ public partial class DipSwitchOverviewView : UserControl
 {
     public DipSwitchOverviewView()
     {
-        InitializeComponent();
+        AvaloniaXamlLoader.Load(this);
     }
     
     /// <summary>

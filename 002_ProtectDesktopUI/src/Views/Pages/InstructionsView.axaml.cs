@@ -1,4 +1,5 @@
 using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
 using Avalonia.Interactivity;
 using Protect.DesktopUI.ViewModels;
 using Protect.DesktopUI.ViewModels.StepperViewModels;
@@ -9,7 +10,7 @@ public partial class InstructionsView : UserControl
 {
     public InstructionsView()
     {
-        InitializeComponent();
+        AvaloniaXamlLoader.Load(this);
     }
     
     /// <summary>

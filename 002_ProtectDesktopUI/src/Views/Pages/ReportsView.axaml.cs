@@ -1,4 +1,5 @@
 using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
 using Protect.DesktopUI.ViewModels;
 using Protect.DesktopUI.ViewModels.Dialogs;
 
@@ -8,7 +9,7 @@ public partial class ReportsView : UserControl
 {
     public ReportsView()
     {
-        InitializeComponent();
+        AvaloniaXamlLoader.Load(this);
     }
     
     /// <summary>

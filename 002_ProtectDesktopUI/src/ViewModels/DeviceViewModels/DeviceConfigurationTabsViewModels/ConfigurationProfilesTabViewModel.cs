@@ -13,6 +13,7 @@ using System.Reactive.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
 using Avalonia.Interactivity;
+using Avalonia.Platform.Storage;
 using Protect.DesktopUI.Views;
 
 namespace Protect.DesktopUI.ViewModels.DeviceViewModels.DeviceConfigurationTabsViewModels;
@@ -84,20 +85,19 @@ public class ConfigurationProfilesTabViewModel : DeviceEventsViewModelBase, ICon
 			return;
 		}
 
-		OpenFileDialog dlg = new OpenFileDialog();
+		FilePickerOpenOptions dlg = new FilePickerOpenOptions();
 		dlg.Title = "Load Configuration";
-		dlg.Filters = new List<FileDialogFilter>()
+		dlg.FileTypeFilter = new List<FilePickerFileType>()
 		{
-			new FileDialogFilter()
+			new FilePickerFileType("JSON files")
 			{
-				Name = "JSON files",
-				Extensions = { "json" }
+				Patterns = new[] { "*.json" }
 			}
 		};
 		dlg.AllowMultiple = false;
-		dlg.Directory = configProfileFolder;
+		dlg.SuggestedStartLocation = await mainWindow!.StorageProvider.TryGetFolderFromPathAsync(configProfileFolder);
 
-		var result = await dlg.ShowAsync(mainWindow!);
+		var result = (await mainWindow!.StorageProvider.OpenFilePickerAsync(dlg)).Select(file => file.TryGetLocalPath()).ToArray();
 		if (result != null && result.Length > 0) {
 			var jsonText = await File.ReadAllTextAsync(result[0]);
 			var newDeviceConfig = JsonSerializer.Deserialize<DeviceConfiguration>(jsonText);
@@ -140,18 +140,17 @@ public class ConfigurationProfilesTabViewModel : DeviceEventsViewModelBase, ICon
 			await ShowConnectionRequiredMessage();
 			return;
 		}
-		var saveFileDialog = new SaveFileDialog();
+		var saveFileDialog = new FilePickerSaveOptions();
 		saveFileDialog.Title = "Save Configuration";
-		saveFileDialog.Filters = new List<FileDialogFilter>()
+		saveFileDialog.FileTypeChoices = new List<FilePickerFileType>()
 		{
-			new FileDialogFilter()
+			new FilePickerFileType("JSON files")
 			{
-				Name = "JSON files",
-				Extensions = { "json" }
+				Patterns = new[] { "*.json" }
 			}
 		};
 
-		var itemPath = await saveFileDialog.ShowAsync(mainWindow!);
+		var itemPath = (await mainWindow!.StorageProvider.SaveFilePickerAsync(saveFileDialog))?.TryGetLocalPath();
 		if (itemPath != null)
 		{
 			string jsonString = JsonSerializer.Serialize(deviceViewModel.SelectedDevice!.DeviceConfiguration);

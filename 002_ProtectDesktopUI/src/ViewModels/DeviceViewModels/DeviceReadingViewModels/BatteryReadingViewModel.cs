@@ -37,7 +37,7 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels.DeviceReadingViewModels
 
         public bool BatteryDetected => deviceViewModel.SelectedDevice?.DeviceBattery?.BatteryDetected == true;
 
-        public bool BatteryDead => deviceViewModel.SelectedDevice?.DeviceBattery?.BatteryStatus == Protect.Architecture.Models.Enums.BatteryStatus.Depleted;
+        public bool BatteryDead => deviceViewModel.SelectedDevice?.DeviceBattery?.BatteryStatus == Protect.Architecture.Models.Enums.BatteryStatus.Dead;
 
         /// <summary>
         /// The border also flags battery warnings and errors. The status text flags only a missing

@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Avalonia.Metadata;
-using DialogHost;
+using DialogHost = DialogHostAvalonia;
 using DynamicData;
 using Protect.Architecture.EventArgs;
 using Protect.DesktopUI.Extensions;
@@ -58,7 +58,7 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels.DeviceReadingViewModels
 
             // AnyErrors and ErrorCountStatus are computed from Errors, so their bindings must be
             // re-read after a rebuild.
-            this.RaiseAllProperties();
+            this.RaiseAllProperties(GetType());
         }
 
         #region GUI Support functions

@@ -52,7 +52,7 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels.DeviceReadingViewModels
         /// </summary>
         public bool HighlightAlert => !FluidDetected || FluidLow || FluidErrors;
 
-        public bool FluidLow => deviceViewModel.SelectedDevice?.Warnings.Any(x => x == WarningCode.FluidLow) == true;
+        public bool FluidLow => deviceViewModel.SelectedDevice?.Warnings.Any(x => x == WarningCode.W2) == true;
 
         /// <summary>
         /// Only the container detection and transmission errors count here. Other errors do not
@@ -60,8 +60,8 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels.DeviceReadingViewModels
         /// </summary>
         public bool FluidErrors => deviceViewModel.SelectedDevice?.Errors.Any(x => x switch
         {
-            ErrorCode.FluidContainerDetectionError => true,
-            ErrorCode.FluidContainerTransmissionError => true,
+            ErrorCode.E1 => true,
+            ErrorCode.E2 => true,
             _ => false,
         }) == true;
 
@@ -93,7 +93,7 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels.DeviceReadingViewModels
         /// <summary>
         /// Any status other than Okay counts as not detected.
         /// </summary>
-        public bool FluidDetected => deviceViewModel.SelectedDevice?.DeviceFluid?.FluidStatus == FluidStatus.Okay;
+        public bool FluidDetected => deviceViewModel.SelectedDevice?.DeviceFluid?.FluidStatus == FluidStatus.Ok;
 
         public string? NotDetectedText => Localizer.Instance["NotDetected"].ToUpperInvariant();
 

@@ -26,11 +26,11 @@ public class RadiatorReadingViewModel : DeviceEventsViewModelBase, IRadiatorRead
 	/// Matches every ErrorCode whose value lies between the two sensor codes, so inserting or
 	/// reordering enum members changes what counts here. Null when no device is selected.
 	/// </summary>
-	public bool? TemperatureOutOfRange => deviceViewModel.SelectedDevice?.Errors.Any((x) => x is >= ErrorCode.TemperatureSensor1OutOfRange and <= ErrorCode.TemperatureSensor2OutOfRange);
+	public bool? TemperatureOutOfRange => deviceViewModel.SelectedDevice?.Errors.Any((x) => x is >= ErrorCode.E5 and <= ErrorCode.E7);
 	/// <summary>
 	/// Matches exactly the two sensor codes, unlike the range test above.
 	/// </summary>
-	public bool? TemperatureSensorError => deviceViewModel.SelectedDevice?.Errors.Any(x => x is ErrorCode.TemperatureSensor1OutOfRange or ErrorCode.TemperatureSensor2OutOfRange);
+	public bool? TemperatureSensorError => deviceViewModel.SelectedDevice?.Errors.Any(x => x is ErrorCode.E5 or ErrorCode.E7);
 	
 	private string? getHeaterTemperature()
 	{
@@ -56,7 +56,7 @@ public class RadiatorReadingViewModel : DeviceEventsViewModelBase, IRadiatorRead
 		}
 		// A maintenance device with a disarm trigger reads as Disabled, otherwise as its fog
 		// status.
-		if (selectedDevice?.Status == DeviceStatus.MaintenanceRequired)
+		if (selectedDevice?.Status == DeviceStatus.Error)
 		{
 			return selectedDevice.DisarmTriggered ?
 				DeviceStatus.Disabled.Translate() :
@@ -67,7 +67,7 @@ public class RadiatorReadingViewModel : DeviceEventsViewModelBase, IRadiatorRead
 
 	private static bool IsDisabled(Device? device)
 	{
-		return device?.Status == DeviceStatus.Disabled || (device?.Status == DeviceStatus.MaintenanceRequired && device.DisarmTriggered);
+		return device?.Status == DeviceStatus.Disabled || (device?.Status == DeviceStatus.Error && device.DisarmTriggered);
 	}
 
 	private static bool IsEnergySavingActive(DeviceConfiguration? configuration)
@@ -83,7 +83,7 @@ public class RadiatorReadingViewModel : DeviceEventsViewModelBase, IRadiatorRead
 		}
 		else
 		{
-			return configuration.EnergySavingMode is EnergySavingMode.Default or EnergySavingMode.Hours24;
+			return configuration.EnergySavingMode is EnergySavingMode.Low or EnergySavingMode.Lowest;
 		}
 	}
 }

@@ -34,7 +34,7 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels.DipSwitchViewModels
                 dipSwitch = value;
                 // The five highlight flags below are computed from this value and raise no change
                 // of their own, so every binding is refreshed here.
-                this.RaiseAllProperties();
+                this.RaiseAllProperties(GetType());
             }
         }
 

@@ -276,13 +276,13 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.ServiceGuideViewModels
 
             if (ServiceGuideBatteryViewModel.BatteryChanged == YesNoOption.No)
             {
-                var command = new ServiceDateCommand(device.SerialNumber, now, ServiceDateType.ReplaceBattery);
+                var command = new ServiceDateCommand(device.SerialNumber, now, ServiceDateType.Battery);
                 deviceManager.QueueCommand(command);
             }
 
             if (ServiceGuideFluidViewModel.ContainerChanged == YesNoOption.No)
             {
-                var command = new ServiceDateCommand(device.SerialNumber, now, ServiceDateType.ReplaceReservoir);
+                var command = new ServiceDateCommand(device.SerialNumber, now, ServiceDateType.Fluid);
                 deviceManager.QueueCommand(command);
             }
         }

@@ -22,9 +22,9 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.SharedGuideViewModels
         /// </summary>
         public string StepTitle => GuideType switch
         {
-            GuideType.InstallationPc => Localizer.Instance["InstallationGuideCompanyInfo_Title"],
-            GuideType.InstallationDip => Localizer.Instance["InstallationGuideCompanyInfo_Title"],
-            GuideType.Service => Localizer.Instance["ServiceGuideCompanyInfo_Title"],
+            Protect.Architecture.Models.Enums.GuideType.InstallationPcMode => Localizer.Instance["InstallationGuideCompanyInfo_Title"],
+            Protect.Architecture.Models.Enums.GuideType.InstallationDipSwitchMode => Localizer.Instance["InstallationGuideCompanyInfo_Title"],
+            Protect.Architecture.Models.Enums.GuideType.Service => Localizer.Instance["ServiceGuideCompanyInfo_Title"],
             _ => null
         };
 

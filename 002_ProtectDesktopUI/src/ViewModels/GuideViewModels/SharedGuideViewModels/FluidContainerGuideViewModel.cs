@@ -46,7 +46,7 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.SharedGuideViewModels
         /// </summary>
         public bool? FluidContainerInstalled => deviceViewModel.SelectedDevice is not null &&
                                                 deviceViewModel.SelectedDevice.DeviceFluid?.FluidStatus ==
-                                                FluidStatus.Container_InstalledFluidOk;
+                                                FluidStatus.Ok;
 
         /// <summary>
         /// Device events never set this. It changes only through the setter.

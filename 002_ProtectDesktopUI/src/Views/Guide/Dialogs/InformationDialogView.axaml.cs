@@ -1,4 +1,5 @@
 using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
 using Protect.DesktopUI.ViewModels.GuideViewModels.GuideInstructions;
 
 namespace Protect.DesktopUI.Views.Guide.Dialogs;
@@ -7,7 +8,7 @@ public partial class InformationDialogView : UserControl
 {
     public InformationDialogView()
     {
-        InitializeComponent();
+        AvaloniaXamlLoader.Load(this);
     }
     
     /// <summary>

@@ -7,7 +7,6 @@ using Protect.Architecture.Models;
 using Protect.Architecture.Models.Enums;
 using Protect.Architecture.Models.Reports;
 using Protect.Architecture.Services;
-using Protect.Architecture.Services.SerialService.Enums;
 using Protect.DesktopUI.Localization;
 using Protect.DesktopUI.ViewModels.Enums;
 using Protect.DesktopUI.ViewModels.GuideViewModels.GuideInstructions;
@@ -82,7 +81,7 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
         public IRelayTestGuideViewModel RelayTestGuideViewModel { get; }
         public IDipGuideVisibilityTestViewModel DipGuideVisibilityTestViewModel { get; }
         public ICompanyInfoGuideViewModel CompanyInfoGuideViewModel { get; }
-        protected override GuideType GuideType => GuideType.DIP;
+        protected override GuideType GuideType => GuideType.InstallationDipSwitchMode;
 
         private void InitializeStepFlow()
         {

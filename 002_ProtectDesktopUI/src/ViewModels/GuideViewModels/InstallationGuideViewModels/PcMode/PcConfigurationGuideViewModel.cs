@@ -19,7 +19,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Protect.Architecture.Configuration;
 using Microsoft.Extensions.Logging;
-using Protect.Architecture.Models.Json;
 
 namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewModels.PcMode;
 
@@ -113,7 +112,7 @@ public class PcConfigurationGuideViewModel : GuideViewModel, IPcConfigurationGui
     public IPcGuideBuzzerViewModel PcGuideBuzzerViewModel { get; }
     public ICompanyInfoGuideViewModel CompanyInfoGuideViewModel { get; }
 
-    protected override GuideType GuideType => GuideType.PcConfiguration;
+    protected override GuideType GuideType => GuideType.InstallationPcMode;
 
     private void PopulateManualApproachSteps()
     {
@@ -317,8 +316,8 @@ public class PcConfigurationGuideViewModel : GuideViewModel, IPcConfigurationGui
             FireDelaySeconds = device.DeviceConfiguration?.ShotDelay?.ToString() ?? string.Empty,
             FogConfigAmount = fogAmount.HasValue ? $"{fogAmount} m3" : string.Empty,
             FogConfigVisibility = fogVisibility.HasValue ? fogVisibilityResolved : string.Empty,
-            HeatDisable = !energySavingMode.HasValue ? string.Empty : energySavingMode == EnergySavingMode.Off ? off : on,
-            HeatDisableLevel = energySavingMode == EnergySavingMode.Off || !energySavingMode.HasValue ? string.Empty : $"{energySavingMode}, ({currentHeatupTime}W)",
+            HeatDisable = !energySavingMode.HasValue ? string.Empty : energySavingMode == EnergySavingMode.None ? off : on,
+            HeatDisableLevel = energySavingMode == EnergySavingMode.None || !energySavingMode.HasValue ? string.Empty : $"{energySavingMode}, ({currentHeatupTime}W)",
             OptionalShot1Trigger = (device.DeviceConfiguration?.OptionalShotConfigurations.ElementAtOrDefault(0)?.TriggerInput).ToReadableString() ?? string.Empty,
             OptionalShot1Type = device.DeviceConfiguration?.OptionalShotConfigurations.ElementAtOrDefault(0)?.ShotType.Translate() ?? string.Empty,
             OptionalShot2Trigger = (device.DeviceConfiguration?.OptionalShotConfigurations.ElementAtOrDefault(1)?.TriggerInput).ToReadableString() ?? string.Empty,
@@ -327,19 +326,19 @@ public class PcConfigurationGuideViewModel : GuideViewModel, IPcConfigurationGui
             OptionalShot3Type = device.DeviceConfiguration?.OptionalShotConfigurations.ElementAtOrDefault(2)?.ShotType.Translate() ?? string.Empty,
             PrimaryTriggerLevel = device.DeviceConfiguration?.TriggerInputPolarityPrimary == null 
                 ? string.Empty
-                : (device.DeviceConfiguration?.TriggerInputPolarityPrimary == Polarity.NC ? reportOpenCircuit : "12V") ?? string.Empty,
+                : (device.DeviceConfiguration?.TriggerInputPolarityPrimary == Polarity.Low ? reportOpenCircuit : "12V") ?? string.Empty,
             SecondaryTriggerLevel = device.DeviceConfiguration?.TriggerInputPolaritySecondary == null
                 ? string.Empty
-                : (device.DeviceConfiguration?.TriggerInputPolaritySecondary == Polarity.NC ? reportOpenCircuit : "12V") ?? string.Empty,
+                : (device.DeviceConfiguration?.TriggerInputPolaritySecondary == Polarity.Low ? reportOpenCircuit : "12V") ?? string.Empty,
             AuxTriggerLevel = device.DeviceConfiguration?.TriggerInputPolarityFire == null 
                 ? string.Empty
-                : (device.DeviceConfiguration?.TriggerInputPolarityFire == Polarity.NC ? reportOpenCircuit : "12V") ?? string.Empty,
+                : (device.DeviceConfiguration?.TriggerInputPolarityFire == Polarity.Low ? reportOpenCircuit : "12V") ?? string.Empty,
             FireTriggerLevel = device.DeviceConfiguration?.TriggerInputPolarityTamper == null
                 ? string.Empty
-                : (device.DeviceConfiguration?.TriggerInputPolarityTamper == Polarity.NC ? reportOpenCircuit : "12V") ?? string.Empty,
+                : (device.DeviceConfiguration?.TriggerInputPolarityTamper == Polarity.Low ? reportOpenCircuit : "12V") ?? string.Empty,
             TamperTriggerLevel = device.DeviceConfiguration?.TriggerInputPolarityAux == null
                 ? string.Empty
-                : (device.DeviceConfiguration?.TriggerInputPolarityAux == Polarity.NC ? reportOpenCircuit : "12V") ?? string.Empty,
+                : (device.DeviceConfiguration?.TriggerInputPolarityAux == Polarity.Low ? reportOpenCircuit : "12V") ?? string.Empty,
             PulseTime = pulseTime?.ToString() ?? string.Empty,
             VisibilityTestPerformed = PcGuideVisibilityTestViewModel.TestPerformed switch
             {

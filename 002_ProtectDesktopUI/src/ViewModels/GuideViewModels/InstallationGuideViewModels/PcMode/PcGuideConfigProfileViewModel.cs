@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
+using Avalonia.Platform.Storage;
 using Protect.Architecture.Models;
 using Protect.DesktopUI.Utility.Helpers;
 using Protect.DesktopUI.ViewModels.StepperViewModels;
@@ -56,15 +57,15 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
 
     private async void ImportConfig()
     {
-      var openFileDialog = new OpenFileDialog()
+      var openFileDialog = new FilePickerOpenOptions()
       {
         Title = "Open configuration file",
-        Filters = new List<FileDialogFilter>() { new() { Name = "JSON files", Extensions = { "json" } } },
+        FileTypeFilter = new List<FilePickerFileType>() { new("JSON files") { Patterns = new[] { "*.json" } } },
         AllowMultiple = false
       };
 
       var mainWindow = (Application.Current.ApplicationLifetime as IClassicDesktopStyleApplicationLifetime)?.MainWindow;
-      var result = mainWindow is not null ? await openFileDialog.ShowAsync(mainWindow) : null;
+      var result = mainWindow is not null ? (await mainWindow.StorageProvider.OpenFilePickerAsync(openFileDialog)).Select(file => file.TryGetLocalPath()).ToArray() : null;
 
       // A cancelled dialog or a missing main window gives null, and nothing is added.
       if (result is { Length: > 0 })

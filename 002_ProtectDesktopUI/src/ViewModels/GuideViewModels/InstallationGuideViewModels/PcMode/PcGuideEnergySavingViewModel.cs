@@ -38,7 +38,7 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
         // A mode with no matching case, or a missing configuration, gives null.
         return deviceViewModel.SelectedDevice?.DeviceConfiguration?.EnergySavingMode switch
         {
-          EnergySavingMode.Off => EnergySavingModes.FirstOrDefault(x => x.EnergySavingMode == EnergySavingMode.Off),
+          EnergySavingMode.None => EnergySavingModes.FirstOrDefault(x => x.EnergySavingMode == EnergySavingMode.None),
           EnergySavingMode.Low => EnergySavingModes.FirstOrDefault(x => x.EnergySavingMode == EnergySavingMode.Low),
           EnergySavingMode.Lowest => EnergySavingModes.FirstOrDefault(x => x.EnergySavingMode == EnergySavingMode.Lowest),
           _ => null
@@ -53,7 +53,7 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
 
         // Any mode other than Off is refused while an External or FireAlarm optional shot is
         // configured. Off is always allowed.
-        if (value.EnergySavingMode != EnergySavingMode.Off && CanActivateEnergySavingMode is false)
+        if (value.EnergySavingMode != EnergySavingMode.None && CanActivateEnergySavingMode is false)
         {
           return;
         }
@@ -74,7 +74,7 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
         }
 
         // This is true only when no optional shot has type External or FireAlarm.
-        return deviceViewModel.SelectedDevice.DeviceConfiguration.OptionalShotConfigurations.Any(x => x.ShotType is ShotType.External or ShotType.FireAlarm) is false;
+        return deviceViewModel.SelectedDevice.DeviceConfiguration.OptionalShotConfigurations.Any(x => x.ShotType is ShotType.Panic or ShotType.Warning) is false;
       }
     }
 
@@ -82,19 +82,19 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
     {
       get
       {
-        return SelectedEnergySavingMode?.EnergySavingMode is not EnergySavingMode.Off;
+        return SelectedEnergySavingMode?.EnergySavingMode is not EnergySavingMode.None;
       }
       set
       {
         // && binds tighter than ||. Enabling from Off, or any call while no mode is known,
         // requests Low.
-        if (value && SelectedEnergySavingMode?.EnergySavingMode is EnergySavingMode.Off || SelectedEnergySavingMode?.EnergySavingMode is null)
+        if (value && SelectedEnergySavingMode?.EnergySavingMode is EnergySavingMode.None || SelectedEnergySavingMode?.EnergySavingMode is null)
         {
           SelectedEnergySavingMode = EnergySavingModes.FirstOrDefault(x => x.EnergySavingMode == EnergySavingMode.Low);
         }
         else if (value is false)
         {
-          SelectedEnergySavingMode = EnergySavingModes.FirstOrDefault(x => x.EnergySavingMode == EnergySavingMode.Off);
+          SelectedEnergySavingMode = EnergySavingModes.FirstOrDefault(x => x.EnergySavingMode == EnergySavingMode.None);
         }
 
         // This is raised every time, so the toggle re-reads the real state even when the request
@@ -111,7 +111,7 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
         // localized minutes text.
         return SelectedEnergySavingMode?.EnergySavingMode switch
         {
-          EnergySavingMode.Off => string.Empty,
+          EnergySavingMode.None => string.Empty,
           EnergySavingMode.Low => $"{deviceViewModel.SelectedDevice?.LowEnergyModeHeatupTime} {Localizer.Instance["MinutesHeatupTime"]}",
           EnergySavingMode.Lowest => $"{deviceViewModel.SelectedDevice?.LowestEnergyModeHeatupTime} {Localizer.Instance["MinutesHeatupTime"]}",
           null => string.Empty

@@ -28,7 +28,7 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
 
                     deviceViewModel.UpdateDevice(new IRTamperCommand(
                         serialNumber: deviceViewModel.SelectedDevice.SerialNumber,
-                        enableIRTamper: value.Value));
+                        tamper: value.Value));
                         
                 }
             }

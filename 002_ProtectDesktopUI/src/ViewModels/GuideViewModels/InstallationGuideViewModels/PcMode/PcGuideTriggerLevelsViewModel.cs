@@ -62,13 +62,13 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
         /// </summary>
         public bool? PrimaryPolarityToggle
         {
-            get => PrimaryPolarity == Polarity.Parallel;
+            get => PrimaryPolarity == Polarity.High;
             set
             {
                 // A null from the view is ignored rather than mapped to either polarity.
                 if (value.HasValue)
                 {
-                    PrimaryPolarity = value.Value ? Polarity.Parallel : Polarity.Series;
+                    PrimaryPolarity = value.Value ? Polarity.High : Polarity.Low;
                 }
             }
         }
@@ -92,11 +92,11 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
                         // therefore resends the rest unchanged.
                         deviceViewModel.UpdateDevice(new PolarityCommand(
                             serialNumber: deviceViewModel.SelectedDevice.SerialNumber,
-                            primaryPolarity: value,
-                            secondaryPolarity: SecondaryPolarity,
-                            firePolarity: FirePolarity,
-                            tamperPolarity: TamperPolarity,
-                            auxPolarity: AuxPolarity));
+                            triggerInput1Polarity: value,
+                            triggerInput2Polarity: SecondaryPolarity,
+                            triggerInput3Polarity: FirePolarity,
+                            triggerInput4Polarity: TamperPolarity,
+                            triggerInput5Polarity: AuxPolarity));
                     }
                 }
             }
@@ -107,12 +107,12 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
         /// </summary>
         public bool? SecondaryPolarityToggle 
         {
-            get => SecondaryPolarity == Polarity.Parallel;
+            get => SecondaryPolarity == Polarity.High;
             set
             {
                 if (value.HasValue)
                 {
-                    SecondaryPolarity = value.Value ? Polarity.Parallel : Polarity.Series;
+                    SecondaryPolarity = value.Value ? Polarity.High : Polarity.Low;
                 }
             }
         } 
@@ -130,11 +130,11 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
                         // the device.
                         deviceViewModel.UpdateDevice(new PolarityCommand(
                             serialNumber: deviceViewModel.SelectedDevice.SerialNumber,
-                            primaryPolarity: PrimaryPolarity,
-                            secondaryPolarity: value,
-                            firePolarity: FirePolarity,
-                            tamperPolarity: TamperPolarity,
-                            auxPolarity: AuxPolarity));
+                            triggerInput1Polarity: PrimaryPolarity,
+                            triggerInput2Polarity: value,
+                            triggerInput3Polarity: FirePolarity,
+                            triggerInput4Polarity: TamperPolarity,
+                            triggerInput5Polarity: AuxPolarity));
                     }
                 }
             }
@@ -142,12 +142,12 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
 
         public bool? FirePolarityToggle
         {
-            get => FirePolarity == Polarity.Parallel;
+            get => FirePolarity == Polarity.High;
             set
             {
                 if (value.HasValue)
                 {
-                    FirePolarity = value.Value ? Polarity.Parallel : Polarity.Series;
+                    FirePolarity = value.Value ? Polarity.High : Polarity.Low;
                 }
             }
         }
@@ -163,11 +163,11 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
                     {
                         deviceViewModel.UpdateDevice(new PolarityCommand(
                             serialNumber: deviceViewModel.SelectedDevice.SerialNumber,
-                            primaryPolarity: PrimaryPolarity,
-                            secondaryPolarity: SecondaryPolarity,
-                            firePolarity: value,
-                            tamperPolarity: TamperPolarity,
-                            auxPolarity: AuxPolarity));
+                            triggerInput1Polarity: PrimaryPolarity,
+                            triggerInput2Polarity: SecondaryPolarity,
+                            triggerInput3Polarity: value,
+                            triggerInput4Polarity: TamperPolarity,
+                            triggerInput5Polarity: AuxPolarity));
                     }
                 }
             }
@@ -175,12 +175,12 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
 
         public bool? TamperPolarityToggle
         {
-            get => TamperPolarity == Polarity.Parallel;
+            get => TamperPolarity == Polarity.High;
             set
             {
                 if (value.HasValue)
                 {
-                    TamperPolarity = value.Value ? Polarity.Parallel : Polarity.Series;
+                    TamperPolarity = value.Value ? Polarity.High : Polarity.Low;
                 }
             }
         }
@@ -196,11 +196,11 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
                     {
                         deviceViewModel.UpdateDevice(new PolarityCommand(
                             serialNumber: deviceViewModel.SelectedDevice.SerialNumber,
-                            primaryPolarity: PrimaryPolarity,
-                            secondaryPolarity: SecondaryPolarity,
-                            firePolarity: FirePolarity,
-                            tamperPolarity: value,
-                            auxPolarity: AuxPolarity));
+                            triggerInput1Polarity: PrimaryPolarity,
+                            triggerInput2Polarity: SecondaryPolarity,
+                            triggerInput3Polarity: FirePolarity,
+                            triggerInput4Polarity: value,
+                            triggerInput5Polarity: AuxPolarity));
                     }
                 }
             }
@@ -208,12 +208,12 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
 
         public bool? AuxPolarityToggle
         {
-            get => AuxPolarity == Polarity.Parallel;
+            get => AuxPolarity == Polarity.High;
             set
             {
                 if (value.HasValue)
                 {
-                    AuxPolarity = value.Value ? Polarity.Parallel : Polarity.Series;
+                    AuxPolarity = value.Value ? Polarity.High : Polarity.Low;
                 }
             }
         }
@@ -231,11 +231,11 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
                         // across all five setters so no input is dropped from the command.
                         deviceViewModel.UpdateDevice(new PolarityCommand(
                             serialNumber: deviceViewModel.SelectedDevice.SerialNumber,
-                            primaryPolarity: PrimaryPolarity,
-                            secondaryPolarity: SecondaryPolarity,
-                            firePolarity: FirePolarity,
-                            tamperPolarity: TamperPolarity,
-                            auxPolarity: value));
+                            triggerInput1Polarity: PrimaryPolarity,
+                            triggerInput2Polarity: SecondaryPolarity,
+                            triggerInput3Polarity: FirePolarity,
+                            triggerInput4Polarity: TamperPolarity,
+                            triggerInput5Polarity: value));
                     }
                 }
             }

@@ -37,7 +37,7 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
                 {
                     deviceViewModel.UpdateDevice(new ServiceModeCommand(
                         serialNumber: deviceViewModel.SelectedDevice.SerialNumber,
-                        onOffControl: value.Value)); 
+                        serviceMode: value.Value)); 
                 }
             }
         }

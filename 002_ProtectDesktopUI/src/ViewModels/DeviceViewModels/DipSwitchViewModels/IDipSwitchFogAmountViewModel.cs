@@ -1,0 +1,9 @@
+namespace Protect.DesktopUI.ViewModels.DeviceViewModels.DipSwitchViewModels;
+
+/// <summary>
+/// The fog amount section of the DIP switch summary.
+/// Callers use nothing through this contract beyond the type.
+/// </summary>
+public interface IDipSwitchFogAmountViewModel
+{
+}

@@ -1,0 +1,9 @@
+namespace Protect.DesktopUI.ViewModels;
+
+/// <summary>
+/// The switch-mode configuration tab; its view binds to the implementation's panels.
+/// Callers use nothing through this contract beyond the type.
+/// </summary>
+public interface IConfigurationDipSwitchViewModel
+{
+}

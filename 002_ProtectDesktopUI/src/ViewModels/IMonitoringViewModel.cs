@@ -1,0 +1,9 @@
+namespace Protect.DesktopUI.ViewModels;
+
+/// <summary>
+/// The monitoring tab; its view binds to the implementation's panels.
+/// Callers use nothing through this contract beyond the type.
+/// </summary>
+public interface IMonitoringViewModel
+{
+}
