@@ -127,7 +127,7 @@ namespace Protect.DesktopUI
             }
             catch (Exception e)
             {
-                logger.Error(e, "Error on startup.");
+                logger?.Error(e, "Error on startup.");
                 throw;
             }
         }

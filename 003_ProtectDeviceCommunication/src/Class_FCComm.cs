@@ -730,6 +730,7 @@ namespace Protect.DeviceCommunication
               case 4:
                 if (iTimer_ms >= 1000)
                 {
+                  serialPort_FC.Close();
                   ConnectionState = UsbConnectionState.NO_CONNECTION;
                   mySMState = 0;
                 }

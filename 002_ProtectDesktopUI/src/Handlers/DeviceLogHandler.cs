@@ -17,7 +17,7 @@ namespace Protect.DesktopUI.Handlers
         private readonly IDeviceManager deviceManager;
         private readonly ICommunicationService communicationService;
         private readonly ILogger<DeviceLogHandler> logger;
-        private const string RelativeLogDirPath = @"Logs\devices";
+        private static readonly string RelativeLogDirPath = Path.Combine("Logs", "devices");
 
         public DeviceLogHandler(IApplicationSettings applicationSettings, IDeviceManager deviceManager, ICommunicationService communicationService, ILogger<DeviceLogHandler> logger)
         {

@@ -55,7 +55,7 @@ namespace Protect.DesktopUI.Localization
         /// </summary>
         public void InitializeSettings(IApplicationSettings appSettings)
         {
-            resourceDirPath = Path.Combine(appSettings.UserDataDirectory, @"Resources\Localization");
+            resourceDirPath = Path.Combine(appSettings.UserDataDirectory, "Resources", "Localization");
             configDirPath = Path.Combine(resourceDirPath, "config");
             EnsureResourceDirsExist();
             configFilePath = Path.Combine(configDirPath, "localizationConfig.json");

@@ -118,12 +118,12 @@ public class BottomBarViewModel : DeviceEventsViewModelBase, IBottomBarViewModel
         }
     }
 
-    protected void StartInstallation(EventArgs e)
+    public void StartInstallation(EventArgs e)
     {
         StartInstallationEvent?.Invoke(this, e);
     }
 
-    protected void StartService(EventArgs e)
+    public void StartService(EventArgs e)
     {
         StartServiceEvent?.Invoke(this, e);
     }

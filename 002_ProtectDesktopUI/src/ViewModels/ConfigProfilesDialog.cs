@@ -16,7 +16,7 @@ public partial class ConfigProfilesDialog : Window
 {
     private readonly IDeviceViewModel deviceViewModel;
     private readonly string configProfileFolder;
-    private string? configSaveName { get; set; }
+    public string? configSaveName { get; set; }
 
     public ConfigProfilesDialog(IDeviceViewModel deviceViewModel)
     {

@@ -54,7 +54,8 @@ public class SideMenuViewModel : DeviceEventsViewModelBase, ISideMenuViewModel
     /// </summary>
     public void Initialize()
     {
-        foreach (var (_,device) in deviceManager.Devices)
+        // Called on every press in the side menu: devices already listed are not added again.
+        foreach (var (_,device) in deviceManager.Devices.Where(x => DeviceItemTemplates.All(t => t.Device.SerialNumber != x.Key)))
         {
             DeviceItemTemplates.Add(new DeviceListItemTemplate(device, domainSettings));
         }

@@ -23,7 +23,7 @@ namespace Protect.DesktopUI.Views
 			this.FindControl<Button>("DiagnosticsUnlockButton")?.AddHandler(
 				PointerPressedEvent,
 				DiagnosticsUnlockButtonPressed,
-				RoutingStrategies.Tunnel | RoutingStrategies.Bubble,
+				RoutingStrategies.Bubble,
 				true);
 		}
 

@@ -87,7 +87,7 @@ public class DeviceStatusViewModel : DeviceEventsViewModelBase, IDeviceStatusVie
             : null;
 
     public string DaysUntilService => TimeUntilService.HasValue && deviceViewModel.SelectedDevice != null && deviceViewModel.SelectedDevice.LastService.HasValue
-        ? TimeUntilService.Value.Days > 3650
+        ? TimeUntilService.Value.Days > -3650
             ? $"{TimeUntilService.Value.Days} {Localizer.Instance["Days"]} ({deviceViewModel.SelectedDevice.LastService.Value:d})"
             : $"0 {Localizer.Instance["Days"]} ({Localizer.Instance["LastServiceNA"]})"
         : Localizer.Instance["ServiceDateNotAvailable"];

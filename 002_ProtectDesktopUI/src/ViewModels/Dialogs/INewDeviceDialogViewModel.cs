@@ -5,7 +5,7 @@ namespace Protect.DesktopUI.ViewModels.Dialogs;
 public interface INewDeviceDialogViewModel
 {
     /// <summary>
-    /// Raise this with the Button as sender, because the view casts it.
+    /// Raised once the dialog is closed; the view then clears its text.
     /// </summary>
     event EventHandler StartInstallationEvent;
 }

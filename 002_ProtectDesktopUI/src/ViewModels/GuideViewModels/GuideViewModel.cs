@@ -69,7 +69,7 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels
 
         public event EventHandler GuideCompleteEvent;
 
-        protected IGuideInstructionsViewModel GuideInstructionsViewModel { get; }
+        public IGuideInstructionsViewModel GuideInstructionsViewModel { get; }
 
         public bool GeneratingReport
         {

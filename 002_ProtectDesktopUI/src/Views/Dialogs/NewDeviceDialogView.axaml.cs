@@ -13,8 +13,7 @@ public partial class NewDeviceDialogView : UserControl
 	{
 		InitializeComponent(true);
 		DataContextChanged += DataContextChangedHandler;
-		// The markup's root content must be a TextBlock, or this cast throws.
-		_textBlock = (TextBlock)Content;
+		_textBlock = this.FindControl<TextBlock>("MessageText")!;
 	}
 
 	private TextBlock _textBlock;
@@ -51,11 +50,11 @@ public partial class NewDeviceDialogView : UserControl
 	}
 
 	/// <summary>
-	/// The sender must be the Button, because the cast throws on anything else.
+	/// The view model raises this with itself as sender, so a Button is disabled only when one is given.
 	/// </summary>
 	private void StartInstallationEventHandler(object? sender, EventArgs args)
 	{
-		((Button)sender)!.IsEnabled = false;
+		if (sender is Button button) button.IsEnabled = false;
 		_textBlock.Text = "";
 	}
 

@@ -65,6 +65,8 @@ public class GuideInstructionsViewModel : ViewModelBase, IGuideInstructionsViewM
 
     public bool ExternalTamperInstructionsVisible => GuideInstructionViews == GuideInstruction.ExternalTamperInstructions;
 
+    public bool InternalTamperInstructionsVisible => GuideInstructionViews == GuideInstruction.InternalTamperInstructions;
+
     public bool CeilingMountInstructionsVisible => GuideInstructionViews == GuideInstruction.CeilingMountInstructions;
 
     public bool HiddenCeilingMountInstructionsVisible => GuideInstructionViews == GuideInstruction.HiddenCeilingMountInstructions;

@@ -55,7 +55,7 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
       GoNextEvent += LoadSelectedConfig;
     }
 
-    private async void ImportConfig()
+    public async void ImportConfig()
     {
       var openFileDialog = new FilePickerOpenOptions()
       {
