@@ -40,6 +40,8 @@ public class AppStartTests
                 var services = (IServiceProvider)typeof(App)
                     .GetField("serviceProvider", BindingFlags.NonPublic | BindingFlags.Instance)!
                     .GetValue(Application.Current)!;
+                // The device link keeps its state in statics: it is stopped as App stops it on exit.
+                services.GetRequiredService<Protect.Architecture.Managers.ICommunicationService>().CancellationTokenSource.Cancel();
                 return services.GetRequiredService<MainWindowViewModel>();
             }, CancellationToken.None);
         }

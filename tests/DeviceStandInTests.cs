@@ -22,10 +22,11 @@ public class DeviceStandInTests
         using var device = Process.Start(new ProcessStartInfo("python3", $"\"{script}\" --serial SN123456789 --firmware 1.2.3 --state \"{state}\"") { RedirectStandardOutput = true })!;
         var comm = new Class_FCComm(NullLogger<Class_FCComm>.Instance);
         using var cancel = new CancellationTokenSource();
+        Task? loop = null;
         try
         {
             comm.TryOpenComPort(device.StandardOutput.ReadLine()!);
-            Task.Factory.StartNew(() => comm.USBConn_task(cancel.Token), TaskCreationOptions.LongRunning);
+            loop = Task.Factory.StartNew(() => comm.USBConn_task(cancel.Token), TaskCreationOptions.LongRunning);
 
             Assert.True(SpinWait.SpinUntil(() => comm.ConnectionState == UsbConnectionState.CONNECTED && comm.GetMachineData().SerialNumber == "SN123456789", 15000));
             Assert.Equal("1.2.3", comm.GetMachineData().SoftwareVersion);
@@ -36,6 +37,7 @@ public class DeviceStandInTests
         finally
         {
             cancel.Cancel();
+            loop?.Wait(5000);
             device.Kill();
         }
     }

@@ -156,9 +156,15 @@ public class TabsTests
         try
         {
             using HeadlessUnitTestSession session = HeadlessUnitTestSession.StartNew(typeof(AppStartTests));
-            return await session.Dispatch(() => action((IServiceProvider)typeof(App)
-                .GetField("serviceProvider", BindingFlags.NonPublic | BindingFlags.Instance)!
-                .GetValue(Application.Current)!), CancellationToken.None);
+            return await session.Dispatch(() =>
+            {
+                var services = (IServiceProvider)typeof(App)
+                    .GetField("serviceProvider", BindingFlags.NonPublic | BindingFlags.Instance)!
+                    .GetValue(Application.Current)!;
+                // The device link keeps its state in statics: it is stopped as App stops it on exit.
+                services.GetRequiredService<ICommunicationService>().CancellationTokenSource.Cancel();
+                return action(services);
+            }, CancellationToken.None);
         }
         finally
         {
