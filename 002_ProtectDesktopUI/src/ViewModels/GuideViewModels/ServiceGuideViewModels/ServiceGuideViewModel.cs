@@ -191,43 +191,43 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.ServiceGuideViewModels
 
                 OverallStatus = ServiceGuideInnerInspectionViewModel.OverallOk is null
                 ? NA
-                : ServiceGuideInnerInspectionViewModel.OverallOk == YesNoOption.No ? Ok : Fail,
+                : ServiceGuideInnerInspectionViewModel.OverallOk == YesNoOption.Yes ? Ok : Fail,
 
                 OutsideFreeComments = ServiceGuideInnerInspectionViewModel.OverallFunctionalityComment ?? NoComment,
 
                 WireConnStatus = ServiceGuideInnerInspectionViewModel.WiresConnected is null
                 ? NA
-                : ServiceGuideInnerInspectionViewModel.WiresConnected == YesNoOption.No ? Ok : Fail,
+                : ServiceGuideInnerInspectionViewModel.WiresConnected == YesNoOption.Yes ? Ok : Fail,
 
                 WireConnComments = ServiceGuideInnerInspectionViewModel.WiresComment ?? NoComment,
 
                 WireDamageStatus = ServiceGuideInnerInspectionViewModel.CablesOk is null
                 ? NA
-                : ServiceGuideInnerInspectionViewModel.CablesOk == YesNoOption.No ? Ok : Fail,
+                : ServiceGuideInnerInspectionViewModel.CablesOk == YesNoOption.Yes ? Ok : Fail,
 
                 WireDamageComments = ServiceGuideInnerInspectionViewModel.CablesComment ?? NoComment,
 
                 ConnectorDamageStatus = ServiceGuideInnerInspectionViewModel.ConnectorsOk is null
                 ? NA
-                : ServiceGuideInnerInspectionViewModel.ConnectorsOk == YesNoOption.No ? Ok : Fail,
+                : ServiceGuideInnerInspectionViewModel.ConnectorsOk == YesNoOption.Yes ? Ok : Fail,
 
                 ConnectorDamageComments = ServiceGuideInnerInspectionViewModel.ConnectorsComment ?? NoComment,
 
                 DirtStatus = ServiceGuideInnerInspectionViewModel.Clean is null
                 ? NA
-                : ServiceGuideInnerInspectionViewModel.Clean == YesNoOption.No ? Ok : Fail,
+                : ServiceGuideInnerInspectionViewModel.Clean == YesNoOption.Yes ? Ok : Fail,
 
                 DirtComments = ServiceGuideInnerInspectionViewModel.CannonDirtyComment ?? NoComment,
 
                 TamperTestStatus = ServiceGuideTamperViewModel.TestPerformed is null
                 ? NA
-                : ServiceGuideTamperViewModel.TestPerformed == YesNoOption.No ? Yes : No,
+                : ServiceGuideTamperViewModel.TestPerformed == YesNoOption.Yes ? Yes : No,
 
                 TamperTestComments = ServiceGuideTamperViewModel.Comment ?? NoComment,
 
                 InputTestStatus = ServiceGuideInputTestViewModel.TestPerformed is null
                 ? NA
-                : ServiceGuideInputTestViewModel.TestPerformed == YesNoOption.No ? Yes : No,
+                : ServiceGuideInputTestViewModel.TestPerformed == YesNoOption.Yes ? Yes : No,
 
                 InputTestComments = ServiceGuideInputTestViewModel.Comment ?? NoComment,
 
@@ -239,11 +239,11 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.ServiceGuideViewModels
 
                 FluidLeakStatus = ServiceGuideFluidViewModel.FluidLeakOk is null
                 ? NA
-                : ServiceGuideFluidViewModel.FluidLeakOk == YesNoOption.No ? Ok : Fail,
+                : ServiceGuideFluidViewModel.FluidLeakOk == YesNoOption.Yes ? Ok : Fail,
 
                 FluidLevelStatus = ServiceGuideFluidViewModel.FluidLevelOk is null
                 ? NA
-                : ServiceGuideFluidViewModel.FluidLevelOk == YesNoOption.No ? Ok : Fail,
+                : ServiceGuideFluidViewModel.FluidLevelOk == YesNoOption.Yes ? Ok : Fail,
 
                 FluidLevelComments = ServiceGuideFluidViewModel.FluidLevelComment ?? NoComment,
 
@@ -251,7 +251,7 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.ServiceGuideViewModels
 
                 FluidChangedStatus = ServiceGuideFluidViewModel.ContainerChanged is null
                 ? NA
-                : ServiceGuideFluidViewModel.ContainerChanged == YesNoOption.No ? Yes : No,
+                : ServiceGuideFluidViewModel.ContainerChanged == YesNoOption.Yes ? Yes : No,
 
                 FluidChangedComments = ServiceGuideFluidViewModel.ContainerChangedComment ?? NoComment,
 
@@ -261,7 +261,7 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.ServiceGuideViewModels
 
                 BatteryChangedStatus = ServiceGuideBatteryViewModel.BatteryChanged is null
                 ? NA
-                : ServiceGuideBatteryViewModel.BatteryChanged == YesNoOption.No ? Yes : No,
+                : ServiceGuideBatteryViewModel.BatteryChanged == YesNoOption.Yes ? Yes : No,
 
                 DeviceErrors = string.Join(", ", device.Errors),
 
@@ -274,13 +274,13 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.ServiceGuideViewModels
         {
             base.StoreServiceDates(device, now);
 
-            if (ServiceGuideBatteryViewModel.BatteryChanged == YesNoOption.No)
+            if (ServiceGuideBatteryViewModel.BatteryChanged == YesNoOption.Yes)
             {
                 var command = new ServiceDateCommand(device.SerialNumber, now, ServiceDateType.Battery);
                 deviceManager.QueueCommand(command);
             }
 
-            if (ServiceGuideFluidViewModel.ContainerChanged == YesNoOption.No)
+            if (ServiceGuideFluidViewModel.ContainerChanged == YesNoOption.Yes)
             {
                 var command = new ServiceDateCommand(device.SerialNumber, now, ServiceDateType.Fluid);
                 deviceManager.QueueCommand(command);
