@@ -82,6 +82,7 @@ namespace Protect.DesktopUI.ViewModels.Components
 
         public void TestShotButtonPressed()
         {
+            Fired = false;
             delayTimer.Start();
         }
 

@@ -330,13 +330,13 @@ public class PcConfigurationGuideViewModel : GuideViewModel, IPcConfigurationGui
             SecondaryTriggerLevel = device.DeviceConfiguration?.TriggerInputPolaritySecondary == null
                 ? string.Empty
                 : (device.DeviceConfiguration?.TriggerInputPolaritySecondary == Polarity.Low ? reportOpenCircuit : "12V") ?? string.Empty,
-            AuxTriggerLevel = device.DeviceConfiguration?.TriggerInputPolarityFire == null 
+            FireTriggerLevel = device.DeviceConfiguration?.TriggerInputPolarityFire == null 
                 ? string.Empty
                 : (device.DeviceConfiguration?.TriggerInputPolarityFire == Polarity.Low ? reportOpenCircuit : "12V") ?? string.Empty,
-            FireTriggerLevel = device.DeviceConfiguration?.TriggerInputPolarityTamper == null
+            TamperTriggerLevel = device.DeviceConfiguration?.TriggerInputPolarityTamper == null
                 ? string.Empty
                 : (device.DeviceConfiguration?.TriggerInputPolarityTamper == Polarity.Low ? reportOpenCircuit : "12V") ?? string.Empty,
-            TamperTriggerLevel = device.DeviceConfiguration?.TriggerInputPolarityAux == null
+            AuxTriggerLevel = device.DeviceConfiguration?.TriggerInputPolarityAux == null
                 ? string.Empty
                 : (device.DeviceConfiguration?.TriggerInputPolarityAux == Polarity.Low ? reportOpenCircuit : "12V") ?? string.Empty,
             PulseTime = pulseTime?.ToString() ?? string.Empty,
