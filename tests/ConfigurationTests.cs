@@ -1,4 +1,10 @@
+using System.Reflection;
 using System.Text.Json;
+using System.Text.Json.Nodes;
+using Avalonia.Controls;
+using Avalonia.Interactivity;
+using Avalonia.Platform.Storage;
+using Avalonia.VisualTree;
 using Microsoft.Extensions.DependencyInjection;
 using Protect.Architecture.Commands;
 using Protect.Architecture.Configuration;
@@ -8,6 +14,7 @@ using Protect.Architecture.Models.Enums;
 using Protect.DesktopUI.ViewModels;
 using Protect.DesktopUI.ViewModels.DeviceViewModels;
 using Protect.DesktopUI.ViewModels.DeviceViewModels.DeviceConfigurationTabsViewModels;
+using Protect.DesktopUI.ViewModels.DeviceViewModels.DipSwitchViewModels;
 using Protect.Infrastructure.Commands;
 using Protect.Infrastructure.Configuration;
 using Protect.Infrastructure.Factories;
@@ -64,6 +71,59 @@ public class ConfigurationTests(GuideTests.Program program)
         });
     }
 
+    /// <summary>
+    /// The profiles window of the burger menu: its save writes the device's configuration to a
+    /// profile file, and its load sends a picked, edited profile to the device.
+    /// </summary>
+    [Fact]
+    public async Task Configuration_profiles_window_saves_a_profile_and_loads_an_edited_one_into_the_device()
+    {
+        await program.Run(async services =>
+        {
+            var deviceViewModel = services.GetRequiredService<IDeviceViewModel>();
+            var owner = new Window();
+            owner.Show();
+            // The window's buttons: save, load, export, cancel.
+            async Task Press(int button, ConfigProfilesDialog dialog)
+            {
+                Task shown = dialog.Show(owner);
+                dialog.GetVisualDescendants().OfType<Button>().ElementAt(button).RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+                await shown;
+            }
+
+            var saving = new ConfigProfilesDialog(deviceViewModel) { configSaveName = "site-a" };
+            string profile = Path.Combine((string)typeof(ConfigProfilesDialog).GetField("configProfileFolder", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(saving)!, "site-a.json");
+            File.Delete(profile);
+            await Press(0, saving);
+            JsonNode saved = JsonNode.Parse(await File.ReadAllTextAsync(profile))!;
+            int volume = saved["MandatoryShotConfiguration"]!["VolumeToCover"]!.GetValue<int>();
+            Assert.Equal(deviceViewModel.SelectedDevice!.DeviceConfiguration!.MandatoryShotConfiguration.VolumeToCover, volume);
+
+            saved["MandatoryShotConfiguration"]!["VolumeToCover"] = volume + 7;
+            await File.WriteAllTextAsync(profile, saved.ToJsonString());
+            var loading = new ConfigProfilesDialog(deviceViewModel);
+            var picker = DispatchProxy.Create<IStorageProvider, FilePicker>();
+            ((FilePicker)(object)picker).Picked = profile;
+            typeof(TopLevel).GetField("_storageProvider", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(loading, picker);
+            await Press(1, loading);
+            await Until(() => program.State().GetProperty("shots")[0].GetProperty("volume_m3").GetInt32() == volume + 7);
+            owner.Close();
+        });
+    }
+
+    /// <summary>
+    /// The file picker, answering with one file as a user picking it would.
+    /// </summary>
+    public class FilePicker : DispatchProxy
+    {
+        public string Picked = "";
+
+        protected override object? Invoke(MethodInfo? method, object?[]? args) => method!.Name == nameof(IStorageProvider.OpenFilePickerAsync)
+            ? Task.FromResult<IReadOnlyList<IStorageFile>>([(IStorageFile)Activator.CreateInstance(
+                typeof(IStorageFile).Assembly.GetType("Avalonia.Platform.Storage.FileIO.BclStorageFile")!, new FileInfo(Picked))!])
+            : throw new NotSupportedException(method.Name);
+    }
+
     private static async Task Until(Func<bool> done)
     {
         for (int i = 0; i < 200 && !done(); i++) await Task.Delay(100);
@@ -112,5 +172,31 @@ public class ConfigurationTests(GuideTests.Program program)
         public void UpdateDeviceConfiguration(DeviceConfiguration config, bool shouldRestart = true) { }
         public void RestartDevice() { }
         public Task CheckForFirmwareUpdate() => Task.CompletedTask;
+    }
+}
+
+/// <summary>
+/// DIP-switch mode: the configuration tab's overview shows what the device's switches set. Each
+/// switch setting runs the program with its own device.
+/// </summary>
+public class DipSwitchConfigurationTests
+{
+    [Theory]
+    [InlineData("0x213", "ENABLED", "100 m³", "12 V", "Open circuit", "ENABLED")]
+    [InlineData("0x06c", "DISABLED", "350 m³", "Open circuit", "12 V", "DISABLED")]
+    public void Overview_shows_the_settings_of_the_devices_switches(string switches, string energySaving, string fogAmount, string primary, string secondary, string buzzer)
+    {
+        using var program = new GuideTests.Program("--dip " + switches);
+        program.Run(async services =>
+        {
+            var tabBar = (TabBarViewModel)services.GetRequiredService<MainWindowViewModel>().TabBarViewModel;
+            var overview = (DipSwitchOverviewViewModel)((DeviceConfigSummaryViewModel)((ConfigurationDipSwitchViewModel)tabBar.ConfigurationDipSwitchViewModel)
+                .DeviceConfigSummaryViewModel).DipSwitchOverviewViewModel;
+            string?[] Shown() => [overview.EnergySavingStatus, overview.FogAmount, overview.PrimaryTriggerDescription, overview.SecondaryTriggerDescription, overview.BuzzerStatus];
+            string[] expected = [energySaving, fogAmount, primary, secondary, buzzer];
+            // The switches come with the device updates that follow the connection.
+            for (int i = 0; i < 100 && !Shown().SequenceEqual(expected); i++) await Task.Delay(100);
+            Assert.Equal(expected, Shown());
+        }).GetAwaiter().GetResult();
     }
 }

@@ -178,15 +178,19 @@ public class GuideTests(GuideTests.Program program)
         private readonly Channel<(Func<IServiceProvider, Task> Body, TaskCompletionSource Done)> work = Channel.CreateUnbounded<(Func<IServiceProvider, Task>, TaskCompletionSource)>();
         private readonly Task running;
 
-        public Program()
+        /// <summary>
+        /// The device reports errors E1 and E6 and warnings W2 and W4.
+        /// </summary>
+        public Program() : this("--errors 0x21 --warnings 0x0a") { }
+
+        /// <param name="deviceArgs">more arguments for the device stand-in</param>
+        internal Program(string deviceArgs)
         {
             string dataHome = Directory.CreateTempSubdirectory("protect-guide").FullName;
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
-            string root = AppContext.BaseDirectory;
-            while (!File.Exists(System.IO.Path.Combine(root, "Protect.sln"))) root = System.IO.Path.GetDirectoryName(root)!;
             state = System.IO.Path.Combine(dataHome, "state.json");
-            string script = System.IO.Path.Combine(root, "stubs", "device", "device.py");
-            device = Process.Start(new ProcessStartInfo("python3", $"\"{script}\" --serial {Serial} --firmware 1.2.3 --state \"{state}\"") { RedirectStandardOutput = true, RedirectStandardError = true })!;
+            string script = System.IO.Path.Combine(Root, "stubs", "device", "device.py");
+            device = Process.Start(new ProcessStartInfo("python3", $"\"{script}\" --serial {Serial} --firmware 1.2.0 --state \"{state}\" {deviceArgs}") { RedirectStandardOutput = true, RedirectStandardError = true })!;
             // The stand-in reports each register write on stderr.
             device.ErrorDataReceived += (_, line) => { lock (writes) writes.Add(line.Data ?? ""); };
             device.BeginErrorReadLine();
@@ -221,15 +225,7 @@ public class GuideTests(GuideTests.Program program)
                 }
                 finally
                 {
-                    // The device link stops; the device manager's polling has no stop of its own:
-                    // without its timer, a poll in progress does not start the next one.
-                    services.GetRequiredService<ICommunicationService>().CancellationTokenSource.Cancel();
-                    var deviceManager = services.GetRequiredService<IDeviceManager>();
-                    FieldInfo syncDeviceJob = deviceManager.GetType().GetField("syncDeviceJob", BindingFlags.NonPublic | BindingFlags.Instance)!;
-                    ((System.Timers.Timer)syncDeviceJob.GetValue(deviceManager)!).Stop();
-                    syncDeviceJob.SetValue(deviceManager, null);
-                    // The link's loop notices the cancellation at its next turn.
-                    await Task.Delay(1000);
+                    await AppStartTests.Stop(services);
                 }
                 return 0;
             }, CancellationToken.None);
@@ -270,11 +266,26 @@ public class GuideTests(GuideTests.Program program)
             return done.Task;
         }
 
+        /// <summary>
+        /// The repository's top folder.
+        /// </summary>
+        public static string Root { get; } = FindRoot(AppContext.BaseDirectory);
+
+        private static string FindRoot(string folder) => File.Exists(System.IO.Path.Combine(folder, "Protect.sln")) ? folder : FindRoot(System.IO.Path.GetDirectoryName(folder)!);
+
         public JsonElement State() => JsonDocument.Parse(File.ReadAllText(state)).RootElement;
 
         public int Writes(string line)
         {
             lock (writes) return writes.Count(write => write == line);
+        }
+
+        /// <summary>
+        /// The payloads (hex) the stand-in took in writes to the register so far.
+        /// </summary>
+        public string[] WritesTo(int register)
+        {
+            lock (writes) return writes.Where(write => write.StartsWith($"write register {register}: ")).Select(write => write.Split(": ")[1]).ToArray();
         }
 
         public void Dispose()

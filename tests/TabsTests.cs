@@ -1,10 +1,9 @@
-using System.Reflection;
+using System.Diagnostics;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless;
 using Avalonia.Input;
 using Avalonia.Threading;
-using LiteDB;
 using Microsoft.Extensions.DependencyInjection;
 using Protect.Architecture.Managers;
 using Protect.Architecture.Models;
@@ -12,8 +11,14 @@ using Protect.Architecture.Models.Enums;
 using Protect.Architecture.Services;
 using Protect.DesktopUI;
 using Protect.DesktopUI.ViewModels;
+using Protect.DesktopUI.ViewModels.Components;
+using Protect.DesktopUI.ViewModels.DeviceViewModels;
+using Protect.DesktopUI.ViewModels.DeviceViewModels.DeviceReadingViewModels;
 using Protect.DesktopUI.ViewModels.Dialogs;
+using Protect.DesktopUI.ViewModels.GuideViewModels.GuideInstructions;
 using Protect.DesktopUI.ViewModels.Templates;
+using Protect.Infrastructure.Services;
+using DialogHost = DialogHostAvalonia.DialogHost;
 using Xunit;
 
 namespace Protect.Tests;
@@ -26,15 +31,20 @@ public class TabsTests
     private readonly string dataHome = Directory.CreateTempSubdirectory("protect-tabs").FullName;
     private readonly string stubLog;
 
-    public TabsTests()
+    public TabsTests() => stubLog = UseStubs(dataHome);
+
+    /// <summary>
+    /// Folder, viewer and mail requests go to the stand-ins in stubs/bin, which record them in the
+    /// returned log.
+    /// </summary>
+    public static string UseStubs(string folder)
     {
-        // Folder and mail requests go to the stand-ins in stubs/bin, which record them in stubLog.
-        stubLog = Path.Combine(dataHome, "stub-calls.log");
-        string root = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(root, "Protect.sln")))
-            root = Path.GetDirectoryName(root)!;
-        Environment.SetEnvironmentVariable("PATH", Path.Combine(root, "stubs", "bin") + ":" + Environment.GetEnvironmentVariable("PATH"));
-        Environment.SetEnvironmentVariable("PROTECT_STUB_LOG", stubLog);
+        string log = Path.Combine(folder, "stub-calls.log");
+        string bin = Path.Combine(GuideTests.Program.Root, "stubs", "bin");
+        if (!Environment.GetEnvironmentVariable("PATH")!.StartsWith(bin))
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + Environment.GetEnvironmentVariable("PATH"));
+        Environment.SetEnvironmentVariable("PROTECT_STUB_LOG", log);
+        return log;
     }
 
     [Fact]
@@ -99,7 +109,7 @@ public class TabsTests
             var main = services.GetRequiredService<MainWindowViewModel>();
             var tabs = TabBar(services);
             var bottomBar = new Protect.DesktopUI.Views.BottomBarView { DataContext = main.BottomBarViewModel };
-            var window = new Window { Content = new DialogHostAvalonia.DialogHost { Content = bottomBar } };
+            var window = new Window { Content = new DialogHost { Content = bottomBar } };
             window.Show();
             Dispatcher.UIThread.RunJobs();
             Point at = bottomBar.FindControl<Button>("DiagnosticsUnlockButton")!.TranslatePoint(new Point(4, 4), window)!.Value;
@@ -111,9 +121,9 @@ public class TabsTests
             }
             for (int i = 0; i < 4; i++)
                 CtrlAltClick();
-            Assert.Null(DialogHostAvalonia.DialogHost.GetDialogSession(null));
+            Assert.Null(DialogHost.GetDialogSession(null));
             CtrlAltClick();
-            var dialog = (DiagnosticsUnlockDialogViewModel)DialogHostAvalonia.DialogHost.GetDialogSession(null)!.Content!;
+            var dialog = (DiagnosticsUnlockDialogViewModel)DialogHost.GetDialogSession(null)!.Content!;
             dialog.Code = "11591";
             dialog.Unlock();
             Dispatcher.UIThread.RunJobs();
@@ -129,6 +139,70 @@ public class TabsTests
         });
     }
 
+    [Fact]
+    public async Task Instructions_tab_lists_the_instruction_files_and_opens_a_pdf_inside_and_a_video_in_the_viewer()
+    {
+        string video = await InApp(services =>
+        {
+            string dir = services.GetRequiredService<IInstructionsService>().InstructionsDirPath;
+            string pdf = InstructionFile(dir, "Wiring.pdf"), video = InstructionFile(dir, "Mounting.mp4");
+            try
+            {
+                var instructions = (InstructionsViewModel)TabBar(services).InstructionsViewModel;
+                instructions.LoadInstructionFiles();
+                Assert.Equal(new[] { "Mounting", "Wiring" }, instructions.Items.Select(x => x.Name).Where(x => x is "Mounting" or "Wiring"));
+                instructions.Items.Single(x => x.Name == "Wiring").OpenFile();
+                Assert.True(instructions.BrowserViewVisible);
+                Assert.Equal(pdf, instructions.CurrentBrowserPath);
+                instructions.Items.Single(x => x.Name == "Mounting").OpenFile();
+                return video;
+            }
+            finally
+            {
+                File.Delete(pdf);
+                File.Delete(video);
+            }
+        });
+        AssertStubCalled("xdg-open " + video);
+    }
+
+    [Fact]
+    public async Task Guide_instruction_video_plays_in_the_viewer()
+    {
+        string video = await InApp(services =>
+        {
+            string video = InstructionFile(services.GetRequiredService<IInstructionsService>().InstructionsDirPath, "TestVideo_1.mp4");
+            ((BatteryInstructionsViewModel)((GuideInstructionsViewModel)services.GetRequiredService<IGuideInstructionsViewModel>()).BatteryInstructionsViewModel).PlayVideo();
+            File.Delete(video);
+            return video;
+        });
+        AssertStubCalled("xdg-open " + video);
+    }
+
+    [Fact]
+    public async Task New_installer_dialog_is_due_for_an_installer_newer_than_the_program_only()
+    {
+        string installers = Path.Combine(dataHome, "Desktop", "IntelliSuite 2 Installer");
+        Directory.CreateDirectory(installers);
+        Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Path.Combine(dataHome, "Desktop"));
+        await InApp(services =>
+        {
+            var installer = services.GetRequiredService<IInstallerService>();
+            File.WriteAllText(Path.Combine(installers, "IntelliSuite 2 Installer - V1.10.pdf"), "%PDF-1.4");
+            Assert.False(installer.GetInstallerVersion());
+            File.WriteAllText(Path.Combine(installers, "IntelliSuite 2 Installer - V1.30.pdf"), "%PDF-1.4");
+            Assert.True(installer.GetInstallerVersion());
+            return 0;
+        });
+    }
+
+    private static string InstructionFile(string dir, string name)
+    {
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, name), "");
+        return Path.Combine(dir, name);
+    }
+
     private static TabBarViewModel TabBar(IServiceProvider services) =>
         (TabBarViewModel)services.GetRequiredService<MainWindowViewModel>().TabBarViewModel;
 
@@ -141,34 +215,187 @@ public class TabsTests
     }
 
     // The stand-ins run as separate processes; waits up to five seconds for the expected line.
-    private void AssertStubCalled(string expected)
+    private void AssertStubCalled(string expected) => AssertStubCalled(stubLog, expected);
+
+    public static void AssertStubCalled(string log, string expected)
     {
-        for (int i = 0; i < 50 && !(File.Exists(stubLog) && File.ReadAllText(stubLog).Contains(expected)); i++)
+        for (int i = 0; i < 50 && !(File.Exists(log) && File.ReadAllText(log).Contains(expected)); i++)
             Thread.Sleep(100);
-        Assert.Contains(expected, File.Exists(stubLog) ? File.ReadAllText(stubLog) : "");
+        Assert.Contains(expected, File.Exists(log) ? File.ReadAllText(log) : "");
     }
 
-    private async Task<T> InApp<T>(Func<IServiceProvider, T> action)
+    private Task<T> InApp<T>(Func<IServiceProvider, T> action) => AppStartTests.InApp(dataHome, services => Task.FromResult(action(services)));
+}
+
+/// <summary>
+/// The dashboard's monitoring tab, dialogs and bottom bar as App's container joins them, against
+/// the device stand-in.
+/// </summary>
+[Collection("Program")]
+public class DashboardTests(GuideTests.Program program)
+{
+    private readonly string stubLog = TabsTests.UseStubs(Directory.CreateTempSubdirectory("protect-dashboard").FullName);
+
+    [Fact]
+    public Task Monitoring_tab_shows_the_status_errors_warnings_and_readings_the_device_sent() => program.Run(async services =>
     {
-        Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
-        BsonMapper globalMapper = BsonMapper.Global;
-        BsonMapper.Global = new BsonMapper();
+        var monitoring = Monitoring(services);
+        var status = (DeviceStatusViewModel)monitoring.DeviceStatusViewModel;
+        var readings = monitoring.DeviceReadingViewModel;
+        var fluid = (FluidReadingViewModel)readings.FluidReadingViewModel;
+
+        await Until(() => status.SeeDetailsText == "SEE DETAILS (2 ERRORS, 2 WARNINGS)");
+        Assert.True(status.StatusIconShowError);
+        Assert.Equal("13.5 V", ((BatteryReadingViewModel)readings.BatteryReadingViewModel).Voltage);
+        // E6 is the heater temperature error, which leaves the reading shown.
+        var heater = (RadiatorReadingViewModel)readings.RadiatorReadingViewModel;
+        Assert.Equal("68 °C", heater.HeaterTemperature);
+        Assert.True(heater.TemperatureOutOfRange);
+        Assert.Equal("1800 ml left (90%)", fluid.FluidLevelDescription);
+        Assert.True(fluid.FluidLow && fluid.FluidErrors);
+    });
+
+    [Fact]
+    public Task Device_error_dialog_lists_the_devices_errors_and_opens_the_troubleshooting_guide() => program.Run(async services =>
+    {
+        var status = (DeviceStatusViewModel)Monitoring(services).DeviceStatusViewModel;
+        string manual = Path.Combine(services.GetRequiredService<IInstructionsService>().InstructionsDirPath, "PROTECT_M90_M80_Manual.pdf");
+        Directory.CreateDirectory(Path.GetDirectoryName(manual)!);
+        File.WriteAllText(manual, "%PDF-1.4");
+        Window window = DialogWindow();
         try
         {
-            using HeadlessUnitTestSession session = HeadlessUnitTestSession.StartNew(typeof(AppStartTests));
-            return await session.Dispatch(() =>
-            {
-                var services = (IServiceProvider)typeof(App)
-                    .GetField("serviceProvider", BindingFlags.NonPublic | BindingFlags.Instance)!
-                    .GetValue(Application.Current)!;
-                // The device link keeps its state in statics: it is stopped as App stops it on exit.
-                services.GetRequiredService<ICommunicationService>().CancellationTokenSource.Cancel();
-                return action(services);
-            }, CancellationToken.None);
+            await Until(() => status.SeeErrorDetailsClickAble);
+            Task shown = status.SeeErrorDetails();
+            var dialog = (DeviceErrorDialogViewModel)DialogHost.GetDialogSession(null)!.Content!;
+            Assert.Equal(new[] { ErrorCode.E1, ErrorCode.E6 }, dialog.Errors.Select(x => x.ErrorCode));
+            Assert.Equal(new[] { WarningCode.W2, WarningCode.W4 }, dialog.Warnings.Select(x => x.WarningCode));
+            dialog.OpenTroubleshootingGuide();
+            TabsTests.AssertStubCalled(stubLog, "xdg-open " + manual);
+            DialogHost.Close(null);
+            await shown;
         }
         finally
         {
-            BsonMapper.Global = globalMapper;
+            window.Close();
+            File.Delete(manual);
         }
+    });
+
+    [Fact]
+    public Task Bottom_bar_syncs_the_device_clock_and_switches_service_mode_on_and_off() => program.Run(async services =>
+    {
+        var bottomBar = (BottomBarViewModel)services.GetRequiredService<MainWindowViewModel>().BottomBarViewModel;
+        int clockWrites = program.WritesTo(9).Length;
+        bottomBar.SynchronizeClock();
+        await Until(() => program.WritesTo(9).Length > clockWrites);
+        // Second, minute, hour, weekday, day, month, year - 2000.
+        byte[] sent = Convert.FromHexString(program.WritesTo(9).Last());
+        var written = new DateTime(2000 + sent[6], sent[5], sent[4], sent[2], sent[1], sent[0]);
+        Assert.True(Math.Abs((written - DateTime.Now).TotalSeconds) < 5);
+        Assert.True(Math.Abs((DateTime.Parse(program.State().GetProperty("clock").GetString()!) - written).TotalSeconds) < 5);
+        Assert.False(bottomBar.DeviceClockOutOfSync);
+
+        bottomBar.ServiceMode = true;
+        await Until(() => program.State().GetProperty("service_mode").GetBoolean());
+        bottomBar.ServiceMode = false;
+        await Until(() => !program.State().GetProperty("service_mode").GetBoolean());
+    });
+
+    [Fact]
+    public Task Test_shot_fires_on_a_held_press_and_a_later_short_tap_fires_none() => program.Run(async services =>
+    {
+        var testShot = (TestShotButtonViewModel)((BottomBarViewModel)services.GetRequiredService<MainWindowViewModel>().BottomBarViewModel).TestShotButtonViewModel;
+        int StartedShots() => program.WritesTo(53).Count(payload => payload.StartsWith("01"));
+        int before = StartedShots();
+
+        // Held past the one-second delay.
+        testShot.TestShotButtonPressed();
+        await Until(() => StartedShots() == before + 1);
+        testShot.TestShotButtonReleased();
+        Assert.True(testShot.Fired);
+
+        testShot.TestShotButtonPressed();
+        await Task.Delay(200);
+        testShot.TestShotButtonReleased();
+        await Task.Delay(1500);
+        Assert.Equal(before + 1, StartedShots());
+    });
+
+    [Fact]
+    public Task Edited_device_ids_reach_the_device_and_the_stored_device() => program.Run(async services =>
+    {
+        var status = (DeviceStatusViewModel)Monitoring(services).DeviceStatusViewModel;
+        string[] labels = ["Harbour Cafe", "Store room", "Quay 4", "Hull"];
+        Window window = DialogWindow();
+        try
+        {
+            Task editing = status.EditDeviceIds();
+            var dialog = (EditDeviceIdsDialogViewModel)DialogHost.GetDialogSession(null)!.Content!;
+            (dialog.Location, dialog.MachineLocation, dialog.Street, dialog.City) = (labels[0], labels[1], labels[2], labels[3]);
+            dialog.Save();
+            await editing;
+        }
+        finally
+        {
+            window.Close();
+        }
+        // The device's first label holds the machine location, its second the customer.
+        string[] deviceLabels = [labels[1], labels[0], labels[2], labels[3]];
+        await Until(() => program.State().GetProperty("id_labels").EnumerateArray().Select(x => x.GetString()).SequenceEqual(deviceLabels));
+        var deviceService = services.GetRequiredService<IDeviceService>();
+        Identity? stored = null;
+        for (int i = 0; i < 100 && stored?.City != "Hull"; i++, await Task.Delay(100))
+            stored = (await deviceService.GetDevice(program.Serial))?.Identity;
+        Assert.Equal(labels, new[] { stored?.CustomerName, stored?.MachineLocation, stored?.Street, stored?.City });
+    });
+
+    [Fact]
+    public Task Firmware_update_dialog_brings_the_device_to_a_newer_image_through_the_bootloader() => program.Run(async services =>
+    {
+        string image = Path.Combine(FirmwareService.FirmwareDirPath, "PROTECT_1_3_0.app");
+        Directory.CreateDirectory(FirmwareService.FirmwareDirPath);
+        Process.Start("python3", $"\"{Path.Combine(GuideTests.Program.Root, "stubs", "device", "device.py")}\" --make-image \"{image}\" --firmware 1.3.0").WaitForExit();
+        var info = (DeviceInfoViewModel)Monitoring(services).DeviceInfoViewModel;
+        Window window = DialogWindow();
+        try
+        {
+            Task checking = info.UpdateDevice();
+            var dialog = (FirmwareUpdateDialogViewModel)DialogHost.GetDialogSession(null)!.Content!;
+            Assert.Equal("1.3.0", dialog.LatestAvailableFirmwareVersion);
+            dialog.UpdateFirmware();
+            await Until(() => dialog.Completed);
+            Assert.False(dialog.UpdateError);
+            DialogHost.Close(null);
+            await checking;
+        }
+        finally
+        {
+            window.Close();
+            File.Delete(image);
+        }
+        Assert.Equal("1.3.0", program.State().GetProperty("firmware_version").GetString());
+        var deviceViewModel = services.GetRequiredService<IDeviceViewModel>();
+        await Until(() => info.Firmware == "1.3.0" && deviceViewModel.IsConnected(program.Serial));
+    });
+
+    private static MonitoringViewModel Monitoring(IServiceProvider services) =>
+        (MonitoringViewModel)((TabBarViewModel)services.GetRequiredService<MainWindowViewModel>().TabBarViewModel).MonitoringViewModel;
+
+    /// <summary>
+    /// A window with the DialogHost that the main window holds, for the dialogs the view models show.
+    /// </summary>
+    private static Window DialogWindow()
+    {
+        var window = new Window { Content = new DialogHost() };
+        window.Show();
+        Dispatcher.UIThread.RunJobs();
+        return window;
+    }
+
+    private static async Task Until(Func<bool> condition)
+    {
+        for (var i = 0; i < 300 && !condition(); i++) await Task.Delay(100);
+        Assert.True(condition());
     }
 }
