@@ -9,6 +9,7 @@ using Protect.Architecture.Managers;
 using Protect.Architecture.Services;
 using Protect.DesktopUI;
 using Protect.DesktopUI.ViewModels;
+using Protect.Infrastructure.Managers;
 using ReactiveUI;
 using ReactiveUI.Avalonia;
 using ReactiveUI.Primitives.Concurrency;
@@ -133,10 +134,11 @@ public class AppStartTests
         services.GetRequiredService<ICommunicationService>().CancellationTokenSource.Cancel();
         var deviceManager = services.GetRequiredService<IDeviceManager>();
         SyncJob(deviceManager)?.Stop();
-        deviceManager.GetType().GetField("syncDeviceJob", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(deviceManager, null);
+        SyncDeviceJob.SetValue(deviceManager, null);
         await Task.Delay(1000);
     }
 
-    private static System.Timers.Timer? SyncJob(IDeviceManager deviceManager) => (System.Timers.Timer?)deviceManager.GetType()
-        .GetField("syncDeviceJob", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(deviceManager);
+    private static readonly FieldInfo SyncDeviceJob = typeof(DeviceManager).GetField("syncDeviceJob", BindingFlags.NonPublic | BindingFlags.Instance)!;
+
+    private static System.Timers.Timer? SyncJob(IDeviceManager deviceManager) => (System.Timers.Timer?)SyncDeviceJob.GetValue(deviceManager);
 }

@@ -124,11 +124,7 @@ public class ConfigurationTests(GuideTests.Program program)
             : throw new NotSupportedException(method.Name);
     }
 
-    private static async Task Until(Func<bool> done)
-    {
-        for (int i = 0; i < 200 && !done(); i++) await Task.Delay(100);
-        Assert.True(done());
-    }
+    private static Task Until(Func<bool> done) => GuideTests.Until(done, 200);
 
     [Fact]
     public void Optional_shots_wait_for_energy_saving_off_and_shot_volumes_are_capped()

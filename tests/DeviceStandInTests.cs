@@ -12,14 +12,8 @@ public class DeviceStandInTests
     [Fact]
     public void ConnectsToDeviceStandInAndWritesBuzzerMode()
     {
-        var root = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(root, "Protect.sln")))
-        {
-            root = Path.GetDirectoryName(root)!;
-        }
         var state = Path.Combine(Directory.CreateTempSubdirectory("protect-device").FullName, "state.json");
-        var script = Path.Combine(root, "stubs", "device", "device.py");
-        using var device = Process.Start(new ProcessStartInfo("python3", $"\"{script}\" --serial SN123456789 --firmware 1.2.3 --state \"{state}\"") { RedirectStandardOutput = true })!;
+        using var device = Process.Start(new ProcessStartInfo("python3", $"\"{GuideTests.Program.DeviceScript}\" --serial SN123456789 --firmware 1.2.3 --state \"{state}\"") { RedirectStandardOutput = true })!;
         var comm = new Class_FCComm(NullLogger<Class_FCComm>.Instance);
         using var cancel = new CancellationTokenSource();
         Task? loop = null;

@@ -66,13 +66,13 @@ public class GuideTests(GuideTests.Program program)
         var guide = (ServiceGuideViewModel)services.GetRequiredService<MainWindowViewModel>().ServiceGuideViewModel;
         ((ServiceGuideOuterInspectionViewModel)guide.ServiceGuideOuterInspectionViewModel).Comment = "Nozzle cleaned";
         // Service date writes (register 17, date type 0) the stand-in has taken so far.
-        string serviceDateWrite = $"write register 17: 00{DateTime.Now.Year - 2000:x2}{DateTime.Now.Month:x2}{DateTime.Now.Day:x2}";
-        int writesBefore = program.Writes(serviceDateWrite);
+        string serviceDate = $"00{DateTime.Now.Year - 2000:x2}{DateTime.Now.Month:x2}{DateTime.Now.Day:x2}";
+        int writesBefore = program.WritesTo(17).Count(payload => payload == serviceDate);
 
         string report = await FillAndComplete(services, program.Serial, null, (CompanyInfoGuideViewModel)guide.CompanyInfoGuideViewModel);
 
         Assert.Contains("Nozzle cleaned", report);
-        await Until(() => program.Writes(serviceDateWrite) > writesBefore);
+        await Until(() => program.WritesTo(17).Count(payload => payload == serviceDate) > writesBefore);
     });
 
     [Fact]
@@ -136,9 +136,12 @@ public class GuideTests(GuideTests.Program program)
         return button.Command!;
     }
 
-    private static async Task Until(Func<bool> condition)
+    /// <summary>
+    /// Waits for the condition, checking every 100 ms, then asserts it.
+    /// </summary>
+    internal static async Task Until(Func<bool> condition, int tries = 300)
     {
-        for (var i = 0; i < 300 && !condition(); i++) await Task.Delay(100);
+        for (var i = 0; i < tries && !condition(); i++) await Task.Delay(100);
         Assert.True(condition());
     }
 
@@ -189,8 +192,7 @@ public class GuideTests(GuideTests.Program program)
             string dataHome = Directory.CreateTempSubdirectory("protect-guide").FullName;
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
             state = System.IO.Path.Combine(dataHome, "state.json");
-            string script = System.IO.Path.Combine(Root, "stubs", "device", "device.py");
-            device = Process.Start(new ProcessStartInfo("python3", $"\"{script}\" --serial {Serial} --firmware 1.2.0 --state \"{state}\" {deviceArgs}") { RedirectStandardOutput = true, RedirectStandardError = true })!;
+            device = Process.Start(new ProcessStartInfo("python3", $"\"{DeviceScript}\" --serial {Serial} --firmware 1.2.0 --state \"{state}\" {deviceArgs}") { RedirectStandardOutput = true, RedirectStandardError = true })!;
             // The stand-in reports each register write on stderr.
             device.ErrorDataReceived += (_, line) => { lock (writes) writes.Add(line.Data ?? ""); };
             device.BeginErrorReadLine();
@@ -271,14 +273,14 @@ public class GuideTests(GuideTests.Program program)
         /// </summary>
         public static string Root { get; } = FindRoot(AppContext.BaseDirectory);
 
+        /// <summary>
+        /// The device stand-in's script.
+        /// </summary>
+        public static string DeviceScript { get; } = System.IO.Path.Combine(Root, "stubs", "device", "device.py");
+
         private static string FindRoot(string folder) => File.Exists(System.IO.Path.Combine(folder, "Protect.sln")) ? folder : FindRoot(System.IO.Path.GetDirectoryName(folder)!);
 
         public JsonElement State() => JsonDocument.Parse(File.ReadAllText(state)).RootElement;
-
-        public int Writes(string line)
-        {
-            lock (writes) return writes.Count(write => write == line);
-        }
 
         /// <summary>
         /// The payloads (hex) the stand-in took in writes to the register so far.

@@ -203,7 +203,7 @@ public class TabsTests
         return Path.Combine(dir, name);
     }
 
-    private static TabBarViewModel TabBar(IServiceProvider services) =>
+    internal static TabBarViewModel TabBar(IServiceProvider services) =>
         (TabBarViewModel)services.GetRequiredService<MainWindowViewModel>().TabBarViewModel;
 
     // Selects the device as the side menu does; DeviceChanged is posted to the UI thread.
@@ -355,7 +355,7 @@ public class DashboardTests(GuideTests.Program program)
     {
         string image = Path.Combine(FirmwareService.FirmwareDirPath, "PROTECT_1_3_0.app");
         Directory.CreateDirectory(FirmwareService.FirmwareDirPath);
-        Process.Start("python3", $"\"{Path.Combine(GuideTests.Program.Root, "stubs", "device", "device.py")}\" --make-image \"{image}\" --firmware 1.3.0").WaitForExit();
+        Process.Start("python3", $"\"{GuideTests.Program.DeviceScript}\" --make-image \"{image}\" --firmware 1.3.0").WaitForExit();
         var info = (DeviceInfoViewModel)Monitoring(services).DeviceInfoViewModel;
         Window window = DialogWindow();
         try
@@ -379,8 +379,7 @@ public class DashboardTests(GuideTests.Program program)
         await Until(() => info.Firmware == "1.3.0" && deviceViewModel.IsConnected(program.Serial));
     });
 
-    private static MonitoringViewModel Monitoring(IServiceProvider services) =>
-        (MonitoringViewModel)((TabBarViewModel)services.GetRequiredService<MainWindowViewModel>().TabBarViewModel).MonitoringViewModel;
+    private static MonitoringViewModel Monitoring(IServiceProvider services) => (MonitoringViewModel)TabsTests.TabBar(services).MonitoringViewModel;
 
     /// <summary>
     /// A window with the DialogHost that the main window holds, for the dialogs the view models show.
@@ -393,9 +392,5 @@ public class DashboardTests(GuideTests.Program program)
         return window;
     }
 
-    private static async Task Until(Func<bool> condition)
-    {
-        for (var i = 0; i < 300 && !condition(); i++) await Task.Delay(100);
-        Assert.True(condition());
-    }
+    private static Task Until(Func<bool> condition) => GuideTests.Until(condition);
 }
