@@ -75,13 +75,17 @@ public class AppStartTests
             ((BurgerMenuViewModel)main.BurgerMenuViewModel).ToggleSideMenuVisibility();
 
             // Read back from the stored user settings, as at the program's next start.
-            var settings = (ApplicationSettingsBase)typeof(App).Assembly.GetType("Protect.DesktopUI.Settings")!.GetProperty("Default")!.GetValue(null)!;
-            settings.Reload();
+            UserSettings.Reload();
             var next = ActivatorUtilities.CreateInstance<MainWindowViewModel>(services, new SideMenuToggleViewModel());
             Assert.Equal(!visible, next.SideMenuToggleViewModel.IsVisible);
             return Task.FromResult(0);
         });
     }
+
+    /// <summary>
+    /// The program's user settings (Settings.Default).
+    /// </summary>
+    public static ApplicationSettingsBase UserSettings => (ApplicationSettingsBase)typeof(App).Assembly.GetType("Protect.DesktopUI.Settings")!.GetProperty("Default")!.GetValue(null)!;
 
     /// <summary>
     /// Starts the program headless, runs the action on its UI thread with App's container, then

@@ -57,6 +57,11 @@ public class ConfigurationTests(GuideTests.Program program)
             await Until(() => Shot(0).GetProperty("type").GetInt32() == (int)ShotType.Turbo && Shot(0).GetProperty("volume_m3").GetInt32() == 150
                               && Shot(1).GetProperty("type").GetInt32() == (int)ShotType.Panic && Shot(1).GetProperty("volume_m3").GetInt32() == 30);
 
+            // The profile is saved from the program's record of the device, which follows the
+            // device's state at its next poll.
+            await Until(() => deviceViewModel.SelectedDevice!.DeviceConfiguration!.MandatoryShotConfiguration.ShotType == ShotType.Turbo
+                              && deviceViewModel.SelectedDevice.DeviceConfiguration.MandatoryShotConfiguration.VolumeToCover == 150
+                              && deviceViewModel.SelectedDevice.DeviceConfiguration.OptionalShotConfigurations[0].ShotType == ShotType.Panic);
             profiles.configSaveName = "turbo";
             await profiles.SaveProfile();
             mandatory.SelectedShotType = mandatory.ShotTypes.Single(x => x.ShotType == ShotType.Standard);

@@ -235,6 +235,9 @@ public class GuideTests(GuideTests.Program program)
             {
                 Run(async services =>
                 {
+                    // The device counts as known, as once its new-device dialog has been answered, so
+                    // that a reconnection opens no dialog in a test's dialog window.
+                    ((System.Collections.Specialized.StringCollection)AppStartTests.UserSettings["KnownDevices"]).Add(Serial);
                     var deviceViewModel = services.GetRequiredService<IDeviceViewModel>();
                     // A link of an earlier test that was still closing may have cleared the setting.
                     await Until(() =>
