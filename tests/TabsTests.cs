@@ -320,6 +320,8 @@ public class DashboardTests(GuideTests.Program program)
         testShot.TestShotButtonReleased();
         await Task.Delay(1500);
         Assert.Equal(before + 1, StartedShots());
+        // The report counts the held shot.
+        Assert.True(testShot.Fired);
     });
 
     [Fact]

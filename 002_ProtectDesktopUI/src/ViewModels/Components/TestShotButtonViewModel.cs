@@ -82,7 +82,6 @@ namespace Protect.DesktopUI.ViewModels.Components
 
         public void TestShotButtonPressed()
         {
-            Fired = false;
             delayTimer.Start();
         }
 
@@ -93,11 +92,6 @@ namespace Protect.DesktopUI.ViewModels.Components
 
         public void TestShotButtonReleased()
         {
-            // Once Fired is set, releasing no longer stops the delay timer.
-            if (Fired)
-            {
-                return;
-            }
             delayTimer.Stop();
         }
     }
