@@ -46,6 +46,10 @@ FcConfigIDLabel, ConfigInputPol, FCConfigShots, ConfigLED, ConfigBuzzer = 100, 1
 ConfigPowerSave, ConfigFireblock, FCConfigTamper, FCConfigHardware2 = 105, 106, 107, 108
 FCConfigIP, FCConfigIPRead, FCPing, FWdescr, REG_WRITE_FILETRANSFER_STOP, FWpackage = 109, 110, 120, 150, 151, 152
 FCConfigHardware, RESTART, FC_MACHINE_SERIAL_NUMBER_ADRESS, MachineSerialNumber, FCDataVersion = 200, 241, 245, 253, 254
+# One-byte settings: register -> state key, for both reads and writes
+BYTE_SETTINGS = {ConfigInputPol: "input_polarity", ConfigLED: "led_mode", ConfigBuzzer: "buzzer_mode",
+                 ConfigPowerSave: "power_save", ConfigFireblock: "fireblock", FCConfigTamper: "external_tamper",
+                 FCConfigHardware2: "ir_tamper"}
 
 # LogType / MainStates values used here
 Event_Power_Up, Event_Battery_Detected, Event_Mains_Power_Ok, Event_Fluid_Tag_Detected = 1, 4, 10, 17
@@ -261,26 +265,14 @@ class Device:
             return struct.pack("<hBBBBH", 35, 100, 0, 3, 1, up // 60)
         if r == FcConfigIDLabel:
             return bytes([p[0]]) + s["id_labels"][p[0]].encode("ascii", "replace") + b"\0"
-        if r == ConfigInputPol:
-            return bytes([s["input_polarity"]])
+        if r in BYTE_SETTINGS:
+            return bytes([s[BYTE_SETTINGS[r]]])
         if r == FCConfigShots:
             sh = s["shots"][p[0]]
             return (bytes([p[0], sh["type"], sh["trigger_inputs"], sh["disable_input"], sh["trigger_remote"]])
                     + struct.pack("<H", sh["volume_m3"])
                     + bytes([sh["pulse_duration_min"], sh["visibility_cm"] // 10, sh["turbo"], sh["delay_s"]])
                     + bytes(5) + struct.pack("<H", sh["volume_max_m3"]))
-        if r == ConfigLED:
-            return bytes([s["led_mode"]])
-        if r == ConfigBuzzer:
-            return bytes([s["buzzer_mode"]])
-        if r == ConfigPowerSave:
-            return bytes([s["power_save"]])
-        if r == ConfigFireblock:
-            return bytes([s["fireblock"]])
-        if r == FCConfigTamper:
-            return bytes([s["external_tamper"]])
-        if r == FCConfigHardware2:
-            return bytes([s["ir_tamper"]])
         if r == FCConfigIPRead:
             ip = s["ip"]
             return (bytes([ip["mode"], 0]) + b"".join(ip_bytes(ip[k]) for k in ("ip", "netmask", "gateway", "dns1", "dns2"))
@@ -340,11 +332,8 @@ class Device:
             s["relay_tests"].append({"relay": p[0], "seconds": p[1]})
         elif r == ZERO_CROSS_SIMULATION:
             s["zero_cross_simulation"] = {"profile": p[0], "until": time.time() + p[1] if p[0] else 0}
-        elif r in (ConfigInputPol, ConfigLED, ConfigBuzzer, ConfigPowerSave, ConfigFireblock, FCConfigTamper, FCConfigHardware2):
-            key = {ConfigInputPol: "input_polarity", ConfigLED: "led_mode", ConfigBuzzer: "buzzer_mode",
-                   ConfigPowerSave: "power_save", ConfigFireblock: "fireblock", FCConfigTamper: "external_tamper",
-                   FCConfigHardware2: "ir_tamper"}[r]
-            s[key] = p[0]
+        elif r in BYTE_SETTINGS:
+            s[BYTE_SETTINGS[r]] = p[0]
         elif r == FCConfigIP:
             ip = s["ip"]
             if p[0] == 0:
