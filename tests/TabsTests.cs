@@ -377,6 +377,8 @@ public class DashboardTests(GuideTests.Program program)
             File.Delete(image);
         }
         Assert.Equal("1.3.0", program.State().GetProperty("firmware_version").GetString());
+        // One descriptor, answered in turn.
+        Assert.Single(program.WritesTo(150));
         var deviceViewModel = services.GetRequiredService<IDeviceViewModel>();
         await Until(() => info.Firmware == "1.3.0" && deviceViewModel.IsConnected(program.Serial));
     });

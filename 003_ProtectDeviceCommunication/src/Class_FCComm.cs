@@ -4,6 +4,7 @@ using System.IO.Ports;
 using System.Linq;
 using System.Threading;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using Microsoft.Extensions.Logging;
 using Protect.DeviceCommunication.Architecture.Models;
 using Protect.DeviceCommunication.Architecture.Models.Enums;
@@ -57,7 +58,7 @@ namespace Protect.DeviceCommunication
     // App message passing
     private static structMessageRequest_RetryCopy sMsg_RetryCopy = new structMessageRequest_RetryCopy();
     // Message queue
-    private static Queue<structMessageRequest> sMessagesOutQ = new Queue<structMessageRequest>();
+    private static ConcurrentQueue<structMessageRequest> sMessagesOutQ = new ConcurrentQueue<structMessageRequest>();
     private byte u8LastReceivedMsgLength = 0;
 
     // App firmware update
@@ -214,6 +215,7 @@ namespace Protect.DeviceCommunication
           case UsbConnectionState.OPENING_COMPORT:
             try
             {
+              serialPort_FC.Close(); // a failed connection setup may have left it open
               serialPort_FC.BaudRate = 115200;
               serialPort_FC.DataBits = 8;
               serialPort_FC.Parity = Parity.None;
@@ -258,7 +260,7 @@ namespace Protect.DeviceCommunication
                   serialPort_FC.Write(sMsg.u8Data, 0, sMsg.s32Length);
                   mySMState = 1;
                 }
-                catch (System.IO.IOException)
+                catch (Exception e) when (e is System.IO.IOException || e is TimeoutException)
                 {
                   Console.WriteLine("Error request SN command");
                 }
@@ -429,14 +431,6 @@ namespace Protect.DeviceCommunication
                 byte[] u8PrepareFWupdate = new byte[8 * 2];
                 u8PrepareFWupdate[0] = 0xaa;
                 AddMessageToQueue(myDBSP.BuildMessage(1, (byte)FcRegisters.FCBootLoader, 0x01, u8PrepareFWupdate, 1));
-                try
-                {
-                  serialPort_FC.Write(sMsg.u8Data, 0, sMsg.s32Length);
-                }
-                catch (System.IO.IOException)
-                {
-                  Console.WriteLine("Error request SN command");
-                }
                 iBootloaderProgresPct = 10;
                 iTimer_ms = 0;
                 mySMState++;
@@ -610,27 +604,7 @@ namespace Protect.DeviceCommunication
 
                 bOutgoingMessageACK = false;
                 AddMessageToQueue(myDBSP.BuildMessage(1, (byte)FcRegisters.FWdescr, 0x01, u8PrepareAppFWupdate, 20));
-                try
-                {
-                  serialPort_FC.Write(sMsg.u8Data, 0, sMsg.s32Length);
-                  mySMState++;
-                }
-                catch (System.IO.IOException)
-                {
-                  iBootloaderProgresPct = -1; // In case of error we shut the progress down
-                  // Clear
-                  try
-                  {
-                    serialPort_FC.Close(); // something must be wrong
-                  }
-                  catch (System.IO.IOException)
-                  {
-                    Console.WriteLine("Error processing outgoing message");
-                  }
-                  ConnectionState = UsbConnectionState.NO_CONNECTION;
-                  mySMState = 0;
-                  Console.WriteLine("Error request SN command");
-                }
+                mySMState++;
                 iBootloaderProgresPct = 50;
                 iTimer_ms = 0;
                 break;
@@ -788,6 +762,10 @@ namespace Protect.DeviceCommunication
             if ((iFCComm_timer_1_sec <= 0) && !bReadingCompleteLog && !bBootloaderActive)
             {
               iDataUpdatesCount++;
+              if (iDataUpdatesCount == 1)
+              {
+                ConnectionState = UsbConnectionState.CONNECTED; // tells the listeners, now that data updates run
+              }
 
               AddMessageToQueue(myDBSP.BuildMessage(1, (byte)FcRegisters.FCDataErrorWarning, 0, null, 0));
               AddMessageToQueue(myDBSP.BuildMessage(1, (byte)FcRegisters.FCDataLogFluid, 0, null, 0));
@@ -811,7 +789,7 @@ namespace Protect.DeviceCommunication
               {
                 AddMessageToQueue(myDBSP.BuildMessage(1, (byte)FcRegisters.FCConfigHardware2, 0, null, 0));
               }
-              if (u8SW_Version_Major >= 1 && u8SW_Version_Minor >= 2)
+              if (u8SW_Version_Major > 1 || (u8SW_Version_Major == 1 && u8SW_Version_Minor >= 2))
               {
                 if (bReadOnceAfterConnect)
                 {
@@ -822,7 +800,7 @@ namespace Protect.DeviceCommunication
                   AddMessageToQueue(myDBSP.BuildMessage(1, (byte)FcRegisters.FCLifetimeStats, 0, null, 0));
                 }
               }
-              if (u8SW_Version_Major >= 1 && u8SW_Version_Minor >= 9) // new ethernet version
+              if (u8SW_Version_Major > 1 || (u8SW_Version_Major == 1 && u8SW_Version_Minor >= 9)) // new ethernet version
               {
                 if (bReadOnceAfterConnect)
                 {
@@ -977,7 +955,7 @@ namespace Protect.DeviceCommunication
         retries = 0;
 
         // Get the next message in the queue
-        sMsg = sMessagesOutQ.Dequeue();
+        sMessagesOutQ.TryDequeue(out sMsg);
 
         // Make a copy of send data
         for (Int32 i = 0; i < sMsg.s32Length; i++)
@@ -1036,7 +1014,7 @@ namespace Protect.DeviceCommunication
               msgStatus = -1;
             }
           }
-          catch (System.IO.IOException)
+          catch (Exception e) when (e is System.IO.IOException || e is TimeoutException)
           {
             msgStatus = sMsg.u8Data[1];
             sMessagesOutQ.Clear();
@@ -2255,6 +2233,12 @@ namespace Protect.DeviceCommunication
           byte[] u8_methodData = new byte[16];
           byte[] u8_ipAddress = new byte[4];
 
+          // Nothing is sent while one of the addresses is not valid
+          if (new[] { strIP_address, strSubnetMask, strGateway, strDNS1, strDNS2 }.Any(address => address.Length < 7 || address.Length > 15 || !System.Net.IPAddress.TryParse(address, out _)))
+          {
+            return FcCommRetVal.VALIDATE_ERROR;
+          }
+
           // Network mode
           u8_methodData[0] = (byte)0;
           u8_methodData[1] = u8NetworkMode;
@@ -2375,6 +2359,12 @@ namespace Protect.DeviceCommunication
         {
           byte[] u8_methodData = new byte[16];
           byte[] u8_ipAddress = new byte[4];
+
+          // Nothing is sent while one of the addresses is not valid
+          if (new[] { strIP_address, strSubnetMask, strGateway, strDNS1, strDNS2 }.Any(address => address.Length < 7 || address.Length > 15 || !System.Net.IPAddress.TryParse(address, out _)))
+          {
+            return FcCommRetVal.VALIDATE_ERROR;
+          }
 
           // Network mode
           u8_methodData[0] = (byte)0;
@@ -2901,6 +2891,7 @@ namespace Protect.DeviceCommunication
         if (sEventLogComplete_arr[u16_logIndex_currentLast].LogType == 0
                         || sEventLogComplete_arr[u16_logIndex_currentLast].LogType == 255)
         {
+          iCount++; // the entry copied above
           break;
         }
       }
@@ -3336,7 +3327,7 @@ namespace Protect.DeviceCommunication
       sSR_Text += "Fluid tag status:        " + GetFluidStatusText() + "\r\n";
       sSR_Text += "Battery health:          " + GetBatteryHealthText() + "\r\n";
       sSR_Text += "Battery voltage:         " + string.Format("{0:N2}", (sFCStatusData.BatteryVoltageMv / 1000.0)) + "\r\n";
-      sSR_Text += "Battery load test Vdiff: " + string.Format("{0:N3}", (float)sFCStatusData.BatteryLoadTest_Vdiff_mV) + "\r\n";
+      sSR_Text += "Battery load test Vdiff: " + string.Format("{0:N3}", (sFCStatusData.BatteryLoadTest_Vdiff_mV / 1000.0)) + "\r\n";
       sSR_Text += "Battery load test Vload: " + string.Format("{0:N2}", (sFCStatusData.BatteryLoadTest_Vload_mV / 1000.0)) + "\r\n";
       sSR_Text += "Lifetime ON:             " + (sFCStatusData.Lifetime_ON_Seconds / 86400).ToString() + "\r\n";
       sSR_Text += "Lifetime Heat:           " + (sFCStatusData.Lifetime_Heat_Seconds / 86400).ToString() + "\r\n";
