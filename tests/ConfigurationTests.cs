@@ -105,6 +105,8 @@ public class ConfigurationTests(GuideTests.Program program)
             Assert.Equal(deviceViewModel.SelectedDevice!.DeviceConfiguration!.MandatoryShotConfiguration.VolumeToCover, volume);
 
             saved["MandatoryShotConfiguration"]!["VolumeToCover"] = volume + 7;
+            // The third optional shot, the last of the list, is sent too.
+            saved["OptionalShotConfigurations"]![2]!["VolumeToCover"] = 25;
             await File.WriteAllTextAsync(profile, saved.ToJsonString());
             var loading = new ConfigProfilesDialog(deviceViewModel);
             var picker = DispatchProxy.Create<IStorageProvider, FilePicker>();
@@ -112,6 +114,7 @@ public class ConfigurationTests(GuideTests.Program program)
             typeof(TopLevel).GetField("_storageProvider", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(loading, picker);
             await Press(1, loading);
             await Until(() => program.State().GetProperty("shots")[0].GetProperty("volume_m3").GetInt32() == volume + 7);
+            await Until(() => program.State().GetProperty("shots")[3].GetProperty("volume_m3").GetInt32() == 25);
             owner.Close();
         });
     }

@@ -50,10 +50,10 @@ public class InfrastructureTests
         var reportService = new ReportService(new ApplicationSettings(tempDir, "", "", ""), NullLogger<ReportService>.Instance);
         var writer = new ReportWriterService(reportService, NullLogger<ReportWriterService>.Instance);
         var template = new MemoryStream(Encoding.ASCII.GetBytes(
-            "<html><body><p>#MACHINE_TYPE</p><p>Installer: #INSTALLER_COMPANY</p></body></html>"));
+            "<html><body><p>#MACHINE_TYPE</p><p>Installer: #INSTALLER_COMPANY</p><p>Delay: #FIRE_DELAY_SECONDS s</p></body></html>"));
 
         string path = await writer.BuildReport(
-            new PcModeInstallationReport { MachineType = "NGFC200", InstallerCompany = "Acme Alarms" },
+            new PcModeInstallationReport { MachineType = "NGFC200", InstallerCompany = "Acme Alarms", FireDelay = "Yes", FireDelaySeconds = "30" },
             template, "SN-100", DateTime.UtcNow);
 
         var reader = new PdfReader(path);
@@ -61,6 +61,7 @@ public class InfrastructureTests
         Assert.StartsWith(Path.Combine(tempDir, "Reports", "SN-100"), path);
         Assert.Contains("NGFC200", text);
         Assert.Contains("Installer: Acme Alarms", text);
+        Assert.Contains("Delay: 30 s", text);
     }
 
     [Fact]

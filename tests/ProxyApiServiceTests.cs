@@ -56,6 +56,12 @@ public class ProxyApiServiceTests : IDisposable
         await service.DownloadUpdatedFiles(new UpdateResponse { FileUpdates = metadata });
 
         Assert.Equal("manual text", File.ReadAllText(Path.Combine(dir, "Instructions", "Manual.pdf")));
+
+        // A download the server refuses fails the update and leaves the manual as it was.
+        FileUpdate refused = metadata.Single();
+        refused.DownloadURL = baseUrl + "/private/Manual.pdf";
+        await Assert.ThrowsAsync<HttpRequestException>(() => service.DownloadUpdatedFiles(new UpdateResponse { FileUpdates = [refused] }));
+        Assert.Equal("manual text", File.ReadAllText(Path.Combine(dir, "Instructions", "Manual.pdf")));
     }
 
     [Fact]
@@ -73,6 +79,8 @@ public class ProxyApiServiceTests : IDisposable
         string folder = Directory.CreateDirectory(Path.Combine(dir, "IntelliSuite 2 Installer")).FullName;
 
         File.WriteAllText(Path.Combine(folder, "IntelliSuite 2 Installer - V1.14.pdf"), "");
+        // A file without a version in its name is passed over.
+        File.WriteAllText(Path.Combine(folder, "IntelliSuite 2 Installer notes.pdf"), "");
         Assert.False(installers.GetInstallerVersion());
 
         File.WriteAllText(Path.Combine(folder, "IntelliSuite 2 Installer - V1.15.pdf"), "");

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Globalization;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless;
@@ -53,7 +54,11 @@ public class TabsTests
         string reportsDir = await InApp(services =>
         {
             var reportService = services.GetRequiredService<IReportService>();
+            // Under a culture whose calendar is not the Gregorian one the name keeps the Gregorian date.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
             string reportPath = reportService.GenerateReportFilePath(ReportType.Service, new DateTime(2024, 5, 1, 12, 30, 0, DateTimeKind.Utc), "SN-R1");
+            CultureInfo.CurrentCulture = culture;
             Assert.Equal(Path.Combine(reportService.ReportsDirPath, "SN-R1", "2024-05-01 123000Z_Service.pdf"), reportPath);
             string otherDevice = reportService.GenerateReportFilePath(ReportType.Installation, DateTime.UtcNow, "SN-R2");
             foreach (string path in new[] { reportPath, otherDevice, Path.Combine(Path.GetDirectoryName(reportPath)!, "notes.pdf") })

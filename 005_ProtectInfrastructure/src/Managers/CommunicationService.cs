@@ -76,9 +76,8 @@ public class CommunicationService : ICommunicationService
 
         if (config.OptionalShotConfigurations != null)
         {
-            // The loop stops at Count - 1, so the last optional shot in the list is never sent;
-            // entries go to shot slots 1 upward, with slot 0 kept for the mandatory shot.
-            for (var i = 0; i < config.OptionalShotConfigurations.Count - 1; i++)
+            // Entries go to shot slots 1 upward, with slot 0 kept for the mandatory shot.
+            for (var i = 0; i < config.OptionalShotConfigurations.Count; i++)
             {
                 var optionalShotConfiguration = config.OptionalShotConfigurations[i];
                 result &= SetOptionalShotConfig(

@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Timers;
 using KellermanSoftware.CompareNetObjects;
 using Microsoft.Extensions.Logging;
@@ -24,7 +25,7 @@ public class DeviceManager : IDeviceManager
     private Timer syncDeviceJob;
     private bool connected;
 
-    private readonly Queue<ICommand> updateQueue = new ();
+    private readonly ConcurrentQueue<ICommand> updateQueue = new ();
 
     public IDictionary<string, Device> Devices { get; } = new Dictionary<string, Device>();
 
@@ -151,11 +152,11 @@ public class DeviceManager : IDeviceManager
             while (updateQueue.TryDequeue(out var command))
             {
                 // A command for another unit ends this whole pass; commands still queued behind it
-                // wait for the next poll.
+                // wait for the next poll, while the changes already applied are stored below.
                 if (command.SerialNumber != ConnectedDevice?.SerialNumber)
                 {
                     logger.LogError($"Serial number in command {command.SerialNumber} does not fit with connected device serial number {ConnectedDevice?.SerialNumber}. Discarding command {command.GetType()}.");
-                    return;
+                    break;
                 }
 
                 // Commands with LookAhead are dropped when the next queued command has the same
@@ -178,7 +179,7 @@ public class DeviceManager : IDeviceManager
                     logger.LogError(ex, $"Failed to locate handler for command: {command.GetType()}");
                     // A missing handler also ends the pass and leaves the rest of the queue for
                     // the next poll.
-                    return;
+                    break;
                 }
 
                 if (handler.Handle(command))

@@ -45,16 +45,13 @@ public class InstallerService : IInstallerService
                 if (file.Extension == ".pdf" && file.Name.Contains("Installer"))
                 {
                     // IntelliSuite 2 installer - V1.30.pdf
-                    // Tokenize the string to find version numbers.
-                    string tmpStr0 = file.Name.Split(" - V")[1];
-                    // Example: "IntelliSuite 2 installer - V1.30.pdf" splits to "1.30.pdf";
-                    // removing the last 4 characters strips ".pdf", leaving "1.30", so major 1,
-                    // minor 30.
-                    string tmpStr1 = tmpStr0.Remove(tmpStr0.Length - 4);
-                    string strMajor = tmpStr1.Split('.')[0];
-                    string strMinor = tmpStr1.Split('.')[1];
-                    byte newMajor = byte.Parse(strMajor);
-                    byte newMinor = byte.Parse(strMinor);
+                    // Tokenize the string to find version numbers: "1.30" gives major 1, minor 30.
+                    // A name without such a version is skipped.
+                    string[] version = Path.GetFileNameWithoutExtension(file.Name).Split(" - V").ElementAtOrDefault(1)?.Split('.') ?? [];
+                    if (version.Length < 2 || !byte.TryParse(version[0], out byte newMajor) || !byte.TryParse(version[1], out byte newMinor))
+                    {
+                        continue;
+                    }
 
                     // Check against maximum version.
                     if (installerMaxVersionMajor > 0)

@@ -151,12 +151,12 @@ namespace Protect.Infrastructure.Services
 
             foreach (var file in zip.Entries)
             {
-                var innerStream = file.Open();
-
                 if (string.IsNullOrWhiteSpace(file.Name))
                 {
                     continue;
                 }
+
+                using var innerStream = file.Open();
 
                 var result = new SharePointFileDownload
                 {

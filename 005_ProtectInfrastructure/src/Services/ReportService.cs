@@ -92,7 +92,7 @@ namespace Protect.Infrastructure.Services
                 dateTimeUtc = dateTime.ToUniversalTime();
             }
 
-            var fileName = dateTimeUtc.ToString(DateTimeFormat) + $"_{reportTypeName}.pdf";
+            var fileName = dateTimeUtc.ToString(DateTimeFormat, CultureInfo.InvariantCulture) + $"_{reportTypeName}.pdf";
             var filePath = Path.Combine(ReportsDirPath, serialNumber, fileName);
             return filePath;
         }

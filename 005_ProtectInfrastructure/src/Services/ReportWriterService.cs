@@ -81,12 +81,10 @@ namespace Protect.Infrastructure.Services
                     // Otherwise placeholders embedded in longer text are replaced, but only their
                     // first occurrence in the node; a second "#PCB_SN" in the same node stays as
                     // it is.
-                    foreach (var (key, value) in replaceMap)
+                    foreach (var (key, value) in replaceMap.OrderByDescending(x => x.Key.Length))
                     {
-                        // Keys are matched as plain substrings in dictionary order, so
-                        // "#MACHINE_ID_1" inside "#MACHINE_ID_10" or "#DEVICE_ERRORS" inside
-                        // "#DEVICE_ERRORS_COMMENTS" can be replaced by the shorter key's value
-                        // first. Placeholder names should not be prefixes of one another.
+                        // Keys are matched as plain substrings, the longest first, so "#FIRE_DELAY"
+                        // is not taken out of "#FIRE_DELAY_SECONDS".
                         if (htmlNode.InnerHtml.Contains(key))
                         {
                             var index = htmlNode.InnerHtml.IndexOf(key, StringComparison.Ordinal);
@@ -128,10 +126,14 @@ namespace Protect.Infrastructure.Services
             // The generated path may point into a folder that does not exist yet; CreateDirectory
             // does nothing if it already exists.
             Directory.CreateDirectory(new FileInfo(filename).DirectoryName!);
-            pdfDocument.Save(filename);
-            // The document is closed only after a successful save; if Save throws, Close is not
-            // reached.
-            pdfDocument.Close();
+            try
+            {
+                pdfDocument.Save(filename);
+            }
+            finally
+            {
+                pdfDocument.Close();
+            }
             return filename;
         }
 

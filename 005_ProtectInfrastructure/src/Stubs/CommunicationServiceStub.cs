@@ -14,7 +14,7 @@ public class CommunicationServiceStub :
     public bool IsConnected => true;
 
     /// <inheritdoc/>
-    public CancellationTokenSource CancellationTokenSource => new();
+    public CancellationTokenSource CancellationTokenSource { get; } = new();
 
     /// <inheritdoc/>
     public string EventLogHeader => "Stub";

@@ -45,7 +45,7 @@ namespace Protect.Infrastructure.DataAccess.Clients
         }
 
         /// <summary>
-        /// Throws on a duplicate key until the pending headers are cleared by the next request.
+        /// Throws on a duplicate key until the pending headers are taken by the next request.
         /// </summary>
         public void AddHeader(string key, string value)
         {
@@ -68,13 +68,11 @@ namespace Protect.Infrastructure.DataAccess.Clients
                     request.Headers.Add(keyValuePair.Key, keyValuePair.Value);
                 }
             }
+            headers.Clear();
             // Headers-read completion lets the body be streamed into the deserializer rather than
             // buffered first.
             using var result = await client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, cancellationToken);
             using var content = await result.Content.ReadAsStreamAsync();
-            // Clearing happens only after a response arrives; if SendAsync throws, the headers
-            // stay queued for the next call.
-            headers.Clear();
 
             if (result.IsSuccessStatusCode)
                 return JsonSerializer.Deserialize<T>(content);
@@ -102,6 +100,7 @@ namespace Protect.Infrastructure.DataAccess.Clients
                     request.Headers.Add(keyValuePair.Key, keyValuePair.Value);
                 }
             }
+            headers.Clear();
 
             var transformedValues = new StringContent(JsonSerializer.Serialize(values))
             {
@@ -115,7 +114,6 @@ namespace Protect.Infrastructure.DataAccess.Clients
 
             using var result = await client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, cancellationToken);
             using var responseContent = await result.Content.ReadAsStreamAsync();
-            headers.Clear();
 
             if (result.IsSuccessStatusCode)
             {
@@ -153,10 +151,12 @@ namespace Protect.Infrastructure.DataAccess.Clients
                     request.Headers.Add(keyValuePair.Key, keyValuePair.Value);
                 }
             }
+            headers.Clear();
 
-            // This call takes no cancellation token and does not check the status code, so an
-            // error body is stored as file data.
+            // This call takes no cancellation token; an error status throws, so no error body is
+            // stored as file data.
             using var result = await client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead);
+            result.EnsureSuccessStatusCode();
 
             var data = await result.Content.ReadAsByteArrayAsync();
             // Data is copied into a fresh stream positioned at zero so readers can start
@@ -166,7 +166,6 @@ namespace Protect.Infrastructure.DataAccess.Clients
                 Position = 0
             };
 
-            headers.Clear();
             return sharePointFile;
         }
 
