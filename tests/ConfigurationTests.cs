@@ -11,10 +11,13 @@ using Protect.Architecture.Configuration;
 using Protect.Architecture.EventArgs;
 using Protect.Architecture.Models;
 using Protect.Architecture.Models.Enums;
+using Microsoft.Extensions.Logging.Abstractions;
 using Protect.DesktopUI.ViewModels;
+using Protect.DesktopUI.ViewModels.Components;
 using Protect.DesktopUI.ViewModels.DeviceViewModels;
 using Protect.DesktopUI.ViewModels.DeviceViewModels.DeviceConfigurationTabsViewModels;
 using Protect.DesktopUI.ViewModels.DeviceViewModels.DipSwitchViewModels;
+using Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewModels.PcMode;
 using Protect.Infrastructure.Commands;
 using Protect.Infrastructure.Configuration;
 using Protect.Infrastructure.Factories;
@@ -93,7 +96,7 @@ public class ConfigurationTests(GuideTests.Program program)
             {
                 Task shown = dialog.Show(owner);
                 dialog.GetVisualDescendants().OfType<Button>().ElementAt(button).RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
-                await shown;
+                await shown.WaitAsync(TimeSpan.FromSeconds(30));
             }
 
             var saving = new ConfigProfilesDialog(deviceViewModel) { configSaveName = "site-a" };
@@ -115,6 +118,13 @@ public class ConfigurationTests(GuideTests.Program program)
             await Press(1, loading);
             await Until(() => program.State().GetProperty("shots")[0].GetProperty("volume_m3").GetInt32() == volume + 7);
             await Until(() => program.State().GetProperty("shots")[3].GetProperty("volume_m3").GetInt32() == 25);
+
+            // A picked file that is not a profile changes nothing, and the window still closes.
+            await File.WriteAllTextAsync(profile, "{ not a profile");
+            var refusing = new ConfigProfilesDialog(deviceViewModel);
+            typeof(TopLevel).GetField("_storageProvider", BindingFlags.NonPublic | BindingFlags.Instance)!.SetValue(refusing, picker);
+            await Press(1, refusing);
+            Assert.Equal(volume + 7, deviceViewModel.SelectedDevice.DeviceConfiguration!.MandatoryShotConfiguration!.VolumeToCover);
             owner.Close();
         });
     }
@@ -156,6 +166,39 @@ public class ConfigurationTests(GuideTests.Program program)
         configuration.MandatoryShotConfiguration!.VolumeToCoverMax = 100;
         mandatory.VolumeToCoverTick = 500;
         Assert.Equal(100, Assert.IsType<MandatoryShotCommand>(device.Commands.Last()).VolumeToCover);
+
+        // Another device whose slot has no trigger input shows none, and drops the input it lacks.
+        configuration.OptionalShotConfigurations[0].TriggerInput = 2;
+        configuration.OptionalShotConfigurations[0].AvailableTriggers = [2, 3];
+        device.ChangeDevice(device.SelectedDevice);
+        Assert.Equal(2, optional.SelectedTriggerInput.TriggerInput);
+        Device other = MockDataFactory.CreateMockDevice();
+        other.DeviceConfiguration!.OptionalShotConfigurations[0].TriggerInput = null;
+        other.DeviceConfiguration.OptionalShotConfigurations[0].AvailableTriggers = [3];
+        device.ChangeDevice(other);
+        Assert.Null(optional.SelectedTriggerInput);
+        Assert.Equal([3], optional.TriggerInputs.Select(x => x.TriggerInput));
+    }
+
+    [Fact]
+    public void Delay_and_network_settings_send_nothing_without_a_mandatory_shot_or_a_network_mode()
+    {
+        var device = new RecordingDevice();
+        var domainSettings = new DomainSettings(TimeSpan.FromDays(365), TimeSpan.FromDays(30), TimeSpan.FromDays(730),
+            TimeSpan.FromDays(730), defaultFireAlarmDelay: 5, defaultMaintainFog: 5, minimumVisibility: 50);
+        var configurationTab = new DeviceConfigurationViewModel(device, domainSettings,
+            new BottomBarViewModel(device, new TestShotButtonViewModel(new Protect.Infrastructure.Stubs.DeviceManagerStub(), NullLogger<BottomBarViewModel>.Instance)), null!);
+        var fireAlarmStep = new PcGuideFireAlarmViewModel(device, domainSettings);
+
+        // The seeded device reports no network mode.
+        configurationTab.Save();
+        Assert.False(configurationTab.Saved);
+
+        device.SelectedDevice.DeviceConfiguration!.MandatoryShotConfiguration = null;
+        fireAlarmStep.ShotDelay = 10;
+        configurationTab.ShotDelay = 10;
+        Assert.Equal(6, device.SelectedDevice.DeviceConfiguration.ShotDelay);
+        Assert.Empty(device.Commands);
     }
 
     /// <summary>
@@ -164,13 +207,17 @@ public class ConfigurationTests(GuideTests.Program program)
     private class RecordingDevice : IDeviceViewModel
     {
         public List<ICommand> Commands { get; } = new();
-        public Device SelectedDevice { get; } = MockDataFactory.CreateMockDevice();
-        public event EventHandler<DeviceEventArgs>? DeviceChanged { add { } remove { } }
+        public Device SelectedDevice { get; private set; } = MockDataFactory.CreateMockDevice();
+        public event EventHandler<DeviceEventArgs>? DeviceChanged;
         public event EventHandler<DeviceEventArgs>? DeviceUpdated { add { } remove { } }
         public event EventHandler<System.EventArgs>? DeviceDisconnected { add { } remove { } }
         public bool isLatestFirmwearForSelectedDevice { get; set; } = true;
         public bool IsConnected(string serialNumber) => true;
-        public void ChangeDevice(Device device) { }
+        public void ChangeDevice(Device device)
+        {
+            SelectedDevice = device;
+            DeviceChanged?.Invoke(this, new DeviceEventArgs(device.SerialNumber));
+        }
         public void UpdateDevice(ICommand command) => Commands.Add(command);
         public void RelayTest(ICommand command) => Commands.Add(command);
         public void UpdateDeviceConfiguration(DeviceConfiguration config, bool shouldRestart = true) { }

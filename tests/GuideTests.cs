@@ -14,6 +14,8 @@ using Protect.Architecture.Managers;
 using Protect.Architecture.Services;
 using Protect.DesktopUI;
 using Protect.DesktopUI.ViewModels;
+using Protect.DesktopUI.ViewModels.DeviceViewModels;
+using Protect.DesktopUI.ViewModels.DeviceViewModels.DeviceConfigurationTabsViewModels;
 using Protect.DesktopUI.ViewModels.Enums;
 using Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewModels.DipSwitchMode;
 using Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewModels.PcMode;
@@ -39,9 +41,16 @@ public class GuideTests(GuideTests.Program program)
     {
         var guide = (DipConfigurationGuideViewModel)services.GetRequiredService<MainWindowViewModel>()
             .InstallationGuideViewModel.DipConfigurationGuideViewModel;
+        var visibility = (DipGuideVisibilityTestViewModel)guide.DipGuideVisibilityTestViewModel;
+        visibility.TestPerformed = YesNoOption.Yes;
+        visibility.Comment = "Fog filled the shop floor";
 
-        await FillAndComplete(services, program.Serial, (IdentityGuideViewModel)guide.IdentityGuideViewModel,
+        string report = await FillAndComplete(services, program.Serial, (IdentityGuideViewModel)guide.IdentityGuideViewModel,
             (CompanyInfoGuideViewModel)guide.CompanyInfoGuideViewModel);
+
+        // The answers go into the report, then the completed guide starts afresh.
+        Assert.Contains("Fog filled the shop floor", report);
+        await Until(() => visibility.TestPerformed == null && visibility.Comment == null);
     });
 
     [Fact]
@@ -50,8 +59,26 @@ public class GuideTests(GuideTests.Program program)
         var guide = (PcConfigurationGuideViewModel)services.GetRequiredService<MainWindowViewModel>()
             .InstallationGuideViewModel.PcConfigurationGuideViewModel;
 
+        // Choosing the profile approach again lists its step once; a listed profile that is not valid
+        // JSON is refused when Next loads it.
+        var approach = (PcGuideConfigApproachViewModel)guide.PcGuideConfigApproachViewModel;
+        var profiles = (ConfigurationProfilesTabViewModel)((DeviceConfigurationViewModel)((ConfigurationPcModeViewModel)TabsTests.TabBar(services)
+            .ConfigurationPcModeViewModel).DeviceConfigurationViewModel).configurationProfilesTabViewModel;
+        string broken = System.IO.Path.Combine(profiles.configProfileFolder, "broken.json");
+        File.WriteAllText(broken, "{ not a profile");
+        approach.ChooseApproach(ConfigApproach.Profile);
+        int companyStep = guide.CompanyInfoGuideViewModel.Step;
+        approach.ChooseApproach(ConfigApproach.Profile);
+        Assert.Equal(companyStep, guide.CompanyInfoGuideViewModel.Step);
+        var profileStep = (PcGuideConfigProfileViewModel)guide.PcGuideConfigProfileViewModel;
+        profileStep.Profiles.Single(x => x.Path == broken).Selected = true;
+        profileStep.LoadSelectedConfig(null, EventArgs.Empty);
+        await Task.Delay(200);
+        Assert.False(profileStep.HasLoadedConfig);
+        File.Delete(broken);
+
         // The manual approach brings in the configuration steps; the buzzer step switches the buzzer off.
-        ((PcGuideConfigApproachViewModel)guide.PcGuideConfigApproachViewModel).ChooseApproach(ConfigApproach.Manual);
+        approach.ChooseApproach(ConfigApproach.Manual);
         Assert.True(guide.PcGuideBuzzerViewModel.IsVisible);
         ((PcGuideBuzzerViewModel)guide.PcGuideBuzzerViewModel).BuzzerToggle = false;
         await Until(() => program.State().GetProperty("buzzer_mode").GetInt32() == (int)IndicatorModes.OFF);
@@ -262,13 +289,14 @@ public class GuideTests(GuideTests.Program program)
         }
 
         /// <summary>
-        /// Runs the body on the program's UI thread with its container.
+        /// Runs the body on the program's UI thread with its container; a body that an unhandled
+        /// error in the program stops fails after three minutes.
         /// </summary>
         public Task Run(Func<IServiceProvider, Task> body)
         {
             var done = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
             work.Writer.TryWrite((body, done));
-            return done.Task;
+            return done.Task.WaitAsync(TimeSpan.FromMinutes(3));
         }
 
         /// <summary>

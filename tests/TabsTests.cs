@@ -251,6 +251,8 @@ public class DashboardTests(GuideTests.Program program)
 
         await Until(() => status.SeeDetailsText == "SEE DETAILS (2 ERRORS, 2 WARNINGS)");
         Assert.True(status.StatusIconShowError);
+        // The days to the next service count from the device's last service date.
+        Assert.EndsWith($"({services.GetRequiredService<IDeviceViewModel>().SelectedDevice!.LastService:d})", status.DaysUntilService);
         Assert.Equal("13.5 V", ((BatteryReadingViewModel)readings.BatteryReadingViewModel).Voltage);
         // E6 is the heater temperature error, which leaves the reading shown.
         var heater = (RadiatorReadingViewModel)readings.RadiatorReadingViewModel;

@@ -41,9 +41,10 @@ internal static class DesignData
     #region ViewModels
 
     /// <summary>
-    /// Every property here is expression-bodied, so each read builds a fresh object graph. Reading
-    /// MainWindowViewModel constructs the whole tree below it again. Each view model that takes
-    /// DeviceViewModel receives its own separate instance, not a shared one.
+    /// Every property here but DeviceViewModel is expression-bodied, so each read builds a fresh
+    /// object graph. Reading MainWindowViewModel constructs the whole tree below it again. Each view
+    /// model that takes DeviceViewModel shares the one instance that MockData loads the mock device
+    /// into.
     /// </summary>
     public static MainWindowViewModel MainWindowViewModel =>
         new(BurgerMenuViewModel, SideMenuViewModel, TabBarViewModel, BottomBarViewModel, InstallationGuideViewModel, ServiceGuideViewModel, SideMenuToggleViewModel, NewDeviceDialogViewModel, DeviceViewModel);
@@ -67,10 +68,10 @@ internal static class DesignData
 
     public static BurgerMenuViewModel BurgerMenuViewModel => new(SideMenuToggleViewModel, DeviceViewModel);
     /// <summary>
-    /// DeviceViewModel receives a newly built NewDeviceDialogViewModel on each read. That dialog
-    /// instance is separate from the one MainWindowViewModel gets.
+    /// DeviceViewModel is built once, with its own NewDeviceDialogViewModel. That dialog instance is
+    /// separate from the one MainWindowViewModel gets.
     /// </summary>
-    public static DeviceViewModel DeviceViewModel => new(new DeviceManagerStub(), NewDeviceDialogViewModel, new FirmwareServiceStub(), new InstallerServiceStub(), new NullLogger<DeviceViewModel>(), new CommunicationServiceStub());
+    public static DeviceViewModel DeviceViewModel { get; } = new(new DeviceManagerStub(), NewDeviceDialogViewModel, new FirmwareServiceStub(), new InstallerServiceStub(), new NullLogger<DeviceViewModel>(), new CommunicationServiceStub());
     public static SideMenuViewModel SideMenuViewModel => new(DeviceViewModel, new DeviceManagerStub(), DomainSettings);
     public static BottomBarViewModel BottomBarViewModel => new(DeviceViewModel, TestShotButtonViewModel);
 

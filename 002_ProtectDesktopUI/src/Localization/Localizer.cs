@@ -101,8 +101,8 @@ namespace Protect.DesktopUI.Localization
                 return false;
             }
             stringMap = JsonConvert.DeserializeObject<Dictionary<string, string>>(contents);
-            InvokeChangeEvent();
             Language = language;
+            InvokeChangeEvent();
             // The choice is saved only after a successful load.
             WriteConfig();
             return true;

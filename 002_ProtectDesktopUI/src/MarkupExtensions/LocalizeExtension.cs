@@ -89,14 +89,14 @@ namespace Protect.DesktopUI.MarkupExtensions.Reactive
 
             // Concat flattens the observable into its latest string; "as string" gives null for
             // any other result.
-            return new FuncValueConverter<string, string?>(k => observableConverter.Convert(k, k.GetType(), null!, CultureInfo.InvariantCulture) is { } observable ? concatConverter.Convert(observable, observable.GetType(), null!, CultureInfo.InvariantCulture) as string : default);
+            return new FuncValueConverter<string, string?>(k => observableConverter.Convert(k, typeof(string), null!, CultureInfo.InvariantCulture) is { } observable ? concatConverter.Convert(observable, observable.GetType(), null!, CultureInfo.InvariantCulture) as string : default);
         }
 
         public LocalizeExtension() : base(".")
         {
             Mode = BindingMode.OneWay;
             ValueConverter = s_translateConverter;
-            var valueConverter = new FuncValueConverter<string, string?>(k => s_translateConverter.Convert(k, k.GetType(), null!, CultureInfo.InvariantCulture) as string);
+            var valueConverter = new FuncValueConverter<string, string?>(k => s_translateConverter.Convert(k, typeof(string), null!, CultureInfo.InvariantCulture) as string);
             Converter = new MultiValueConverter(valueConverter);
         }
 

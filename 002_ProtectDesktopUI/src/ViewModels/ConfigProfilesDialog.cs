@@ -6,6 +6,7 @@ using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Interactivity;
 using Avalonia.Markup.Xaml;
 using Avalonia.Platform.Storage;
+using Material.Styles;
 using Protect.Architecture.Models;
 using Protect.DesktopUI.Utility.Helpers;
 
@@ -55,9 +56,18 @@ public partial class ConfigProfilesDialog : Window
         // Cancelling gives null or an empty array. The window closes either way.
         if (result is { Length: > 0 })
         {
-            var deviceConfigLoadFromFile = await File.ReadAllTextAsync(result[0]);
-            // A file holding the JSON literal null deserializes to null, and nothing is applied.
-            var loadedDeviceConfigGeneric = JsonSerializer.Deserialize<DeviceConfiguration>(deviceConfigLoadFromFile);
+            DeviceConfiguration? loadedDeviceConfigGeneric = null;
+            try
+            {
+                var deviceConfigLoadFromFile = await File.ReadAllTextAsync(result[0]);
+                // A file holding the JSON literal null deserializes to null, and nothing is applied.
+                loadedDeviceConfigGeneric = JsonSerializer.Deserialize<DeviceConfiguration>(deviceConfigLoadFromFile);
+            }
+            catch (Exception exception) when (exception is IOException or JsonException or UnauthorizedAccessException)
+            {
+                // An unreadable or malformed file is reported, and nothing is applied.
+                SnackbarHost.Post("Could not load the configuration profile: " + exception.Message);
+            }
             if (loadedDeviceConfigGeneric != null)
             {
                 // The local model is set before the configuration is sent to the device.

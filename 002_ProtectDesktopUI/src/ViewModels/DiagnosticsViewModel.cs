@@ -900,11 +900,12 @@ public class DiagnosticsViewModel : DeviceEventsViewModelBase, IDiagnosticsViewM
 
    /// <summary>
    /// The poll handler has three outcomes. A progress of -1 marks the transfer as failed, 100 marks
-   /// it as installed, and any other value re-arms the 250 ms timer for another poll.
+   /// it as installed, and any other value re-arms the 250 ms timer for another poll. It runs on
+   /// the UI thread, where the bound properties change.
    /// </summary>
    private ElapsedEventHandler CheckFirmwareProgress()
    {
-      return (_, _) =>
+      return (_, _) => Avalonia.Threading.Dispatcher.UIThread.Post(() =>
       {
          try
          {
@@ -943,7 +944,7 @@ public class DiagnosticsViewModel : DeviceEventsViewModelBase, IDiagnosticsViewM
             FirmwareUpdateError = true;
             FirmwareServiceStatus = "Firmware update failed.";
          }
-      };
+      });
    }
 
    /// <summary>

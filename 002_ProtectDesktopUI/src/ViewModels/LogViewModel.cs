@@ -128,8 +128,9 @@ namespace Protect.DesktopUI.ViewModels
         private void LogReadProgressCheck(object sender, System.Timers.ElapsedEventArgs e)
         {
             // Raise the change notification before checking, so the view also picks up the final
-            // false value once reading ends. This runs on the timer's thread, not the UI thread.
-            this.RaisePropertyChanged(nameof(LogIsBeingRead));
+            // false value once reading ends. This runs on the timer's thread, so the notification
+            // is posted to the UI thread.
+            Dispatcher.UIThread.Post(() => this.RaisePropertyChanged(nameof(LogIsBeingRead)));
             if (LogIsBeingRead)
             {
                 logReadProgressSpinnerTimer.Start();

@@ -185,7 +185,7 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
             get => ShotDelay != 0;
             set
             {
-                if (value == true && ShotDelay == null || ShotDelay == 0)
+                if (value == true && (ShotDelay == null || ShotDelay == 0))
                 {
                     // Turning the delay on starts from the domain default rather than a remembered
                     // value.
@@ -202,8 +202,7 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
         /// <summary>
         /// Writes the delay into the local configuration first so the text and enabled spies update
         /// at once, then resends the whole mandatory shot with every other field copied from the
-        /// current configuration. A mandatory shot configuration with a shot type must exist when a
-        /// value is set.
+        /// current configuration. Without a mandatory shot configuration nothing is written or sent.
         /// </summary>
         public int? ShotDelay
         {
@@ -213,7 +212,7 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
             }
             set
             {
-                if (deviceViewModel.SelectedDevice?.DeviceConfiguration is not null && value is not null)
+                if (deviceViewModel.SelectedDevice?.DeviceConfiguration?.MandatoryShotConfiguration is not null && value is not null)
                 {
                     deviceViewModel.SelectedDevice.DeviceConfiguration.ShotDelay = value;
                     this.RaisePropertyChanged(nameof(ShotDelay));
@@ -601,7 +600,7 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
         /// </summary>
         public void Save()
         {
-            if (deviceViewModel.SelectedDevice is not null)
+            if (deviceViewModel.SelectedDevice is not null && SelectedIPNetworkMode is not null)
             {
                 deviceViewModel.UpdateDevice(new IPNetworkModeCommand(deviceViewModel.SelectedDevice.SerialNumber, SelectedIPNetworkMode.IPNetworkMode,
                     IP_Address, IP_SubnetMask, IP_Gateway, IP_DNS1, IP_DNS2));

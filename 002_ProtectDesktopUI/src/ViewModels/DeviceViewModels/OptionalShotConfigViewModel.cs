@@ -294,7 +294,12 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
         {
             var triggerInput = Config?.TriggerInput;
 
-            if (!triggerInput.HasValue) return;
+            if (!triggerInput.HasValue)
+            {
+                // A slot without an input shows none, so the removal pass may drop an old one.
+                this.RaiseAndSetIfChanged(ref selectedTriggerInput, null, nameof(SelectedTriggerInput));
+                return;
+            }
 
             var trigger = TriggerInputs.FirstOrDefault(x => x.TriggerInput == Config.TriggerInput);
 

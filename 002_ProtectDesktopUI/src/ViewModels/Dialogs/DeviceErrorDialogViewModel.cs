@@ -49,7 +49,7 @@ public class DeviceErrorDialogViewModel : ViewModelBase, IDeviceErrorDialogViewM
             {
                 // UseShellExecute lets the operating system open the document in its default
                 // viewer.
-                Process process = new Process { StartInfo = new ProcessStartInfo(filePath) { UseShellExecute = true } };
+                using Process process = new Process { StartInfo = new ProcessStartInfo(filePath) { UseShellExecute = true } };
                 process.Start();
             }
             catch (Exception e)

@@ -160,7 +160,8 @@ public class FirmwareUpdateDialogViewModel : DeviceEventsViewModelBase, IDisposa
     /// </returns>
     private System.Timers.ElapsedEventHandler CheckProgress()
     {
-        return (object? _, System.Timers.ElapsedEventArgs _) =>
+        // The poll runs on the UI thread, where the bound properties change.
+        return (object? _, System.Timers.ElapsedEventArgs _) => Avalonia.Threading.Dispatcher.UIThread.Post(() =>
         {
             try
             {
@@ -203,7 +204,7 @@ public class FirmwareUpdateDialogViewModel : DeviceEventsViewModelBase, IDisposa
                 UpdateAvailable = false;
                 return;
             }
-        };
+        });
     }
 
     protected override void OnDeviceChanged(object? sender, DeviceEventArgs e)

@@ -24,6 +24,6 @@ namespace Protect.DesktopUI.ViewModels.Templates
         /// Maps the number by position in the TriggerType declaration order. A number past the last
         /// value gives null, and the label ends with an empty name.
         /// </summary>
-        private TriggerType? InputType => Enum.GetValues<TriggerType>().ElementAtOrDefault(TriggerInput);
+        private TriggerType? InputType => Enum.GetValues<TriggerType>().Cast<TriggerType?>().ElementAtOrDefault(TriggerInput);
     }
 }

@@ -18,6 +18,8 @@ public partial class SideMenuView : UserControl
 
     private void SettingsComponent_AttachedToVisualTree(object sender, VisualTreeAttachmentEventArgs e)
     {
+        // Attached again after a detach, it keeps one handler.
+        this.PointerPressed -= PointerPressedHandler;
         this.PointerPressed += PointerPressedHandler;
     }
 

@@ -65,6 +65,8 @@ namespace Protect.DesktopUI.Views.Components
             _timer.Stop();
             // This only matters while stopped, since ButtonDown sets 80 before every start.
             _timer.Interval = 1;
+            // A later hold starts the progress from the beginning.
+            _pbTimer.Value = 0;
         }
 
         private void TimerOnElapsed(object? sender, ElapsedEventArgs elapsedEventArgs)

@@ -21,14 +21,13 @@ public class DeviceConfigSummaryView : UserControl
     }
 
     /// <summary>
-    /// A DataContext of another type sets viewModel to null, so tab changes are then ignored.
+    /// A DataContext of another type, or none, sets viewModel to null, so tab changes are then
+    /// ignored.
     /// </summary>
     protected override void OnDataContextChanged(EventArgs e)
     {
-        if (DataContext != null)
-        {
-            viewModel = DataContext as DeviceConfigSummaryViewModel;
-        }
+        viewModel = DataContext as DeviceConfigSummaryViewModel;
+        base.OnDataContextChanged(e);
     }
 
     private void SelectingItemsControl_OnSelectionChanged(object? sender, SelectionChangedEventArgs e)

@@ -15,11 +15,11 @@ namespace Protect.DesktopUI.Views.DeviceViews
         #pragma warning disable IDE1006, CS0108, CS0114 // IDE1006 suppressed to allow hiding.
         /// <summary>
         /// The constructor's parameterless call binds to this overload rather than the
-        /// optional-parameter one, so only the XAML is loaded there.
+        /// optional-parameter one, so it hands on to that one, which also finds the named controls.
         /// </summary>
         void InitializeComponent()
         {
-            AvaloniaXamlLoader.Load(this);
+            InitializeComponent(loadXaml: true);
         }
 
         public void InitializeComponent(bool loadXaml = true)

@@ -43,7 +43,7 @@ public class BatteryInstructionsViewModel : ViewModelBase, IBatteryInstructionsV
             {
                 // UseShellExecute is needed for a non-executable file to open through its
                 // associated program; on .NET 6 it defaults to false.
-                Process process = new Process { StartInfo = new ProcessStartInfo(VideoPath) { UseShellExecute = true } };
+                using Process process = new Process { StartInfo = new ProcessStartInfo(VideoPath) { UseShellExecute = true } };
                 process.Start();
             }
             catch (Exception e)

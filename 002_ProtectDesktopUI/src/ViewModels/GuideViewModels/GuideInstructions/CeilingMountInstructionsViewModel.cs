@@ -44,7 +44,7 @@ public class CeilingMountInstructionsViewModel : ViewModelBase, ICeilingMountIns
             {
                 // Without UseShellExecute, starting a document path rather than an executable
                 // throws on .NET 6.
-                Process process = new Process { StartInfo = new ProcessStartInfo(VideoPath) { UseShellExecute = true } };
+                using Process process = new Process { StartInfo = new ProcessStartInfo(VideoPath) { UseShellExecute = true } };
                 process.Start();
             }
             catch (Exception e)

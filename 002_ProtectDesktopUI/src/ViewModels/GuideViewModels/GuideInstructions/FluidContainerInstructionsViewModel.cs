@@ -43,7 +43,7 @@ public class FluidContainerInstructionsViewModel : ViewModelBase, IFluidContaine
             {
                 // UseShellExecute lets the operating system pick the viewer; it must be true
                 // because .NET 6 defaults it to false.
-                Process process = new Process { StartInfo = new ProcessStartInfo(VideoPath) { UseShellExecute = true } };
+                using Process process = new Process { StartInfo = new ProcessStartInfo(VideoPath) { UseShellExecute = true } };
                 process.Start();
             }
             catch (Exception e)

@@ -43,7 +43,7 @@ public class HiddenCeilingMountInstructionsViewModel : ViewModelBase, IHiddenCei
             {
                 // UseShellExecute is required to open a media file by association; .NET 6 defaults
                 // it to false.
-                Process process = new Process { StartInfo = new ProcessStartInfo(VideoPath) { UseShellExecute = true } };
+                using Process process = new Process { StartInfo = new ProcessStartInfo(VideoPath) { UseShellExecute = true } };
                 process.Start();
             }
             catch (Exception e)

@@ -42,7 +42,7 @@ public class WallMountInstructionsViewModel : ViewModelBase, IWallMountInstructi
             try
             {
                 // UseShellExecute must be true for a non-executable path to start on .NET 6.
-                Process process = new Process { StartInfo = new ProcessStartInfo(VideoPath) { UseShellExecute = true } };
+                using Process process = new Process { StartInfo = new ProcessStartInfo(VideoPath) { UseShellExecute = true } };
                 process.Start();
             }
             catch (Exception e)

@@ -43,7 +43,7 @@ public class WiringPanicInstructionsViewModel : ViewModelBase, IWiringPanicInstr
             {
                 // UseShellExecute routes the path to the associated program; on .NET 6 it is false
                 // unless set.
-                Process process = new Process { StartInfo = new ProcessStartInfo(VideoPath) { UseShellExecute = true } };
+                using Process process = new Process { StartInfo = new ProcessStartInfo(VideoPath) { UseShellExecute = true } };
                 process.Start();
             }
             catch (Exception e)

@@ -43,7 +43,7 @@ public class WiringStandardInstructionsViewModel : ViewModelBase, IWiringStandar
             {
                 // UseShellExecute is set because .NET 6 defaults it to false, and a media file
                 // cannot start without it.
-                Process process = new Process { StartInfo = new ProcessStartInfo(VideoPath) { UseShellExecute = true } };
+                using Process process = new Process { StartInfo = new ProcessStartInfo(VideoPath) { UseShellExecute = true } };
                 process.Start();
             }
             catch (Exception e)

@@ -57,6 +57,8 @@ public class DipGuideVisibilityTestViewModel : StepperViewModel, IDipGuideVisibi
         // properties at the end.
         ShotTriggerOk = false;
         FogWasSufficient = false;
+        TestPerformed = null;
+        Comment = null;
 
         this.RaiseAllProperties(GetType());
     }

@@ -399,7 +399,10 @@ public class PcConfigurationGuideViewModel : GuideViewModel, IPcConfigurationGui
                     step.IsVisible = false;
                     step.IsSelected = false;
                 }
-                steps.AddAfter(steps.Find(PcGuideConfigApproachViewModel)!, PcGuideConfigProfileViewModel);
+                if (!steps.Contains(PcGuideConfigProfileViewModel))
+                {
+                    steps.AddAfter(steps.Find(PcGuideConfigApproachViewModel)!, PcGuideConfigProfileViewModel);
+                }
 
                 // Saved configurations are imported each time Profile is chosen, before the step
                 // becomes visible.

@@ -3,6 +3,7 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Platform.Storage;
+using Material.Styles;
 using Protect.Architecture.Models;
 using Protect.DesktopUI.Utility.Helpers;
 using Protect.DesktopUI.ViewModels.StepperViewModels;
@@ -91,7 +92,16 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
       // profile must have been selected before this runs.
       if (!HasLoadedConfig && selectedProfile!.Path is not null)
       {
-        var config = System.Text.Json.JsonSerializer.Deserialize<DeviceConfiguration>(await File.ReadAllTextAsync(selectedProfile.Path));
+        DeviceConfiguration? config = null;
+        try
+        {
+          config = System.Text.Json.JsonSerializer.Deserialize<DeviceConfiguration>(await File.ReadAllTextAsync(selectedProfile.Path));
+        }
+        catch (Exception exception) when (exception is IOException or System.Text.Json.JsonException or UnauthorizedAccessException)
+        {
+          // An unreadable or malformed profile is reported, and nothing is applied.
+          SnackbarHost.Post("Could not load the configuration profile: " + exception.Message);
+        }
         if (config is not null)
         {
           // The local configuration is replaced before sending, so the other steps read the loaded

@@ -72,7 +72,7 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
       get { return deviceViewModel.SelectedDevice?.DeviceConfiguration?.ShotDelay; }
       set
       {
-        if (deviceViewModel.SelectedDevice?.DeviceConfiguration is null || value is null)
+        if (deviceViewModel.SelectedDevice?.DeviceConfiguration?.MandatoryShotConfiguration is null || value is null)
         {
           return;
         }
@@ -95,8 +95,7 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
         var pulseDuration = deviceViewModel.SelectedDevice?.DeviceConfiguration?.MandatoryShotConfiguration?.PulseDuration;
         var visibility = deviceViewModel.SelectedDevice?.DeviceConfiguration?.MandatoryShotConfiguration?.Visibility;
 
-        // This requires a mandatory shot configuration, because shotType.Value throws
-        // InvalidOperationException when it is null.
+        // The mandatory shot configuration checked above holds the shot type.
         deviceViewModel.UpdateDevice(new MandatoryShotCommand(deviceViewModel.SelectedDevice.SerialNumber, shotType.Value, triggerInputs, visibility, shotDelay, volumeToCover, pulseDuration));
       }
     }
