@@ -23,6 +23,13 @@ namespace Protect.Tests;
 public class AppStartTests
 {
     /// <summary>
+    /// Each test's program container, kept until the test run ends as the program keeps its own
+    /// until it exits: a dropped container's repositories would be finalized, and their finalizer
+    /// disposes the database off the thread that may hold it.
+    /// </summary>
+    internal static readonly List<IServiceProvider> Programs = new();
+
+    /// <summary>
     /// Program.BuildAvaloniaApp with the headless platform in place of the detected one.
     /// </summary>
     public static AppBuilder BuildAvaloniaApp() => AppBuilder.Configure<App>()
@@ -110,6 +117,7 @@ public class AppStartTests
                 var services = (IServiceProvider)typeof(App)
                     .GetField("serviceProvider", BindingFlags.NonPublic | BindingFlags.Instance)!
                     .GetValue(Application.Current)!;
+                Programs.Add(services);
                 try
                 {
                     return await action(services);

@@ -244,6 +244,7 @@ public class GuideTests(GuideTests.Program program)
                 var services = (IServiceProvider)typeof(App)
                     .GetField("serviceProvider", BindingFlags.NonPublic | BindingFlags.Instance)!
                     .GetValue(Application.Current)!;
+                AppStartTests.Programs.Add(services);
                 try
                 {
                     await foreach (var (body, done) in work.Reader.ReadAllAsync())
