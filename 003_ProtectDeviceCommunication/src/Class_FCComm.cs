@@ -2234,7 +2234,7 @@ namespace Protect.DeviceCommunication
           byte[] u8_ipAddress = new byte[4];
 
           // Nothing is sent while one of the addresses is not valid
-          if (new[] { strIP_address, strSubnetMask, strGateway, strDNS1, strDNS2 }.Any(address => address.Length < 7 || address.Length > 15 || !System.Net.IPAddress.TryParse(address, out _)))
+          if (AnyAddressInvalid(strIP_address, strSubnetMask, strGateway, strDNS1, strDNS2))
           {
             return FcCommRetVal.VALIDATE_ERROR;
           }
@@ -2361,7 +2361,7 @@ namespace Protect.DeviceCommunication
           byte[] u8_ipAddress = new byte[4];
 
           // Nothing is sent while one of the addresses is not valid
-          if (new[] { strIP_address, strSubnetMask, strGateway, strDNS1, strDNS2 }.Any(address => address.Length < 7 || address.Length > 15 || !System.Net.IPAddress.TryParse(address, out _)))
+          if (AnyAddressInvalid(strIP_address, strSubnetMask, strGateway, strDNS1, strDNS2))
           {
             return FcCommRetVal.VALIDATE_ERROR;
           }
@@ -2475,6 +2475,12 @@ namespace Protect.DeviceCommunication
       }
 
       return FcCommRetVal;
+    }
+
+    // An address is valid with 7 to 15 characters that parse as an IP address
+    private static bool AnyAddressInvalid(params string[] addresses)
+    {
+      return addresses.Any(address => address.Length < 7 || address.Length > 15 || !System.Net.IPAddress.TryParse(address, out _));
     }
 
     public FcCommRetVal RestartDevice()
