@@ -28,8 +28,8 @@ pids=()
 cleanup() { for p in "${pids[@]}"; do kill "$p" 2>/dev/null || true; done; }
 trap cleanup EXIT INT TERM
 
-dotnet build "$top/002_ProtectDesktopUI/Protect.DesktopUI.csproj" -v q -nologo >"$run/build.log" 2>&1 || { cat "$run/build.log"; exit 1; }
-out="$top/002_ProtectDesktopUI/bin/Debug/net10.0"
+dotnet build "$top/Protect.DesktopUI/Protect.DesktopUI.csproj" -v q -nologo >"$run/build.log" 2>&1 || { cat "$run/build.log"; exit 1; }
+out="$top/Protect.DesktopUI/bin/Debug/net10.0"
 
 port_path=""
 if [ "${PROTECT_NO_DEVICE:-0}" != 1 ]; then
