@@ -6,7 +6,7 @@ namespace Protect.DesktopUI.Views.DeviceViews.DeviceReadingViews;
 
 public class RadiatorReadingView : UserControl
 {
-    internal Card BatteryCard;
+    internal Card RadiatorCard;
 
     public RadiatorReadingView()
     {
@@ -23,6 +23,6 @@ public class RadiatorReadingView : UserControl
             AvaloniaXamlLoader.Load(this);
         }
 
-        BatteryCard = this.FindControl<Card>("BatteryCard")!;
+        RadiatorCard = this.FindControl<Card>("RadiatorCard")!;
     }
 }
