@@ -21,7 +21,7 @@ public partial class BurgerMenuView : UserControl
     /// Does nothing unless DataContext is an IBurgerMenuViewModel, so clicks before Init are
     /// ignored.
     /// </summary>
-    private void DeviceSelectButtonClicked(object? sender, RoutedEventArgs routedEventArgs)
+    private void ConfigProfilesButtonClicked(object? sender, RoutedEventArgs routedEventArgs)
     {
         if (DataContext is IBurgerMenuViewModel viewModel) viewModel.ToggleConfigProfilesVisibility();
     }
