@@ -13,10 +13,10 @@ public partial class SideMenuView : UserControl
     {
         AvaloniaXamlLoader.Load(this);
         // Pointer handling is hooked up only once the control joins the visual tree.
-        AttachedToVisualTree += SettingsComponent_AttachedToVisualTree;
+        AttachedToVisualTree += SideMenuView_AttachedToVisualTree;
     }
 
-    private void SettingsComponent_AttachedToVisualTree(object sender, VisualTreeAttachmentEventArgs e)
+    private void SideMenuView_AttachedToVisualTree(object sender, VisualTreeAttachmentEventArgs e)
     {
         // Attached again after a detach, it keeps one handler.
         this.PointerPressed -= PointerPressedHandler;
