@@ -6,7 +6,7 @@ namespace Protect.DesktopUI.Views.GuideViews.ServiceGuideViews;
 
 public class ServiceGuideView : UserControl
 {
-	private Vector? extendDelta;
+	private Vector? previousExtentDelta;
 
 	public ServiceGuideView()
 	{
@@ -22,12 +22,12 @@ public class ServiceGuideView : UserControl
 
 		// Runs only once a previous delta is stored and its Y differs; a bounds center of 300 sets
 		// offset 200.
-		if (extendDelta.HasValue && e.ExtentDelta.Y != extendDelta.Value.Y)
+		if (previousExtentDelta.HasValue && e.ExtentDelta.Y != previousExtentDelta.Value.Y)
 		{
 			sv.Offset = new Vector(sv.Offset.X, sv.Bounds.Center.Y - 100);
 		}
 
-		extendDelta = e.ExtentDelta;
+		previousExtentDelta = e.ExtentDelta;
 	}
 
 	public void InitializeComponent(bool loadXaml = true)
