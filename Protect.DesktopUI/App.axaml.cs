@@ -157,14 +157,14 @@ namespace Protect.DesktopUI
         private void EnsureProperShutdown( IControlledApplicationLifetime lifeTime )
         {
             IDeviceRepository repository = serviceProvider.GetService<IDeviceRepository>();
-            ICommunicationService connectionManager = serviceProvider.GetService<ICommunicationService>();
+            ICommunicationService communicationService = serviceProvider.GetService<ICommunicationService>();
 
             lifeTime.Exit += (_, _) =>
             {
                 repository?.Dispose();
                 // Cancelling the shared token source signals any communication still running to
                 // stop on exit.
-                connectionManager?.CancellationTokenSource.Cancel();
+                communicationService?.CancellationTokenSource.Cancel();
             };
         }
 
