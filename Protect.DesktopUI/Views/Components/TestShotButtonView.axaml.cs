@@ -125,7 +125,7 @@ namespace Protect.DesktopUI.Views.Components
             {
                 Easing = new LinearEasing(),
                 Property = Button.BackgroundProperty,
-                Duration = TimeSpan.FromSeconds((double) viewModel.TestShotTimeDelay)
+                Duration = TimeSpan.FromSeconds(viewModel.TestShotTimeDelay)
             });
 
             // Set after the transition is added, so the background fades from the hold colour back
