@@ -81,10 +81,10 @@ public class ProxyApiServiceTests : IDisposable
         File.WriteAllText(Path.Combine(folder, "IntelliSuite 2 Installer - V1.14.pdf"), "");
         // A file without a version in its name is passed over.
         File.WriteAllText(Path.Combine(folder, "IntelliSuite 2 Installer notes.pdf"), "");
-        Assert.False(installers.GetInstallerVersion());
+        Assert.False(installers.IsNewerInstallerAvailable());
 
         File.WriteAllText(Path.Combine(folder, "IntelliSuite 2 Installer - V1.15.pdf"), "");
-        Assert.True(installers.GetInstallerVersion());
+        Assert.True(installers.IsNewerInstallerAvailable());
     }
 
     public void Dispose()

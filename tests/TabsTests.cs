@@ -194,9 +194,9 @@ public class TabsTests
         {
             var installer = services.GetRequiredService<IInstallerService>();
             File.WriteAllText(Path.Combine(installers, "IntelliSuite 2 Installer - V1.10.pdf"), "%PDF-1.4");
-            Assert.False(installer.GetInstallerVersion());
+            Assert.False(installer.IsNewerInstallerAvailable());
             File.WriteAllText(Path.Combine(installers, "IntelliSuite 2 Installer - V1.30.pdf"), "%PDF-1.4");
-            Assert.True(installer.GetInstallerVersion());
+            Assert.True(installer.IsNewerInstallerAvailable());
             return 0;
         });
     }

@@ -2,5 +2,5 @@ namespace Protect.Architecture.Services;
 
 public interface IInstallerService
 {
-    bool GetInstallerVersion();
+    bool IsNewerInstallerAvailable();
 }

@@ -25,7 +25,7 @@ public class InstallerService : IInstallerService
         this.logger = logger;
     }
 
-    public bool GetInstallerVersion()
+    public bool IsNewerInstallerAvailable()
     {
         bool bInstallerUpdated = false;
 

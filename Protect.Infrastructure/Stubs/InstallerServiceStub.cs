@@ -8,7 +8,7 @@ namespace Protect.Infrastructure.Stubs;
 public class InstallerServiceStub : IInstallerService
 {
     /// <inheritdoc/>
-    public bool GetInstallerVersion()
+    public bool IsNewerInstallerAvailable()
     {
         return false;
     }

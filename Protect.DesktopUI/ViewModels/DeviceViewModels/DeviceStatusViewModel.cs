@@ -322,7 +322,7 @@ public class DeviceStatusViewModel : DeviceEventsViewModelBase, IDeviceStatusVie
         { 
             if(bNewInstallerDialogShownOnce == false)
             { 
-                if(installerService.GetInstallerVersion())
+                if(installerService.IsNewerInstallerAvailable())
                 {
                     ShowNewInstallerDialog();
                     bNewInstallerDialogShownOnce = true;
