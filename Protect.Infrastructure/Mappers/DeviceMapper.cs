@@ -63,12 +63,12 @@ namespace Protect.Infrastructure.Mappers
                 ServiceMode = status.ServiceMode,
 
                 // Low Energy Mode
-                LowEnergyModeHeatupTime = (int?)data.HeatDisableLowStandbyHeatupTimeMin,
-                LowEnergyModePower = (int?)data.HeatDisableLowStandbyPowerW,
+                LowEnergyModeHeatupTime = data.HeatDisableLowStandbyHeatupTimeMin,
+                LowEnergyModePower = data.HeatDisableLowStandbyPowerW,
 
                 // Lowest Energy Mode
-                LowestEnergyModeHeatupTime = (int?)data.HeatDisableLowestStandbyHeatupTimeMin,
-                LowestEnergyModePower = (int?)data.HeatDisableLowestStandbyPowerW,
+                LowestEnergyModeHeatupTime = data.HeatDisableLowestStandbyHeatupTimeMin,
+                LowestEnergyModePower = data.HeatDisableLowestStandbyPowerW,
 
                 // Logs
                 Logs = data.EventLogs.Select(MapEventLog).ToList(),
@@ -88,8 +88,8 @@ namespace Protect.Infrastructure.Mappers
                 OptionalShot3Triggered = status.ShotTriggered_Optional_3,
 
                 // DIP 6 & DIP 7 Pre Program mode
-                PulseTimeDip6 = (int?)data.PulseTime_DIP_6,
-                PulseTimeDip7 = (int?)data.PulseTime_DIP_7,
+                PulseTimeDip6 = data.PulseTime_DIP_6,
+                PulseTimeDip7 = data.PulseTime_DIP_7,
 
                 Dip0FogAmount = data.Dip0FogAmount * 10,
                 Dip1FogAmount = data.Dip1FogAmount * 10,
@@ -100,8 +100,8 @@ namespace Protect.Infrastructure.Mappers
                 Dip6FogAmount = data.Dip6FogAmount * 10,
                 Dip7FogAmount = data.Dip7FogAmount * 10,
 
-                Errors = MapErrorCores(status.Errors).ToList(),
-                Warnings = MapWarningsCores(status.Warnings).ToList(),
+                Errors = MapErrorCodes(status.Errors).ToList(),
+                Warnings = MapWarningCodes(status.Warnings).ToList(),
 
                 LastService = MapDate(status.LastService_Year, status.LastService_Month, status.LastService_Day),
                 LastBatteryChange = MapDate(status.LastBatteryChange_Year, status.LastBatteryChange_Month, status.LastBatteryChange_Day),
@@ -113,7 +113,7 @@ namespace Protect.Infrastructure.Mappers
                 // Machine Lifetime
                 iMachineLifetime_ON_time_seconds = status.Lifetime_ON_Seconds,
                 iMachineLifetime_Heat_time_seconds = status.Lifetime_Heat_Seconds,
-                iMachineLifetime_Shots = (uint)status.Lifetime_Shots,
+                iMachineLifetime_Shots = status.Lifetime_Shots,
 
                 Relay_Fog = status.DigOut1Active,
                 Relay_Fluid = status.DigOut2Active,
@@ -185,7 +185,7 @@ namespace Protect.Infrastructure.Mappers
             return null;
         }
 
-        private static List<ErrorCode> MapErrorCores(uint errors)
+        private static List<ErrorCode> MapErrorCodes(uint errors)
         {
             var errorList = new List<ErrorCode>();
             // A uint gives four bytes, so 32 bits are checked. On little-endian hosts, bit i
@@ -208,10 +208,10 @@ namespace Protect.Infrastructure.Mappers
             return errorList;
         }
 
-        private static List<WarningCode> MapWarningsCores(uint warnings)
+        private static List<WarningCode> MapWarningCodes(uint warnings)
         {
             var warningList = new List<WarningCode>();
-            // This uses the same bit scheme as MapErrorCores. For example, warnings = 0x10 yields
+            // This uses the same bit scheme as MapErrorCodes. For example, warnings = 0x10 yields
             // WarningCode 4 only.
             var bitArray = new BitArray(BitConverter.GetBytes(warnings));
 
@@ -484,7 +484,7 @@ namespace Protect.Infrastructure.Mappers
                 return null;
             }
 
-            return (int)mandatoryShot.ShotDelay;
+            return mandatoryShot.ShotDelay;
         }
 
         public void MapShotConfigs(DataConfig dataConfig, DeviceConfiguration deviceConfiguration, MachineData machineData)
@@ -532,12 +532,12 @@ namespace Protect.Infrastructure.Mappers
 
             var mandatoryShotConfiguration = new MandatoryShotConfiguration(shotIndex)
             {
-                PulseDuration = (int)shotConfig.ShotCfgPulseDuration,
-                Visibility = (int)shotConfig.ShotCfgVisibilityCm,
+                PulseDuration = shotConfig.ShotCfgPulseDuration,
+                Visibility = shotConfig.ShotCfgVisibilityCm,
                 VolumeToCover = ClampVolumeToCover(shotConfig.ShotCfgVolumeM3, volumeToCoverMax),
                 VolumeToCoverMax = volumeToCoverMax,
             };
-            ((ShotConfiguration)mandatoryShotConfiguration).ShotType = shotType.Value;
+            mandatoryShotConfiguration.ShotType = shotType.Value;
 
             MapAvailableTriggers(dataConfig, shotIndex, mandatoryShotConfiguration);
 
@@ -591,7 +591,7 @@ namespace Protect.Infrastructure.Mappers
             {
                 TriggerInput = triggerInput,
             };
-            ((ShotConfiguration)resultShotConfiguration).ShotType = shotType.Value;
+            resultShotConfiguration.ShotType = shotType.Value;
             // The volume is clamped against the same maximum that is stored next to it, so
             // VolumeToCover never exceeds VolumeToCoverMax when a maximum exists.
             resultShotConfiguration.VolumeToCover = ClampVolumeToCover(shotConfig.ShotCfgVolumeM3, volumeToCoverMax);
@@ -703,19 +703,19 @@ namespace Protect.Infrastructure.Mappers
                 ShotsLeft = status.ShotsLeft_Mandatory,
                 FluidLevel = status.FluidLevel,
                 FluidStatus = fluidStatus,
-                FluidLevelMax = (int)machineData.FluidVolume,
+                FluidLevelMax = machineData.FluidVolume,
             };
         }
 
         public static DeviceClock MapClock(DataStatus status) => new DeviceClock
         {
-            ClockSecond = (int)status.RtcSecond,
-            ClockMinute = (int)status.RtcMinute,
-            ClockHour = (int)status.RtcHour,
-            ClockWeekday = (int)status.RtcWeekday,
-            ClockDay = (int)status.RtcDay,
-            ClockMonth = (int)status.RtcMonth,
-            ClockYear = (int)status.RtcYear
+            ClockSecond = status.RtcSecond,
+            ClockMinute = status.RtcMinute,
+            ClockHour = status.RtcHour,
+            ClockWeekday = status.RtcWeekday,
+            ClockDay = status.RtcDay,
+            ClockMonth = status.RtcMonth,
+            ClockYear = status.RtcYear
         };
 
         public static DeviceBattery MapBattery(DataStatus status)
@@ -768,16 +768,16 @@ namespace Protect.Infrastructure.Mappers
             }
 
             var major = parts[0];
-            var miner = parts[1];
+            var minor = parts[1];
             var patch = parts[2];
 
-            if (!int.TryParse(major, out var majorVersion) || !int.TryParse(miner, out var minerrVersion) || !int.TryParse(patch, out var patchVersion))
+            if (!int.TryParse(major, out var majorVersion) || !int.TryParse(minor, out var minorVersion) || !int.TryParse(patch, out var patchVersion))
             {
                 logger.LogError("Software Version could not be resolved: " + data.SoftwareVersion);
                 return null;
             }
 
-            return new FirmwareVersion(majorVersion, minerrVersion, patchVersion);
+            return new FirmwareVersion(majorVersion, minorVersion, patchVersion);
         }
 
         /// <summary>
