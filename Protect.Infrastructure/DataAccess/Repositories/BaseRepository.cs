@@ -37,9 +37,9 @@ namespace Protect.Infrastructure.DataAccess.Repositories
                 return await collection.FindByIdAsync(bson.AsGuid);
             }
 
-            if (id is string objectId2)
+            if (id is string stringId)
             {
-                var bson = new LiteDB.BsonValue(objectId2);
+                var bson = new LiteDB.BsonValue(stringId);
                 await collection.InsertAsync(bson, entity);
                 return await collection.FindByIdAsync(bson.AsString);
             }
