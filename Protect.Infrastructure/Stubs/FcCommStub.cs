@@ -202,7 +202,7 @@ public class FcCommStub : IClass_FCComm
     public string EventLogHeader { get; }
 
     /// <inheritdoc/>
-    public void BootloaderStart(string iThisIsNotAByteStreamYet)
+    public void BootloaderStart(string firmwarePath)
     {
     }
     /// <inheritdoc/>
