@@ -21,7 +21,7 @@ namespace Protect.Infrastructure.Factories
         public static Device CreateMockDevice(
             string serialNumber = null,
             Identity address = null,
-            DateTime? nextService = null,
+            DateTime? lastService = null,
             DeviceStatus? deviceStatus = null,
             DeviceBattery battery = null,
             DeviceFluid deviceFluid = null,
@@ -30,11 +30,9 @@ namespace Protect.Infrastructure.Factories
             int? heaterTemperature = null,
             bool? serviceMode = null)
         {
-            // Note that a supplied nextService is assigned to LastService, not to a next-service
-            // field.
-            var device = new Device(serialNumber ?? "Y7139836")
+            return new Device(serialNumber ?? "Y7139836")
             {
-                LastService = nextService ?? DateTimeNow.AddYears(-1).AddDays(15),
+                LastService = lastService ?? DateTimeNow.AddYears(-1).AddDays(15),
                 LastBatteryChange = DateTimeNow.AddYears(-2).AddDays(15),
                 LastFluidChange = DateTimeNow.AddYears(-2).AddDays(15),
                 Status = deviceStatus ?? DeviceStatus.BatteryLowNoFog,
@@ -135,8 +133,6 @@ namespace Protect.Infrastructure.Factories
                     ErrorCode.E9,
                 }
             };
-
-            return device;
         }
     }
 }
