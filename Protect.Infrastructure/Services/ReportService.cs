@@ -93,8 +93,7 @@ namespace Protect.Infrastructure.Services
             }
 
             var fileName = dateTimeUtc.ToString(DateTimeFormat, CultureInfo.InvariantCulture) + $"_{reportTypeName}.pdf";
-            var filePath = Path.Combine(ReportsDirPath, serialNumber, fileName);
-            return filePath;
+            return Path.Combine(ReportsDirPath, serialNumber, fileName);
         }
     }
 }
