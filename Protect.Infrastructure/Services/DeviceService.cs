@@ -20,8 +20,7 @@ public class DeviceService : IDeviceService
 
     public async Task<IList<Device>> GetDevices()
     {
-        // The cast assumes every stored item is a Device.
-        return (await deviceRepository.AllAsync()).Cast<Device>().ToList();
+        return (await deviceRepository.AllAsync()).ToList();
     }
 
     public async Task<Device> GetDevice(string serialNumber)
