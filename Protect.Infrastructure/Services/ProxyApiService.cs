@@ -37,7 +37,7 @@ namespace Protect.Infrastructure.Services
         public async Task<UpdateResponse?> CheckForUpdates(IEnumerable<FileUpdate> files)
         {
             var httpClient = new ProtectHttpClient();
-            httpClient.AddHeader("X-API-KEY", settings.ApiKey);
+            httpClient.AddHeader(SharePointApiConstants.ApiKey, settings.ApiKey);
 
             var response = await httpClient.PostDataAsync<UpdateRequest, UpdateResponse>(BaseUrl + "/updates/check", new UpdateRequest()
             {
@@ -85,7 +85,7 @@ namespace Protect.Infrastructure.Services
             {
                 (string, string) extracted = SharePointHelper.ExtractFolderHandle(result.FolderHandle);
 
-                if (extracted.Item2 == "Manuals")
+                if (extracted.Item2 == SharePointApiConstants.ManualsFolderHandle)
                 {
                     _ = Directory.CreateDirectory(instructionsService.InstructionsDirPath ?? "");
 
@@ -104,7 +104,7 @@ namespace Protect.Infrastructure.Services
                     result.Data.CopyTo(fileStream);
 
                 }
-                else if (extracted.Item2 == "Firmware")
+                else if (extracted.Item2 == SharePointApiConstants.FirmwareFolderHandle)
                 {
                     _ = Directory.CreateDirectory(instructionsService.FirmwareDirPath ?? "");
 
@@ -122,7 +122,7 @@ namespace Protect.Infrastructure.Services
 
                     result.Data.CopyTo(fileStream);
                 }
-                else if (extracted.Item2 == "Installer")
+                else if (extracted.Item2 == SharePointApiConstants.InstallerFolderHandle)
                 {
                     _ = Directory.CreateDirectory(Path.Combine(instructionsService.InstallerDirPath, "IntelliSuite 2 Installer"));
 
@@ -176,11 +176,9 @@ namespace Protect.Infrastructure.Services
         public async Task<IEnumerable<FileUpdate>?> GetAllFileMetaData()
         {
             var httpClient = new ProtectHttpClient();
-            httpClient.AddHeader("X-API-KEY", settings.ApiKey);
+            httpClient.AddHeader(SharePointApiConstants.ApiKey, settings.ApiKey);
 
-            var response = await httpClient.GetDataAsync<IEnumerable<FileUpdate>>(BaseUrl + "/metadata/all");
-
-            return response;
+            return await httpClient.GetDataAsync<IEnumerable<FileUpdate>>(BaseUrl + "/metadata/all");
         }
     }
 }
