@@ -43,11 +43,11 @@ namespace Protect.Infrastructure.Commands.Handlers
                 bitArray.Set(i++, polarityCommand.TriggerInput4Polarity == Polarity.High);
                 bitArray.Set(i, polarityCommand.TriggerInput5Polarity == Polarity.High); // last value doesn't have to increment
 
-                var b = new byte[1];
+                var bytes = new byte[1];
                 // BitArray.CopyTo into a byte array puts index 0 in the lowest bit of the first
                 // byte.
-                bitArray.CopyTo(b, 0);
-                var value = b[0];
+                bitArray.CopyTo(bytes, 0);
+                var value = bytes[0];
 
                 return communicationService.SetInputLevel(value);
             }
