@@ -10,7 +10,7 @@ public class BurgerMenuViewModel : ViewModelBase, IBurgerMenuViewModel
 {
     private readonly ISideMenuToggleViewModel sideMenuToggleViewModel;
     private readonly IDeviceViewModel deviceViewModel;
-    private bool burgerMenuButtonHitTestVisible;
+    private bool burgerMenuButtonEnabled;
 
     public BurgerMenuViewModel(ISideMenuToggleViewModel sideMenuToggleViewModel, IDeviceViewModel deviceViewModel)
     {
@@ -20,8 +20,8 @@ public class BurgerMenuViewModel : ViewModelBase, IBurgerMenuViewModel
 
     public bool BurgerMenuButtonEnabled
     {
-        get => burgerMenuButtonHitTestVisible;
-        set => this.RaiseAndSetIfChanged(ref burgerMenuButtonHitTestVisible, value);
+        get => burgerMenuButtonEnabled;
+        set => this.RaiseAndSetIfChanged(ref burgerMenuButtonEnabled, value);
     }
 
     public string Title => "PROTECT";

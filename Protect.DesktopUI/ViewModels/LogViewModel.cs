@@ -263,8 +263,8 @@ namespace Protect.DesktopUI.ViewModels
         {
             // Filter from the full set each time. Logs is replaced with a new collection rather
             // than changed in place, so the view updates through the property change.
-            var x = ShowWarningsAndErrorsOnly ? allLogs.Where(x => x.IsWarningOrError) : allLogs;
-            Logs = new ObservableCollection<Templates.LogTextTemplate>(x);
+            var visibleLogs = ShowWarningsAndErrorsOnly ? allLogs.Where(x => x.IsWarningOrError) : allLogs;
+            Logs = new ObservableCollection<Templates.LogTextTemplate>(visibleLogs);
         }
 
         #endregion
@@ -626,16 +626,16 @@ namespace Protect.DesktopUI.ViewModels
 
             strText = Localizer.Instance["None"];
 
-            foreach (WarningCode eError in (deviceViewModel.SelectedDevice?.Warnings))
+            foreach (WarningCode eWarning in (deviceViewModel.SelectedDevice?.Warnings))
             {
                 if (bFirst == true)
                 {
                     strText += ", ";
-                    strText += eError.ToString();
+                    strText += eWarning.ToString();
                 }
                 else
                 {
-                    strText = eError.ToString();
+                    strText = eWarning.ToString();
                 }
 
                 bFirst = true;

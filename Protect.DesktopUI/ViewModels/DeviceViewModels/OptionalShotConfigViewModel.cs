@@ -263,17 +263,17 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
             if (deviceViewModel.SelectedDevice == null || optionalShotConfig == null)
                 return;
 
-            var oldShotType = optionalShotConfig.ShotType;
-            var oldTriggerInput = optionalShotConfig.TriggerInput;
+            var shotType = optionalShotConfig.ShotType;
+            var triggerInput = optionalShotConfig.TriggerInput;
             // Clamped again here, so a stored volume above the current maximum is not sent
             // unchanged.
-            var oldVolumeToCover = ClampVolumeToCover(optionalShotConfig.VolumeToCover);
+            var volumeToCover = ClampVolumeToCover(optionalShotConfig.VolumeToCover);
 
             deviceViewModel.UpdateDevice(new OptionalShotCommand(
                 deviceViewModel.SelectedDevice?.SerialNumber,
-                oldShotType,
-                oldTriggerInput,
-                oldVolumeToCover,
+                shotType,
+                triggerInput,
+                volumeToCover,
                 optionalShotConfig.ShotIndex));
         }
 

@@ -36,12 +36,12 @@ public class ShotConfigSummaryViewModel : DeviceEventsViewModelBase, IShotConfig
     private void InitializeShotTriggerTemplates()
     {
         // Primary is moved to the front. The other trigger types keep their enum order.
-        var shotTriggerTemplateList = Enum.GetValues<TriggerType>().ToList();
-        var firstEntry = shotTriggerTemplateList.First(x => x == TriggerType.Primary);
-        shotTriggerTemplateList.Remove(firstEntry);
-        shotTriggerTemplateList.Insert(0, firstEntry);
+        var triggerTypes = Enum.GetValues<TriggerType>().ToList();
+        var firstEntry = triggerTypes.First(x => x == TriggerType.Primary);
+        triggerTypes.Remove(firstEntry);
+        triggerTypes.Insert(0, firstEntry);
 
-        foreach (var triggerType in shotTriggerTemplateList)
+        foreach (var triggerType in triggerTypes)
             ShotTriggerTemplates.Add(new ShotTriggerTemplate(deviceViewModel, triggerType));
     }
 

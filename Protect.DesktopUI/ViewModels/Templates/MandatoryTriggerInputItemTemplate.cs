@@ -79,7 +79,7 @@ namespace Protect.DesktopUI.ViewModels.Templates
                         if (selectedTriggerInput?.TriggerInput is not null)
                         {
                             // List.Remove drops only the first matching entry.
-                            triggersList.Remove((int)selectedTriggerInput.TriggerInput);
+                            triggersList.Remove(selectedTriggerInput.TriggerInput);
                         }
 
                         triggersList.Add(value.TriggerInput);

@@ -87,12 +87,12 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels.DeviceReadingViewModels
             {
                 // The singular text is used only for exactly one error. Zero uses the plural, e.g.
                 // "0 ErrorMessagePlural".
-                var eCnt = Errors.Count == 1 ? Localization.Localizer.Instance["ErrorMessage"] :
+                var errorCountText = Errors.Count == 1 ? Localization.Localizer.Instance["ErrorMessage"] :
                     Localization.Localizer.Instance["ErrorMessagePlural"];
 
-                eCnt = Errors.Count.ToString() + " " + eCnt;
+                errorCountText = Errors.Count.ToString() + " " + errorCountText;
 
-                return eCnt;
+                return errorCountText;
             }
         }
         #endregion

@@ -29,15 +29,15 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels.DeviceReadingViewModels
             {
                 // Both the level and the maximum are needed. If either is missing, no text is
                 // shown.
-                var fl = deviceViewModel.SelectedDevice?.DeviceFluid?.FluidLevel;
-                var flm = deviceViewModel.SelectedDevice?.DeviceFluid?.FluidLevelMax;
-                if (fl != null && flm != null)
+                var fluidLevel = deviceViewModel.SelectedDevice?.DeviceFluid?.FluidLevel;
+                var fluidLevelMax = deviceViewModel.SelectedDevice?.DeviceFluid?.FluidLevelMax;
+                if (fluidLevel != null && fluidLevelMax != null)
                 {
                     // Multiply fluidLevel by 100 so we don't lose resolution
-                    var percentLevel = (int)Math.Round(100.0 * fl.Value / flm.Value);
+                    var percentLevel = (int)Math.Round(100.0 * fluidLevel.Value / fluidLevelMax.Value);
                     // The percentage is rounded to a whole number, e.g. 750 of 1000 ml gives "750
                     // ml left (75%)".
-                    return $"{fl} ml {Localizer.Instance["Left"].ToLowerInvariant()} ({percentLevel}%)";
+                    return $"{fluidLevel} ml {Localizer.Instance["Left"].ToLowerInvariant()} ({percentLevel}%)";
                 }
                 else
                 {
@@ -72,21 +72,21 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels.DeviceReadingViewModels
         {
             get
             {
-                var model = deviceViewModel.SelectedDevice;
+                var device = deviceViewModel.SelectedDevice;
 
-                if (model == null)
+                if (device == null)
                 {
                     return false;
                 }
 
-                var propertyValue = model.DeviceFluid;
+                var deviceFluid = device.DeviceFluid;
 
-                if (propertyValue == null)
+                if (deviceFluid == null)
                 {
                     return false;
                 }
 
-                return propertyValue.ShotsLeft != null;
+                return deviceFluid.ShotsLeft != null;
             }
         }
 

@@ -17,7 +17,7 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels.DipSwitchViewModels
     {
         private readonly IDeviceViewModel deviceViewModel;
         private readonly IDomainSettings domainSettings;
-        private DipSwitchView? dipSwitch;
+        private DipSwitchView? dipSwitchView;
 
         public DipSwitchOverviewViewModel(IDeviceViewModel deviceViewModel, IDomainSettings domainSettings) : base(typeof(DipSwitchOverviewViewModel), deviceViewModel)
         {
@@ -27,11 +27,11 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels.DipSwitchViewModels
 
         public DipSwitchView? DipSwitchView
         {
-            get => dipSwitch;
+            get => dipSwitchView;
 
             set
             {
-                dipSwitch = value;
+                dipSwitchView = value;
                 // The five highlight flags below are computed from this value and raise no change
                 // of their own, so every binding is refreshed here.
                 this.RaiseAllProperties(GetType());

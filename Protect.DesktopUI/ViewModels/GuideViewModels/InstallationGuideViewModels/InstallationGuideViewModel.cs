@@ -125,12 +125,12 @@ public class InstallationGuideViewModel : DeviceEventsViewModelBase, IInstallati
             if (InstallationGuidePage == InstallationGuidePage.Configuration)
             {
                 if (PcModeConfigurationPageVisible)
-                    if (PcConfigurationGuideViewModel is GuideViewModel viewModel)
-                        viewModel.ToggleGuideInstructions(); //show the PC configuration guide instructions
+                    if (PcConfigurationGuideViewModel is GuideViewModel pcGuide)
+                        pcGuide.ToggleGuideInstructions(); //show the PC configuration guide instructions
 
                 if (DipConfigurationPageVisible)
-                    if (DipConfigurationGuideViewModel is GuideViewModel viewModel2)
-                        viewModel2.ToggleGuideInstructions(); // show the DIP configuration guide instructions
+                    if (DipConfigurationGuideViewModel is GuideViewModel dipGuide)
+                        dipGuide.ToggleGuideInstructions(); // show the DIP configuration guide instructions
             }
             else
                 GuideInstructionsViewModel.ToggleGuideInstructions((IStepperViewModel?)null);

@@ -56,13 +56,11 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
                     return Localizer.Instance["DemoMode"];
                 }
 
-                // s1, s2 and s3 stand for switches 2, 3 and 4, in that order. The report passes
-                // them to ResolveShotVolume in the same order.
-                var s1 = Switch2.Value;
-                var s2 = Switch3.Value;
-                var s3 = Switch4.Value;
+                var sw2 = Switch2.Value;
+                var sw3 = Switch3.Value;
+                var sw4 = Switch4.Value;
 
-                var shotVolume = FogAmountHelper.ResolveShotVolume(s1, s2, s3, deviceViewModel.SelectedDevice);
+                var shotVolume = FogAmountHelper.ResolveShotVolume(sw2, sw3, sw4, deviceViewModel.SelectedDevice);
                 return $"{shotVolume} {Localizer.Instance["m3"]}";
             }
         }
@@ -84,16 +82,16 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
                     return null;
                 }
 
-                var s1 = Switch2.Value;
-                var s2 = Switch3.Value;
-                var s3 = Switch4.Value;
+                var sw2 = Switch2.Value;
+                var sw3 = Switch3.Value;
+                var sw4 = Switch4.Value;
 
                 // A pulse time exists only for two combinations: switch 2 off with 3 and 4 on
                 // gives PulseTimeDip6, and all three on gives PulseTimeDip7. Every other
                 // combination shows "-". The minutes unit is not upper-cased.
-                return s1 is false && s2 is true && s3 is true
+                return sw2 is false && sw3 is true && sw4 is true
                     ? $"{deviceViewModel.SelectedDevice?.PulseTimeDip6} {Localizer.Instance["MinutesShort"]}"
-                    : s1 is true && s2 is true && s3 is true
+                    : sw2 is true && sw3 is true && sw4 is true
                     ? $"{deviceViewModel.SelectedDevice?.PulseTimeDip7} {Localizer.Instance["MinutesShort"]}"
                     : "-";
             }

@@ -30,16 +30,16 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
 
       // Every profile item shares this handler. Picking a profile clears HasLoadedConfig so the
       // new choice loads on Next. It also enables Next and unselects every other profile.
-      selectConfigEventHandler += (o, configEvent) =>
+      selectConfigEventHandler += (o, chosenProfile) =>
       {
         HasLoadedConfig = false;
-        selectedProfile = configEvent;
+        selectedProfile = chosenProfile;
 
         CanGoNextProperty = true;
 
         foreach (var profile in Profiles)
         {
-          if (profile == configEvent)
+          if (profile == chosenProfile)
           {
             continue;
           }

@@ -21,7 +21,7 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
     /// <summary>
     /// Backs IgnoreFireAlarmInputOccupied.
     /// </summary>
-    private bool ignoreTamperIsOccupied;
+    private bool ignoreFireAlarmInputOccupied;
 
     public PcGuideFireAlarmViewModel(IDeviceViewModel deviceViewModel, IDomainSettings domainSettings)
     {
@@ -122,10 +122,10 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
 
     public bool IgnoreFireAlarmInputOccupied
     {
-      get => ignoreTamperIsOccupied;
+      get => ignoreFireAlarmInputOccupied;
       set
       {
-        this.RaiseAndSetIfChanged(ref ignoreTamperIsOccupied, value);
+        this.RaiseAndSetIfChanged(ref ignoreFireAlarmInputOccupied, value);
         CheckCanContinue();
       }
     }
