@@ -178,7 +178,7 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
         /// Any optional shot other than Inactive bound to trigger input 2 counts as occupying it. The
         /// result is null when no configuration is loaded.
         /// </summary>
-        public bool? FireAlarmInputOccupied => deviceViewModel.SelectedDevice?.DeviceConfiguration?.OptionalShotConfigurations.Any(x => x.ShotType != ShotType.Inactive && x.TriggerInput == 2);
+        public bool? FireAlarmInputOccupied => deviceViewModel.SelectedDevice?.DeviceConfiguration?.OptionalShotConfigurations.Any(x => x.ShotType != ShotType.Inactive && x.TriggerInput == (int)TriggerType.Fire);
 
         public bool ShotDelayEnabled
         {
@@ -387,7 +387,7 @@ namespace Protect.DesktopUI.ViewModels.DeviceViewModels
         /// Same rule as the fire-alarm check, applied to trigger input 3.
         /// </summary>
         public bool? TamperInputOccupied =>
-            deviceViewModel.SelectedDevice?.DeviceConfiguration?.OptionalShotConfigurations.Any(x => x.ShotType != ShotType.Inactive && x.TriggerInput == 3);
+            deviceViewModel.SelectedDevice?.DeviceConfiguration?.OptionalShotConfigurations.Any(x => x.ShotType != ShotType.Inactive && x.TriggerInput == (int)TriggerType.Tamper);
 
         /// <summary>
         /// Sends the new state only; what is shown comes back from the device configuration, so the

@@ -1,5 +1,6 @@
 using System.Linq;
 using Protect.Architecture.EventArgs;
+using Protect.Architecture.Models.Enums;
 using Protect.DesktopUI.Extensions;
 using Protect.DesktopUI.ViewModels.Interfaces;
 using Protect.DesktopUI.ViewModels.StepperViewModels;
@@ -41,7 +42,7 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
     {
       // Input 3 is occupied when any optional shot with a nonzero type uses it. This is null
       // without a device or configuration.
-      get { return deviceViewModel.SelectedDevice?.DeviceConfiguration?.OptionalShotConfigurations.Any(x => x.ShotType != 0 && x.TriggerInput == 3); }
+      get { return deviceViewModel.SelectedDevice?.DeviceConfiguration?.OptionalShotConfigurations.Any(x => x.ShotType != ShotType.Inactive && x.TriggerInput == (int)TriggerType.Tamper); }
     }
 
     public bool IgnoreTamperIsOccupied

@@ -44,7 +44,7 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
     public bool? FireAlarmInputOccupied
     {
       // Same rule as the tamper input, but for trigger input 2.
-      get { return deviceViewModel.SelectedDevice?.DeviceConfiguration?.OptionalShotConfigurations.Any(x => x.ShotType != 0 && x.TriggerInput == 2); }
+      get { return deviceViewModel.SelectedDevice?.DeviceConfiguration?.OptionalShotConfigurations.Any(x => x.ShotType != ShotType.Inactive && x.TriggerInput == (int)TriggerType.Fire); }
     }
 
     public bool ShotDelayEnabled
