@@ -34,7 +34,7 @@ public class MandatoryShotConfigViewModel: DeviceEventsViewModelBase, IMandatory
         this.deviceViewModel = deviceViewModel;
         this.domainSettings = domainSettings;
         
-        // Only Blank and Liquid are offered, so the getter yields null for SoapyBar or Foam and
+        // Only Standard and Turbo are offered, so the getter yields null for Panic or Warning and
         // the combobox shows no selection.
         foreach (var shotType in Enum.GetValues<ShotType>().Where(x => x == ShotType.Standard || x == ShotType.Turbo))
         {
