@@ -170,7 +170,7 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.ServiceGuideViewModels
             var Fail = Localizer.Instance["Fail"].ToUpperInvariant();
             var Yes = Localizer.Instance["Yes"].ToUpperInvariant();
             var No = Localizer.Instance["No"].ToUpperInvariant();
-            var report = new ServiceReport()
+            return new ServiceReport()
             {
                 MachineType = device.MachineName ?? string.Empty,
                 MachineId1 = device.Identity?.CustomerName ?? string.Empty,
@@ -267,7 +267,6 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.ServiceGuideViewModels
 
                 DeviceErrorsComments = ServiceGuideErrorsView.Comment ?? NoComment
             };
-            return report;
         }
 
         protected override void StoreServiceDates(Device device, DateTimeOffset now)

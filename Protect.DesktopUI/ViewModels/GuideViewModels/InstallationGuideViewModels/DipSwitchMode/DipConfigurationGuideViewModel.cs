@@ -238,7 +238,7 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
             // VisibilityTestPerformed shows NotApplied when no answer was given, YES for Yes, and
             // NO for any other answer. Only a null comment becomes NoComment; an empty comment
             // stays empty.
-            var report = new DipModeInstallationReport
+            return new DipModeInstallationReport
             {
                 MachineType = device.MachineName ?? string.Empty,
                 MachineId1 = device.Identity?.CustomerName ?? string.Empty,
@@ -267,8 +267,6 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
                     : na,
                 VisibilityTestComments = DipGuideVisibilityTestViewModel.Comment ?? noComment
             };
-
-            return report;
         }
 
         /// <summary>

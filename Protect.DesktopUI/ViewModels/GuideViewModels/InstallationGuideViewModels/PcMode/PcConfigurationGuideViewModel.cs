@@ -297,7 +297,7 @@ public class PcConfigurationGuideViewModel : GuideViewModel, IPcConfigurationGui
             mandatoryTriggers = string.Join(", ", results);
         }
 
-        var report = new PcModeInstallationReport
+        return new PcModeInstallationReport
         {
             MachineType = device.MachineName ?? string.Empty,
             MachineId1 = device.Identity?.CustomerName ?? string.Empty,
@@ -349,8 +349,6 @@ public class PcConfigurationGuideViewModel : GuideViewModel, IPcConfigurationGui
             VisibilityTestComments = PcGuideVisibilityTestViewModel.Comment ?? noComment,
             MandatoryTriggers = mandatoryTriggers
         };
-
-        return report;
     }
 
     private void OnConfigApproachChosen(object? sender, ConfigApproachEventArgs e)

@@ -119,13 +119,12 @@ namespace Protect.DesktopUI.ViewModels.GuideViewModels.InstallationGuideViewMode
       var name = Path.GetFileNameWithoutExtension(path);
       var dateCreated = File.GetCreationTime(path).ToLocalTime();
 
-      var profile = new ProfileItemTemplate(selectConfigEventHandler)
+      return new ProfileItemTemplate(selectConfigEventHandler)
       {
         Title = name,
         Date = dateCreated.ToString(),
         Path = path,
       };
-      return profile;
     }
   }
 
