@@ -2818,15 +2818,15 @@ namespace Protect.DeviceCommunication
         if (u16FCNetworkID == 1)
         {
           byte[] u8_methodData = new byte[2];
-          ushort u16_tempByte = 0;
+          ushort u16_logIndex = 0;
 
           // Construct message
           for (ushort ii = 0; ii < 128; ii++)
           {
-            u8_methodData[0] = (byte)u16_tempByte;
-            u8_methodData[1] = (byte)(u16_tempByte >> 8);
+            u8_methodData[0] = (byte)u16_logIndex;
+            u8_methodData[1] = (byte)(u16_logIndex >> 8);
             this.AddMessageToQueue(myDBSP.BuildMessage(1, (byte)FcRegisters.FCDataLogWhole, 0, u8_methodData, 2));
-            u16_tempByte += 8;
+            u16_logIndex += 8;
           }
           bReadingCompleteLog = true;
           iReadCompleteLog_index = 0;
@@ -3738,10 +3738,10 @@ namespace Protect.DeviceCommunication
     {
       var success = true;
 
-      using (System.IO.FileStream FileStreamColdplate = new System.IO.FileStream(firmwarePath, System.IO.FileMode.Open))
+      using (System.IO.FileStream firmwareFile = new System.IO.FileStream(firmwarePath, System.IO.FileMode.Open))
       {
-        FileStreamColdplate.Seek(0, System.IO.SeekOrigin.Begin);
-        FileStreamColdplate.Read(byteAPP_Content, 0, (int)FileStreamColdplate.Length);
+        firmwareFile.Seek(0, System.IO.SeekOrigin.Begin);
+        firmwareFile.Read(byteAPP_Content, 0, (int)firmwareFile.Length);
 
         sFirmwareInfo.u32HeaderLength = BitConverter.ToUInt32(byteAPP_Content, 0);
         sFirmwareInfo.u32BIN_Length = BitConverter.ToUInt32(byteAPP_Content, 4);
