@@ -291,8 +291,7 @@ namespace Protect.DeviceCommunication
                         if (sFirmwareInfo.u32HeaderLength == 0)
                         {
                           // Ok, we don't have firmware loaded
-                          var bootloaderFirmare_uri = "NA";
-                          bootloaderFirmare_uri = getFirmwarePath();
+                          var bootloaderFirmare_uri = getFirmwarePath();
                           if (bootloaderFirmare_uri != "NA")
                           {
                             readAppFile(bootloaderFirmare_uri);
@@ -812,8 +811,7 @@ namespace Protect.DeviceCommunication
                   // If MAC is invalid, we have to take action here!
                   if (bIPMAC_Valid == false)
                   {
-                    var myMAC = new byte[6];
-                    myMAC = getMissingMAC(sFc.SerialNumber);
+                    var myMAC = getMissingMAC(sFc.SerialNumber);
                     if ((myMAC[0] == 0xC0) && (myMAC[1] == 0x48) && (myMAC[2] == 0x2f))
                     {
                       // We found a valid MAC address...
@@ -1418,10 +1416,9 @@ namespace Protect.DeviceCommunication
               if (u16CurrentLogIndex != u16CurrentLogIndex_last)
               {
                 // Get next events,
-                var temp = u16CurrentLogIndex_last;
                 byte[] u8_methodLog = new byte[2];
-                u8_methodLog[0] = (byte)temp;
-                u8_methodLog[1] = (byte)(temp >> 8);
+                u8_methodLog[0] = (byte)u16CurrentLogIndex_last;
+                u8_methodLog[1] = (byte)(u16CurrentLogIndex_last >> 8);
                 AddMessageToQueue(myDBSP.BuildMessage(1, (byte)FcRegisters.FCDataLog, 0, u8_methodLog, 2));
               }
               break;
@@ -1877,19 +1874,12 @@ namespace Protect.DeviceCommunication
 
     public DataStatus GetFCStatus()
     {
-      var sCopy = new DataStatus();
-
-      sCopy = sFCStatusData;
-
-      return sCopy;
+      return sFCStatusData;
     }
 
     public DataConfig GetFCConfig()
     {
-      var sCopy = new DataConfig();
-
-      sCopy = sFCConfigData;
-      return sCopy;
+      return sFCConfigData;
     }
 
     public MachineData GetMachineData()
@@ -3794,8 +3784,7 @@ namespace Protect.DeviceCommunication
 
         u64_MAC += u16_index;
 
-        var incrementData = new byte[8];
-        incrementData = BitConverter.GetBytes(u64_MAC);
+        var incrementData = BitConverter.GetBytes(u64_MAC);
         u8MAC[5] = incrementData[0];
         u8MAC[4] = incrementData[1];
         u8MAC[3] = incrementData[2];
