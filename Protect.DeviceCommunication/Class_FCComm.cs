@@ -254,7 +254,7 @@ namespace Protect.DeviceCommunication
               case 0:
                 iDataUpdatesCount = 0;
                 iOneMinuteCounter = 0;
-                sMsg = myDBSP.BuildMessage(1, (byte)FcRegisters.FCPing, (byte)0, null, 0);
+                sMsg = myDBSP.BuildMessage(1, (byte)FcRegisters.FCPing, 0, null, 0);
                 try
                 {
                   serialPort_FC.Write(sMsg.u8Data, 0, sMsg.s32Length);
@@ -824,11 +824,11 @@ namespace Protect.DeviceCommunication
                       u8_FCConfigIP_Data[4] = myMAC[3];
                       u8_FCConfigIP_Data[5] = myMAC[4];
                       u8_FCConfigIP_Data[6] = myMAC[5];
-                      AddMessageToQueue(myDBSP.BuildMessage(1, (byte)FcRegisters.FCConfigIP, (byte)1, u8_FCConfigIP_Data, 7));
+                      AddMessageToQueue(myDBSP.BuildMessage(1, (byte)FcRegisters.FCConfigIP, 1, u8_FCConfigIP_Data, 7));
 
                       // Restart application
                       u8_FCConfigIP_Data[0] = 0xAA; // Register
-                      AddMessageToQueue(myDBSP.BuildMessage(1, (byte)FcRegisters.RESTART, (byte)1, u8_FCConfigIP_Data, 1));
+                      AddMessageToQueue(myDBSP.BuildMessage(1, (byte)FcRegisters.RESTART, 1, u8_FCConfigIP_Data, 1));
 
                       bIPMAC_Valid = true;
                     }
@@ -1474,7 +1474,7 @@ namespace Protect.DeviceCommunication
 
             // StatusFluid
             case (byte)FcRegisters.FCDataLogFluid:
-              sFCStatusData.FluidLevel = (int)(sMsgReply.u8Data[0] + sMsgReply.u8Data[1] * 256);
+              sFCStatusData.FluidLevel = sMsgReply.u8Data[0] + sMsgReply.u8Data[1] * 256;
               sFCStatusData.FluidStatus = (sMsgReply.u8Data[2]);
               sFCStatusData.ShotsLeft_Mandatory = sMsgReply.u8Data[3];
               sFCStatusData.ShotsLeft_AUX_1 = sMsgReply.u8Data[4];
@@ -1719,7 +1719,7 @@ namespace Protect.DeviceCommunication
               for (int ii = 0; ii < 15; ii++)
               {
                 u8CharData[ii] = sMsgReply.u8Data[30 + ii];
-                if (u8CharData[ii] == (byte)0)
+                if (u8CharData[ii] == 0)
                 {
                   break;
                 }
@@ -2230,7 +2230,7 @@ namespace Protect.DeviceCommunication
           }
 
           // Network mode
-          u8_methodData[0] = (byte)0;
+          u8_methodData[0] = 0;
           u8_methodData[1] = u8NetworkMode;
           this.AddMessageToQueue(myDBSP.BuildMessage(1, (byte)FcRegisters.FCConfigIP, 1, u8_methodData, 2));
           sFCConfigData.u8IP_NetworkMode = u8NetworkMode;
@@ -2238,7 +2238,7 @@ namespace Protect.DeviceCommunication
           // IP
           if (strIP_address.Length >= 7 && strIP_address.Length <= 15)
           {
-            u8_methodData[0] = (byte)1;
+            u8_methodData[0] = 1;
             u8_ipAddress = System.Net.IPAddress.Parse(strIP_address).GetAddressBytes();
             u8_methodData[1] = u8_ipAddress[0];
             u8_methodData[2] = u8_ipAddress[1];
@@ -2255,7 +2255,7 @@ namespace Protect.DeviceCommunication
           // Subnet mask
           if (strSubnetMask.Length >= 7 && strSubnetMask.Length <= 15)
           {
-            u8_methodData[0] = (byte)2;
+            u8_methodData[0] = 2;
             u8_ipAddress = System.Net.IPAddress.Parse(strSubnetMask).GetAddressBytes();
             u8_methodData[1] = u8_ipAddress[0];
             u8_methodData[2] = u8_ipAddress[1];
@@ -2272,7 +2272,7 @@ namespace Protect.DeviceCommunication
           // Gateway
           if (strGateway.Length >= 7 && strGateway.Length <= 15)
           {
-            u8_methodData[0] = (byte)3;
+            u8_methodData[0] = 3;
             u8_ipAddress = System.Net.IPAddress.Parse(strGateway).GetAddressBytes();
             u8_methodData[1] = u8_ipAddress[0];
             u8_methodData[2] = u8_ipAddress[1];
@@ -2289,7 +2289,7 @@ namespace Protect.DeviceCommunication
           // DNS 1
           if (strDNS1.Length >= 7 && strDNS1.Length <= 15)
           {
-            u8_methodData[0] = (byte)4;
+            u8_methodData[0] = 4;
             u8_ipAddress = System.Net.IPAddress.Parse(strDNS1).GetAddressBytes();
             u8_methodData[1] = u8_ipAddress[0];
             u8_methodData[2] = u8_ipAddress[1];
@@ -2306,7 +2306,7 @@ namespace Protect.DeviceCommunication
           // DNS 2
           if (strDNS2.Length >= 7 && strDNS2.Length <= 15)
           {
-            u8_methodData[0] = (byte)5;
+            u8_methodData[0] = 5;
             u8_ipAddress = System.Net.IPAddress.Parse(strDNS2).GetAddressBytes();
             u8_methodData[1] = u8_ipAddress[0];
             u8_methodData[2] = u8_ipAddress[1];
@@ -2321,8 +2321,8 @@ namespace Protect.DeviceCommunication
           }
 
           // Restart...
-          u8_methodData[0] = (byte)0xAA; // Register
-          this.AddMessageToQueue(myDBSP.BuildMessage(1, (byte)FcRegisters.RESTART, (byte)1, u8_methodData, 1));
+          u8_methodData[0] = 0xAA; // Register
+          this.AddMessageToQueue(myDBSP.BuildMessage(1, (byte)FcRegisters.RESTART, 1, u8_methodData, 1));
         }
         else
         {
@@ -2357,7 +2357,7 @@ namespace Protect.DeviceCommunication
           }
 
           // Network mode
-          u8_methodData[0] = (byte)0;
+          u8_methodData[0] = 0;
           u8_methodData[1] = u8NetworkMode;
           this.AddMessageToQueue(myDBSP.BuildMessage(1, (byte)FcRegisters.FCConfigIP, 1, u8_methodData, 2));
           sFCConfigData.u8IP_NetworkMode = u8NetworkMode;
@@ -2365,7 +2365,7 @@ namespace Protect.DeviceCommunication
           // IP
           if (strIP_address.Length >= 7 && strIP_address.Length <= 15)
           {
-            u8_methodData[0] = (byte)1;
+            u8_methodData[0] = 1;
             u8_ipAddress = System.Net.IPAddress.Parse(strIP_address).GetAddressBytes();
             u8_methodData[1] = u8_ipAddress[0];
             u8_methodData[2] = u8_ipAddress[1];
@@ -2382,7 +2382,7 @@ namespace Protect.DeviceCommunication
           // Subnet mask
           if (strSubnetMask.Length >= 7 && strSubnetMask.Length <= 15)
           {
-            u8_methodData[0] = (byte)2;
+            u8_methodData[0] = 2;
             u8_ipAddress = System.Net.IPAddress.Parse(strSubnetMask).GetAddressBytes();
             u8_methodData[1] = u8_ipAddress[0];
             u8_methodData[2] = u8_ipAddress[1];
@@ -2399,7 +2399,7 @@ namespace Protect.DeviceCommunication
           // Gateway
           if (strGateway.Length >= 7 && strGateway.Length <= 15)
           {
-            u8_methodData[0] = (byte)3;
+            u8_methodData[0] = 3;
             u8_ipAddress = System.Net.IPAddress.Parse(strGateway).GetAddressBytes();
             u8_methodData[1] = u8_ipAddress[0];
             u8_methodData[2] = u8_ipAddress[1];
@@ -2416,7 +2416,7 @@ namespace Protect.DeviceCommunication
           // DNS 1
           if (strDNS1.Length >= 7 && strDNS1.Length <= 15)
           {
-            u8_methodData[0] = (byte)4;
+            u8_methodData[0] = 4;
             u8_ipAddress = System.Net.IPAddress.Parse(strDNS1).GetAddressBytes();
             u8_methodData[1] = u8_ipAddress[0];
             u8_methodData[2] = u8_ipAddress[1];
@@ -2433,7 +2433,7 @@ namespace Protect.DeviceCommunication
           // DNS 2
           if (strDNS2.Length >= 7 && strDNS2.Length <= 15)
           {
-            u8_methodData[0] = (byte)5;
+            u8_methodData[0] = 5;
             u8_ipAddress = System.Net.IPAddress.Parse(strDNS2).GetAddressBytes();
             u8_methodData[1] = u8_ipAddress[0];
             u8_methodData[2] = u8_ipAddress[1];
@@ -2450,8 +2450,8 @@ namespace Protect.DeviceCommunication
           if (shouldRestart)
           {
             // Restart...
-            u8_methodData[0] = (byte)0xAA; // Register
-            this.AddMessageToQueue(myDBSP.BuildMessage(1, (byte)FcRegisters.RESTART, (byte)1, u8_methodData, 1));
+            u8_methodData[0] = 0xAA; // Register
+            this.AddMessageToQueue(myDBSP.BuildMessage(1, (byte)FcRegisters.RESTART, 1, u8_methodData, 1));
           }
         }
         else
