@@ -945,7 +945,7 @@ namespace Protect.DeviceCommunication
     {
       int msgStatus = 0;
       int retries = 0;
-      var u8_ArrayCopy = new byte[2 * 1024 * 4];
+      var u8_ArrayCopy = new byte[Class_DBSP.BufferSize];
 
       while (sMessagesOutQ.Count > 0)
       {
@@ -1902,7 +1902,7 @@ namespace Protect.DeviceCommunication
       {
         if (u16FCNetworkID == 1)
         {
-          if (u8ShotIndex > 3 || u8ShotType >= 5 || (u8ShotDisableInput & (u8ShotDisableInput - 1)) != 0 || (u8ShotTriggerRemote & (u8ShotTriggerRemote - 1)) != 0 || u8ShotCfgPulseDuration_min > 30 || u16ShotCfgVisibility_cm < 50 || u8ShotDelay_sec > 10)
+          if (u8ShotIndex > 3 || u8ShotType >= (byte)ShotTypes.SHOTTYPE_NUM || (u8ShotDisableInput & (u8ShotDisableInput - 1)) != 0 || (u8ShotTriggerRemote & (u8ShotTriggerRemote - 1)) != 0 || u8ShotCfgPulseDuration_min > 30 || u16ShotCfgVisibility_cm < 50 || u8ShotDelay_sec > 10)
           {
             FcCommRetVal = FcCommRetVal.VALIDATE_ERROR;
           }
@@ -2885,7 +2885,7 @@ namespace Protect.DeviceCommunication
         }
 
         if (sEventLogComplete_arr[u16_logIndex_currentLast].LogType == 0
-                        || sEventLogComplete_arr[u16_logIndex_currentLast].LogType == 255)
+                        || sEventLogComplete_arr[u16_logIndex_currentLast].LogType == (byte)LogType.Empty)
         {
           iCount++; // the entry copied above
           break;
@@ -3691,15 +3691,15 @@ namespace Protect.DeviceCommunication
       string PowerSaving = "";
       switch (sFCConfigData.HeatDisableLevel)
       {
-        case (0):
+        case (byte)HeatDisableLevels.Disable:
           PowerSaving = "No power saving";
           break;
 
-        case (1):
+        case (byte)HeatDisableLevels.AutodisableOffFrost:
           PowerSaving = "Partly power saving";
           break;
 
-        case (2):
+        case (byte)HeatDisableLevels.AutodisableOffFrostWarm:
           PowerSaving = "Max power saving";
           break;
 
