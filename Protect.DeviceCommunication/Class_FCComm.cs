@@ -530,76 +530,31 @@ namespace Protect.DeviceCommunication
               // fall thru here
               //////////////////////
               case 0:
-                byte u32_BIN_Length_1_0;
-                byte u32_BIN_Length_1_1;
-                byte u32_BIN_Length_2_0;
-                byte u32_BIN_Length_2_1;
-                byte u32_BIN_Checksum_1_0;
-                byte u32_BIN_Checksum_1_1;
-                byte u32_BIN_Checksum_2_0;
-                byte u32_BIN_Checksum_2_1;
-                byte u32_SW_Version_0;
-                byte u32_SW_Version_1;
-                byte u32_SW_Version_2;
-                byte u32_SW_Version_3;
-                byte u32_HW_Version_0;
-                byte u32_HW_Version_1;
-                byte u32_HW_Version_2;
-                byte u32_HW_Version_3;
-                byte u32_UID_0;
-                byte u32_UID_1;
-                byte u32_UID_2;
-                byte u32_UID_3;
-                u32_BIN_Length_1_0 = (byte)(sFirmwareInfo.u32BIN_Length);
-                u32_BIN_Length_1_1 = (byte)(sFirmwareInfo.u32BIN_Length >> 8);
-                u32_BIN_Length_2_0 = (byte)(sFirmwareInfo.u32BIN_Length >> 16);
-                u32_BIN_Length_2_1 = (byte)(sFirmwareInfo.u32BIN_Length >> 24);
-
-                u32_BIN_Checksum_1_0 = (byte)(sFirmwareInfo.u32BIN_Checksum);
-                u32_BIN_Checksum_1_1 = (byte)(sFirmwareInfo.u32BIN_Checksum >> 8);
-                u32_BIN_Checksum_2_0 = (byte)(sFirmwareInfo.u32BIN_Checksum >> 16);
-                u32_BIN_Checksum_2_1 = (byte)(sFirmwareInfo.u32BIN_Checksum >> 24);
-
-                u32_SW_Version_0 = (byte)(sFirmwareInfo.u32SW_Version);
-                u32_SW_Version_1 = (byte)(sFirmwareInfo.u32SW_Version >> 8);
-                u32_SW_Version_2 = (byte)(sFirmwareInfo.u32SW_Version >> 16);
-                u32_SW_Version_3 = (byte)(sFirmwareInfo.u32SW_Version >> 24);
-
-                u32_HW_Version_0 = (byte)(sFirmwareInfo.u32HW_Version);
-                u32_HW_Version_1 = (byte)(sFirmwareInfo.u32HW_Version >> 8);
-                u32_HW_Version_2 = (byte)(sFirmwareInfo.u32HW_Version >> 16);
-                u32_HW_Version_3 = (byte)(sFirmwareInfo.u32HW_Version >> 24);
-
-                u32_UID_0 = (byte)(sFirmwareInfo.u32UID);
-                u32_UID_1 = (byte)(sFirmwareInfo.u32UID >> 8);
-                u32_UID_2 = (byte)(sFirmwareInfo.u32UID >> 16);
-                u32_UID_3 = (byte)(sFirmwareInfo.u32UID >> 24);
-
                 byte[] u8PrepareAppFWupdate = new byte[128];
-                u8PrepareAppFWupdate[0] = u32_BIN_Length_1_0;
-                u8PrepareAppFWupdate[1] = u32_BIN_Length_1_1;
-                u8PrepareAppFWupdate[2] = u32_BIN_Length_2_0;
-                u8PrepareAppFWupdate[3] = u32_BIN_Length_2_1;
+                u8PrepareAppFWupdate[0] = (byte)(sFirmwareInfo.u32BIN_Length);
+                u8PrepareAppFWupdate[1] = (byte)(sFirmwareInfo.u32BIN_Length >> 8);
+                u8PrepareAppFWupdate[2] = (byte)(sFirmwareInfo.u32BIN_Length >> 16);
+                u8PrepareAppFWupdate[3] = (byte)(sFirmwareInfo.u32BIN_Length >> 24);
 
-                u8PrepareAppFWupdate[4] = u32_BIN_Checksum_1_0;
-                u8PrepareAppFWupdate[5] = u32_BIN_Checksum_1_1;
-                u8PrepareAppFWupdate[6] = u32_BIN_Checksum_2_0;
-                u8PrepareAppFWupdate[7] = u32_BIN_Checksum_2_1;
+                u8PrepareAppFWupdate[4] = (byte)(sFirmwareInfo.u32BIN_Checksum);
+                u8PrepareAppFWupdate[5] = (byte)(sFirmwareInfo.u32BIN_Checksum >> 8);
+                u8PrepareAppFWupdate[6] = (byte)(sFirmwareInfo.u32BIN_Checksum >> 16);
+                u8PrepareAppFWupdate[7] = (byte)(sFirmwareInfo.u32BIN_Checksum >> 24);
 
-                u8PrepareAppFWupdate[8] = u32_SW_Version_0;
-                u8PrepareAppFWupdate[9] = u32_SW_Version_1;
-                u8PrepareAppFWupdate[10] = u32_SW_Version_2;
-                u8PrepareAppFWupdate[11] = u32_SW_Version_3;
+                u8PrepareAppFWupdate[8] = (byte)(sFirmwareInfo.u32SW_Version);
+                u8PrepareAppFWupdate[9] = (byte)(sFirmwareInfo.u32SW_Version >> 8);
+                u8PrepareAppFWupdate[10] = (byte)(sFirmwareInfo.u32SW_Version >> 16);
+                u8PrepareAppFWupdate[11] = (byte)(sFirmwareInfo.u32SW_Version >> 24);
 
-                u8PrepareAppFWupdate[12] = u32_HW_Version_0;
-                u8PrepareAppFWupdate[13] = u32_HW_Version_1;
-                u8PrepareAppFWupdate[14] = u32_HW_Version_2;
-                u8PrepareAppFWupdate[15] = u32_HW_Version_3;
+                u8PrepareAppFWupdate[12] = (byte)(sFirmwareInfo.u32HW_Version);
+                u8PrepareAppFWupdate[13] = (byte)(sFirmwareInfo.u32HW_Version >> 8);
+                u8PrepareAppFWupdate[14] = (byte)(sFirmwareInfo.u32HW_Version >> 16);
+                u8PrepareAppFWupdate[15] = (byte)(sFirmwareInfo.u32HW_Version >> 24);
 
-                u8PrepareAppFWupdate[16] = u32_UID_0;
-                u8PrepareAppFWupdate[17] = u32_UID_1;
-                u8PrepareAppFWupdate[18] = u32_UID_2;
-                u8PrepareAppFWupdate[19] = u32_UID_3;
+                u8PrepareAppFWupdate[16] = (byte)(sFirmwareInfo.u32UID);
+                u8PrepareAppFWupdate[17] = (byte)(sFirmwareInfo.u32UID >> 8);
+                u8PrepareAppFWupdate[18] = (byte)(sFirmwareInfo.u32UID >> 16);
+                u8PrepareAppFWupdate[19] = (byte)(sFirmwareInfo.u32UID >> 24);
 
                 bOutgoingMessageACK = false;
                 AddMessageToQueue(myDBSP.BuildMessage(1, (byte)FcRegisters.FWdescr, 0x01, u8PrepareAppFWupdate, 20));
